@@ -134,7 +134,7 @@ public class InventoryItemSlot : MonoBehaviour
     /// Emptying a slot also closes the tooltip and relights the hero's slots, since the item they
     /// were filtered for is gone.
     /// </summary>
-    public void SetEmpty(bool empty)
+    public void SetEmpty(bool empty = true)
     {
         this.isEmpty = empty;
 

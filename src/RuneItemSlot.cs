@@ -31,7 +31,7 @@ public class RuneItemSlot : MonoBehaviour {
 	/// Emptying a slot unhooks it from the item's remove event and refreshes suitability marks in
 	/// the open character popup and the main inventory.
 	/// </summary>
-	public void SetEmpty(bool empty)
+	public void SetEmpty(bool empty = true)
 	{
 		isEmpty = empty;
 		if (isEmpty) {

@@ -1,0 +1,545 @@
+// Stand-in for Unity's textures, fonts, camera, colliders, physics queries and input on a console: no drawing,
+// no window, no touches. Textures keep their bytes.
+using System;
+
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        Alpha8 = 1,
+        ARGB4444 = 2,
+        RGB24 = 3,
+        RGBA32 = 4,
+        ARGB32 = 5,
+        RGB565 = 7,
+        BGRA32 = 14,
+    }
+
+    /// <summary>Base of textures: a size.</summary>
+    public class Texture : Object
+    {
+        internal int m_Width;
+        internal int m_Height;
+
+        public virtual int width
+        {
+            get { return m_Width; }
+            set { m_Width = value; }
+        }
+
+        public virtual int height
+        {
+            get { return m_Height; }
+            set { m_Height = value; }
+        }
+    }
+
+    /// <summary>A texture that keeps its pixel data as bytes (raw RGBA or the encoded image it was loaded from).</summary>
+    public sealed class Texture2D : Texture
+    {
+        private TextureFormat m_Format;
+        private byte[] m_Raw;
+        private byte[] m_Encoded;
+        private Color[] m_Pixels;
+
+        private Texture2D() : this(2, 2)
+        {
+        }
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
+        {
+        }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            m_Width = width;
+            m_Height = height;
+            m_Format = textureFormat;
+            m_Raw = new byte[Math.Max(0, width * height * BytesPerPixel(textureFormat))];
+        }
+
+        public TextureFormat format
+        {
+            get { return m_Format; }
+        }
+
+        private static int BytesPerPixel(TextureFormat f)
+        {
+            switch (f)
+            {
+                case TextureFormat.Alpha8: return 1;
+                case TextureFormat.ARGB4444:
+                case TextureFormat.RGB565: return 2;
+                case TextureFormat.RGB24: return 3;
+                default: return 4;
+            }
+        }
+
+        public byte[] GetRawTextureData()
+        {
+            return (byte[])m_Raw.Clone();
+        }
+
+        public void LoadRawTextureData(byte[] data)
+        {
+            m_Raw = (byte[])data.Clone();
+            m_Encoded = null;
+        }
+
+        /// <summary>Takes image file bytes (PNG/JPG); the size is read from a PNG header, else kept.</summary>
+        public bool LoadImage(byte[] data)
+        {
+            if (data == null || data.Length == 0) return false;
+            m_Encoded = (byte[])data.Clone();
+            if (data.Length >= 24 && data[0] == 0x89 && data[1] == 0x50 && data[2] == 0x4E && data[3] == 0x47)
+            {
+                m_Width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+                m_Height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+            }
+            return true;
+        }
+
+        /// <summary>The image file bytes it was loaded from, or its raw data when it has none (no encoder here).</summary>
+        public byte[] EncodeToPNG()
+        {
+            return (byte[])(m_Encoded ?? m_Raw).Clone();
+        }
+
+        public byte[] EncodeToJPG()
+        {
+            return EncodeToPNG();
+        }
+
+        public bool Resize(int width, int height)
+        {
+            m_Width = width;
+            m_Height = height;
+            m_Raw = new byte[Math.Max(0, width * height * BytesPerPixel(m_Format))];
+            m_Pixels = null;
+            return true;
+        }
+
+        public Color[] GetPixels()
+        {
+            if (m_Pixels == null) m_Pixels = new Color[Math.Max(0, m_Width * m_Height)];
+            return (Color[])m_Pixels.Clone();
+        }
+
+        public void SetPixels(Color[] colors)
+        {
+            m_Pixels = (Color[])colors.Clone();
+        }
+
+        public Color GetPixel(int x, int y)
+        {
+            Color[] p = GetPixels();
+            int i = y * m_Width + x;
+            return i >= 0 && i < p.Length ? p[i] : Color.clear;
+        }
+
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (m_Pixels == null) m_Pixels = new Color[Math.Max(0, m_Width * m_Height)];
+            int i = y * m_Width + x;
+            if (i >= 0 && i < m_Pixels.Length) m_Pixels[i] = color;
+        }
+
+        public void Apply()
+        {
+        }
+
+        public void Apply(bool updateMipmaps)
+        {
+        }
+    }
+
+    public sealed class Font : Object
+    {
+    }
+
+    public class Material : Object
+    {
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name)
+        {
+            Shader s = new Shader();
+            s.name = name;
+            return s;
+        }
+    }
+
+    public class Sprite : Object
+    {
+    }
+
+    public class AudioClip : Object
+    {
+    }
+
+    public struct Ray
+    {
+        public Vector3 origin;
+        public Vector3 direction;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            this.origin = origin;
+            this.direction = direction.normalized;
+        }
+
+        public Vector3 GetPoint(float distance)
+        {
+            return origin + direction * distance;
+        }
+    }
+
+    public struct RaycastHit
+    {
+        internal Collider m_Collider;
+        public Vector3 point;
+        public float distance;
+
+        public Collider collider
+        {
+            get { return m_Collider; }
+        }
+
+        public Transform transform
+        {
+            get { return m_Collider != null ? m_Collider.transform : null; }
+        }
+    }
+
+    /// <summary>Base of colliders: a box in world space.</summary>
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+
+        public bool isTrigger { get; set; }
+
+        public virtual Bounds bounds
+        {
+            get { return new Bounds(transform.position, Vector3.zero); }
+        }
+    }
+
+    /// <summary>A box collider: center and size in local space, bounds in world space (scale applied, rotation ignored).</summary>
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; } = Vector3.zero;
+
+        public Vector3 size { get; set; } = Vector3.one;
+
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3 s = Vector3.Scale(size, transform.lossyScale);
+                s = new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z));
+                return new Bounds(transform.TransformPoint(center), s);
+            }
+        }
+    }
+
+    /// <summary>Physics queries: there are no physics bodies, so nothing is hit.</summary>
+    public sealed class Physics
+    {
+        public static RaycastHit[] RaycastAll(Ray ray)
+        {
+            return new RaycastHit[0];
+        }
+
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
+        {
+            return new RaycastHit[0];
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+        {
+            hitInfo = default(RaycastHit);
+            return false;
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = default(RaycastHit);
+            return false;
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default(RaycastHit);
+            return false;
+        }
+    }
+
+    public enum CameraClearFlags
+    {
+        Skybox = 1,
+        SolidColor = 2,
+        Depth = 3,
+        Nothing = 4,
+    }
+
+    /// <summary>
+    /// A camera: orthographic (NGUI's kind), looking down +z from its position, over the fixed Screen size.
+    /// Screen points map to world points through orthographicSize (half the view height).
+    /// </summary>
+    public sealed class Camera : Behaviour
+    {
+        public bool orthographic { get; set; } = true;
+
+        public float orthographicSize { get; set; } = 1f;
+
+        public float fieldOfView { get; set; } = 60f;
+
+        public float nearClipPlane { get; set; } = -2f;
+
+        public float farClipPlane { get; set; } = 2f;
+
+        public float depth { get; set; }
+
+        public int cullingMask { get; set; } = -1;
+
+        public Color backgroundColor { get; set; } = Color.black;
+
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+
+        /// <summary>The first enabled camera tagged MainCamera, else the first enabled camera.</summary>
+        public static Camera main
+        {
+            get
+            {
+                Camera any = null;
+                foreach (Camera c in FindObjectsOfType<Camera>())
+                {
+                    if (!c.enabled) continue;
+                    if (c.tag == "MainCamera") return c;
+                    if (any == null) any = c;
+                }
+                return any;
+            }
+        }
+
+        public static Camera current
+        {
+            get { return main; }
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            float unitsPerPixel = orthographicSize * 2f / Screen.height;
+            Vector3 local = new Vector3((position.x - Screen.width * 0.5f) * unitsPerPixel, (position.y - Screen.height * 0.5f) * unitsPerPixel, position.z);
+            return transform.TransformPoint(local);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 local = transform.InverseTransformPoint(position);
+            float pixelsPerUnit = Screen.height / (orthographicSize * 2f);
+            return new Vector3(local.x * pixelsPerUnit + Screen.width * 0.5f, local.y * pixelsPerUnit + Screen.height * 0.5f, local.z);
+        }
+
+        public Vector3 ScreenToViewportPoint(Vector3 position)
+        {
+            return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            return ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
+        }
+
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            return ScreenToViewportPoint(WorldToScreenPoint(position));
+        }
+
+        /// <summary>A ray from the screen point's world position along the camera's forward.</summary>
+        public Ray ScreenPointToRay(Vector3 pos)
+        {
+            Vector3 origin = ScreenToWorldPoint(new Vector3(pos.x, pos.y, nearClipPlane));
+            return new Ray(origin, transform.forward);
+        }
+    }
+
+    public enum TouchPhase
+    {
+        Began = 0,
+        Moved = 1,
+        Stationary = 2,
+        Ended = 3,
+        Canceled = 4,
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        Menu = 319,
+        Mouse0 = 323,
+        Mouse1 = 324,
+        Mouse2 = 325,
+    }
+
+    /// <summary>Input on a console: no touches, no mouse buttons, no keys.</summary>
+    public sealed class Input
+    {
+        public static int touchCount
+        {
+            get { return 0; }
+        }
+
+        public static Touch[] touches
+        {
+            get { return new Touch[0]; }
+        }
+
+        public static Touch GetTouch(int index)
+        {
+            throw new ArgumentException("Index out of bounds.");
+        }
+
+        public static bool multiTouchEnabled { get; set; }
+
+        public static Vector3 mousePosition
+        {
+            get { return Vector3.zero; }
+        }
+
+        public static bool GetMouseButton(int button)
+        {
+            return false;
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return false;
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return false;
+        }
+
+        public static bool GetKey(KeyCode key)
+        {
+            return false;
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return false;
+        }
+
+        public static bool GetKeyUp(KeyCode key)
+        {
+            return false;
+        }
+
+        public static bool GetKeyDown(string name)
+        {
+            return false;
+        }
+
+        public static bool anyKeyDown
+        {
+            get { return false; }
+        }
+    }
+
+    #region Attributes
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class HideInInspector : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class RangeAttribute : Attribute
+    {
+        public readonly float min;
+        public readonly float max;
+
+        public RangeAttribute(float min, float max)
+        {
+            this.min = min;
+            this.max = max;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class HeaderAttribute : Attribute
+    {
+        public readonly string header;
+
+        public HeaderAttribute(string header)
+        {
+            this.header = header;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class TooltipAttribute : Attribute
+    {
+        public readonly string tooltip;
+
+        public TooltipAttribute(string tooltip)
+        {
+            this.tooltip = tooltip;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0;
+
+        public RequireComponent(Type requiredComponent)
+        {
+            m_Type0 = requiredComponent;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ExecuteInEditMode : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class AddComponentMenu : Attribute
+    {
+        public AddComponentMenu(string menuName)
+        {
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class DisallowMultipleComponent : Attribute
+    {
+    }
+
+    #endregion
+}
