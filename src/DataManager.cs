@@ -553,8 +553,9 @@ public class DataManager : Singleton<DataManager>
     }
 
     /// <summary>
-    /// Value of a whole-number stat at a one-based level (chosen): Attack and Spell Power 10 + 2
-    /// per level, Stamina (HP) 100 + 20, Defence 5 + 1, Regen 1 + 1.
+    /// Value of a whole-number stat at a one-based level (chosen so that a level-1 hero matches a
+    /// stage-7 enemy and each level about one stage of enemy growth): Attack and Spell Power 20 + 3
+    /// per level, Stamina (HP) 300 + 30, Defence 5 + 1, Regen 2 + 1.
     /// </summary>
     public static int GetLevelValue(StatType statType, int level)
     {
@@ -562,10 +563,10 @@ public class DataManager : Singleton<DataManager>
         switch (statType)
         {
             case StatType.Attack:
-            case StatType.SpellPower: return 10 + 2 * n;
-            case StatType.Vitility: return 100 + 20 * n;
+            case StatType.SpellPower: return 20 + 3 * n;
+            case StatType.Vitility: return 300 + 30 * n;
             case StatType.Defence: return 5 + n;
-            case StatType.Regen: return 1 + n;
+            case StatType.Regen: return 2 + n;
             default: return Mathf.RoundToInt(GetLevelValueFloat(statType, level));
         }
     }
@@ -605,11 +606,12 @@ public class DataManager : Singleton<DataManager>
     }
 
     /// <summary>
-    /// Gold to reach the next level from one-based level (chosen): 100 per level.
+    /// Gold to reach the next level from one-based level (chosen): 50 per level, so the starting
+    /// gold buys a few levels and a stage's clear gold (10 per stage) one more every few stages.
     /// </summary>
     public static int GetNeedAssetAmount(StatType statType, int level)
     {
-        return 100 * Mathf.Max(1, level);
+        return 50 * Mathf.Max(1, level);
     }
 
     /// <summary>

@@ -192,16 +192,17 @@ public class Unit : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Stage enemies grow with the stage (chosen: attack 10 + 3 per stage, HP 100 + 30 per stage,
-	/// defence 2 per stage). A boss multiplies HP and attack by UnitManager.GetBossPower(), and its
-	/// attack also by the server's DataManager.bossAttackPower when that is set.
+	/// Stage enemies grow with the stage (chosen: attack 4 + 1 per stage, HP 50 + 10 per stage,
+	/// defence 1 per two stages, so a starting team beats the first waves and upgrades keep pace). A boss multiplies HP and
+	/// attack by UnitManager.GetBossPower(), and its attack also by the server's
+	/// DataManager.bossAttackPower when that is set.
 	/// </summary>
 	void SetStageEnemyData() {
 		int stage = Mathf.Clamp(SingletonMono<GameManager>.Instance.GetCurrentStage(), 1, int.MaxValue);
 
-		attack = 10 + 3 * (stage - 1);
-		maxHp = 100 + 30 * (stage - 1);
-		defence = 2 * (stage - 1);
+		attack = 4 + (stage - 1);
+		maxHp = 50 + 10 * (stage - 1);
+		defence = (stage - 1) / 2;
 		regen = 0;
 		haste = 0;
 		evade = 0;
@@ -219,8 +220,8 @@ public class Unit : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Allies and PvP opponents use their character's skills (learned ones only: level 0 means not
-	/// learned), so the battle HUD's buttons and auto-cast drive them. Stage enemies get their
+	/// Allies and PvP opponents use their character's skills (GetSkillList), so the battle HUD's
+	/// buttons and auto-cast drive them; they start charging from zero. Stage enemies get their
 	/// class's list trimmed to the stage, at a level that rises one per 20 stages (chosen).
 	/// </summary>
 	void InitSkills() {
@@ -230,10 +231,7 @@ public class Unit : MonoBehaviour {
 			if(characterData.skillList == null) return;
 
 			for(int i = 0; i < characterData.skillList.Count; i++) {
-				SkillDataInfo skill = characterData.skillList[i];
-				if(skill == null || skill.level <= 0) continue;
-				skill.ResetSkillCooltime();
-				skillList.Add(skill);
+				if(characterData.skillList[i] != null) characterData.skillList[i].ResetSkillCooltime();
 			}
 			return;
 		}
@@ -248,6 +246,23 @@ public class Unit : MonoBehaviour {
 			skill.UpdateSkillDetailInfo();
 			skillList.Add(skill);
 		}
+	}
+
+	/// <summary>
+	/// The skills the unit can use now: a character's learned skills (level 0 means not learned,
+	/// read each time so a skill learned mid-battle counts at once), or a stage enemy's own list.
+	/// </summary>
+	List<SkillDataInfo> GetSkillList() {
+		if(characterData == null) return skillList;
+
+		skillList.Clear();
+		if(characterData.skillList == null) return skillList;
+
+		for(int i = 0; i < characterData.skillList.Count; i++) {
+			SkillDataInfo skill = characterData.skillList[i];
+			if(skill != null && skill.level > 0) skillList.Add(skill);
+		}
+		return skillList;
 	}
 
 	#endregion
@@ -532,8 +547,9 @@ public class Unit : MonoBehaviour {
 			curHp = Mathf.Clamp(curHp + regen * (1f + GetBuffValue(FactorValueType.Regen)) * deltaTime, 0f, maxHp);
 		}
 
-		for(int i = 0; i < skillList.Count; i++) {
-			skillList[i].UpdateCoolTime(deltaTime, coolTime);
+		List<SkillDataInfo> skills = GetSkillList();
+		for(int i = 0; i < skills.Count; i++) {
+			skills[i].UpdateCoolTime(deltaTime, coolTime);
 		}
 
 		if(attackTimer > 0f) attackTimer -= deltaTime;
@@ -594,8 +610,9 @@ public class Unit : MonoBehaviour {
 	/// player's tap reserves a manual one).
 	/// </summary>
 	SkillDataInfo GetReadySkill() {
-		for(int i = 0; i < skillList.Count; i++) {
-			SkillDataInfo skill = skillList[i];
+		List<SkillDataInfo> skills = GetSkillList();
+		for(int i = 0; i < skills.Count; i++) {
+			SkillDataInfo skill = skills[i];
 			if(skill.CanUseSkill() && skill.isReservedCasting) return skill;
 		}
 		return null;

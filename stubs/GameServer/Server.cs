@@ -26,6 +26,7 @@ namespace GameServer
         const int InitRating = 1000;
         /// <summary>Rating won or lost per match; PvPLogItem always shows +3/-3.</summary>
         const int RatingStep = 3;
+        /// <summary>A new user starts with full hearts (DataManager.GetMaxHeartCount).</summary>
         const int InitHeart = 5;
         const int SeasonDays = 7;
         const int RankingRows = 100;

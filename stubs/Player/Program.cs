@@ -49,7 +49,7 @@ namespace Player
     /// The scenes' wiring. Objects that the code finds by path, blank fields of engine types and singletons that
     /// nothing wires come into being through the engine stand-in and the project's own code.
     /// </summary>
-    static class Scenes
+    public static class Scenes
     {
         /// <summary>
         /// The popups under "UI Root/Popup" that the code opens by path; a scene holds them closed (inactive).

@@ -67,7 +67,7 @@ namespace UnityEngine
                 RunCoroutines();
                 RunInvokes();
                 RunAsyncOperations();
-                RunPendingDestroy(false);
+                RunPendingDestroy();
                 if (s_PendingLevel >= 0)
                 {
                     int level = s_PendingLevel;
@@ -346,19 +346,29 @@ namespace UnityEngine
             s_PendingDestroy.Add(new KeyValuePair<Object, double>(obj, Time.s_Time + Math.Max(0f, delay)));
         }
 
-        private static void RunPendingDestroy(bool all)
+        private static void RunPendingDestroy()
         {
             if (s_PendingDestroy.Count == 0) return;
-            List<KeyValuePair<Object, double>> due = new List<KeyValuePair<Object, double>>();
-            foreach (var entry in s_PendingDestroy)
+            List<Object> due = new List<Object>();
+            for (int i = 0; i < s_PendingDestroy.Count; i++)
             {
-                if (all || entry.Value <= Time.s_Time + 1e-6) due.Add(entry);
+                if (s_PendingDestroy[i].Value <= Time.s_Time + 1e-6)
+                {
+                    due.Add(s_PendingDestroy[i].Key);
+                    s_PendingDestroy.RemoveAt(i--);
+                }
             }
-            foreach (var entry in due)
+            foreach (Object obj in due)
             {
-                s_PendingDestroy.Remove(entry);
-                if (!entry.Key.m_Destroyed) DestroyNow(entry.Key);
+                if (!obj.m_Destroyed) DestroyNow(obj);
             }
+        }
+
+        /// <summary>Removes that very item (engine objects compare equal once destroyed, so List.Remove won't do).</summary>
+        internal static void RemoveRef<T>(List<T> list, T item) where T : class
+        {
+            int i = list.FindIndex(x => ReferenceEquals(x, item));
+            if (i >= 0) list.RemoveAt(i);
         }
 
         /// <summary>Destroys a GameObject (with its children) or a component now: OnDisable, OnDestroy, then gone.</summary>
@@ -387,9 +397,9 @@ namespace UnityEngine
                 {
                     foreach (Component c in g.m_Components) Forget(c);
                     g.m_Destroyed = true;
-                    s_Objects.Remove(g);
+                    RemoveRef(s_Objects, g);
                 }
-                go.transform.m_Parent?.m_Children.Remove(go.transform);
+                if (go.transform.m_Parent != null) RemoveRef(go.transform.m_Parent.m_Children, go.transform);
             }
             else if (obj is Transform)
             {
@@ -403,7 +413,7 @@ namespace UnityEngine
                     if (mb.m_Awoken) CallMethod(mb, "OnDestroy");
                 }
                 Forget(comp);
-                comp.m_GameObject?.m_Components.Remove(comp);
+                if (comp.m_GameObject != null) RemoveRef(comp.m_GameObject.m_Components, comp);
             }
             else
             {
@@ -416,7 +426,7 @@ namespace UnityEngine
             c.m_Destroyed = true;
             if (c is MonoBehaviour mb)
             {
-                s_Behaviours.Remove(mb);
+                RemoveRef(s_Behaviours, mb);
                 StopCoroutines(mb, co => true);
                 s_Invokes.RemoveAll(i => ReferenceEquals(i.target, mb));
             }

@@ -32,7 +32,7 @@ namespace UnityEngine
         internal static GameObject CreateAsset(string name)
         {
             GameObject go = new GameObject(name);
-            Engine.s_Objects.Remove(go);
+            Engine.RemoveRef(Engine.s_Objects, go);
             go.m_IsAsset = true;
             return go;
         }

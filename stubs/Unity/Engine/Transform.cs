@@ -180,7 +180,7 @@ namespace UnityEngine
             {
                 Engine.OnHierarchyDeactivating(m_GameObject);
             }
-            m_Parent?.m_Children.Remove(this);
+            if (m_Parent != null) Engine.RemoveRef(m_Parent.m_Children, this);
             m_Parent = parent;
             parent?.m_Children.Add(this);
             if (worldPositionStays)
@@ -203,13 +203,13 @@ namespace UnityEngine
 
         public int GetSiblingIndex()
         {
-            return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
+            return m_Parent == null ? 0 : m_Parent.m_Children.FindIndex(t => ReferenceEquals(t, this));
         }
 
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) return;
-            m_Parent.m_Children.Remove(this);
+            Engine.RemoveRef(m_Parent.m_Children, this);
             m_Parent.m_Children.Insert(Math.Max(0, Math.Min(index, m_Parent.m_Children.Count)), this);
         }
 

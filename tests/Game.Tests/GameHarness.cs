@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// One game for the whole test run, started as the player starts it: the server stand-in on a free
+    /// port, the two scenes' loaders, scene 0 and the player loop until scene 1 is up. The first test
+    /// that needs the main scene names the new player (the set-name popup holds the game until then).
+    /// </summary>
+    public sealed class GameFixture : IDisposable
+    {
+        public readonly GameServer.Server server;
+        public readonly string dataDir;
+
+        public GameFixture()
+        {
+            dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dataDir);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+            server = new GameServer.Server(dataDir);
+            server.Start();
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+            Engine.Reset();
+            Engine.RegisterSceneLoader(0, Player.Scenes.LoadStartScene);
+            Engine.RegisterSceneLoader(1, Player.Scenes.LoadGameScene);
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
+        }
+    }
+
+    [CollectionDefinition("Game")]
+    public class GameCollection : ICollectionFixture<GameFixture>
+    {
+    }
+
+    /// <summary>Helpers the tests share: starting the game and waiting on it in game time.</summary>
+    public static class Play
+    {
+        /// <summary>Starts the game from scene 0 and runs it until the main scene's UI is up.</summary>
+        public static void StartGame()
+        {
+            UIManager.isInited = false;
+            Application.LoadLevel(0);
+            Until(() => Application.loadedLevel == 1 && GameObject.FindObjectOfType<UIManager>() != null
+                && Singleton<DataManager>.Instance.userData.loadComplete, 60f);
+            Engine.RunFor(1f);
+            if (!Singleton<DataManager>.Instance.userData.setName)
+            {
+                PopupSetName.Instance.nameInput.value = "Tester";
+                PopupSetName.Instance.OnClickConfirm();
+            }
+            Until(() => UIManager.isInited || GameObject.Find("/UI Root/Popup/PopupJoinEvent/Popup").activeInHierarchy, 30f);
+        }
+
+        /// <summary>Runs the player loop until the condition holds; fails the test when it never does.</summary>
+        public static void Until(Func<bool> condition, float gameSeconds = 30f)
+        {
+            Assert.True(Engine.RunUntil(condition, gameSeconds), "the game did not get there in " + gameSeconds + " game seconds");
+        }
+    }
+}
