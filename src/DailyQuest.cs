@@ -34,7 +34,8 @@ public class DailyQuest : SingletonMono<DailyQuest> {
 		// 데일리 퀘스트
 
 
-		if(PlayerPrefs.GetInt("DailyQuestCurCount") < maxCount) {
+		// A done but unclaimed quest stays done (count == target).
+		if(PlayerPrefs.GetInt("DailyQuestCurCount") <= maxCount) {
 			curCount = PlayerPrefs.GetInt("DailyQuestCurCount");
 		}
 	}
@@ -127,8 +128,13 @@ public class DailyQuest : SingletonMono<DailyQuest> {
 
 
 	public void GetReward() {
+		// The completed target's reward (the one the quest popup promised), read before
+		// SetNextStep moves on to the next target.
+		int reward = GetRewardCount();
 		SetNextStep();
-		Singleton<DataManager>.Instance.IncreaseAsset(AssetType.Jewel, GetRewardCount(), AssetGainReason.DailyQuest);
+		// The new target starts from zero after a restart too, not from the old target's count.
+		PlayerPrefs.SetInt("DailyQuestCurCount", curCount);
+		Singleton<DataManager>.Instance.IncreaseAsset(AssetType.Jewel, reward, AssetGainReason.DailyQuest);
 	}
 
 	public void OnClickQuest() {

@@ -143,7 +143,7 @@ public class DataManager : Singleton<DataManager>
         PlayerPrefs.SetInt(PREF_AUTO_REVIVE, autoRevive ? 1 : 0);
         PlayerPrefs.Save();
 
-        userData.SetNeedToSave();
+        userData.SaveNow();
     }
 
     #endregion
@@ -218,8 +218,8 @@ public class DataManager : Singleton<DataManager>
     }
 
     /// <summary>
-    /// Spends amount (never below zero) and saves; spending a full heart stock starts the heart
-    /// recharge date.
+    /// Spends amount (never below zero), saves and counts the asset labels down; spending a full
+    /// heart stock starts the heart recharge date.
     /// </summary>
     public void ConsumeAsset(AssetType assetType, int amount)
     {
@@ -231,11 +231,12 @@ public class DataManager : Singleton<DataManager>
         }
         SetAsset(assetType, Mathf.Max(0, GetAsset(assetType) - amount));
         userData.SetNeedToSave();
+        SingletonMono<UIManager>.Instance.UpdateAssetText();
     }
 
     /// <summary>
-    /// Adds amount, logs the gain on the server (AssetLog) and saves. A recharged heart also
-    /// restarts the heart regeneration date.
+    /// Adds amount, logs the gain on the server (AssetLog), saves and counts the asset labels up. A
+    /// recharged heart also restarts the heart regeneration date.
     /// </summary>
     public void IncreaseAsset(AssetType assetType, int amount, AssetGainReason reason)
     {
@@ -250,6 +251,7 @@ public class DataManager : Singleton<DataManager>
 
         SingletonMono<WWWManager>.Instance.SendAssetLog(assetType, amount, reason, before);
         userData.SetNeedToSave();
+        SingletonMono<UIManager>.Instance.UpdateAssetText();
     }
 
     /// <summary>

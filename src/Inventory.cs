@@ -611,7 +611,7 @@ public class Inventory : SingletonMono<Inventory> {
 				ItemInfo item = (updateMenuCaller as CharInventoryItem).GetItem ();
 				if (SingletonMono<Inventory>.Instance.CheckCanAdd (item)) {
 					item.RemoveItem ();
-					AddItem(Singleton<ItemData>.Instance.GetItem(item.itemID));
+					AddItem(item.Clone()); // a clone keeps the enchant level
 				}
 				else {
 					SingletonMono<GameTooltip>.Instance.Show (GameTooltipType.GetItem, Locale.Text("Inventory is full. You have to make\r\nan empty slot on your inventory."));
@@ -671,6 +671,8 @@ public class Inventory : SingletonMono<Inventory> {
 		if (!SingletonMono<PopupUpgrade>.Instance.upgradeSuccess) {
 			if (updateMenuCaller is InventoryItemSlot) {
 				(updateMenuCaller as InventoryItemSlot).RemoveItem();
+			} else if (updateMenuCaller is RuneItemSlot) {
+				(updateMenuCaller as RuneItemSlot).RemoveItem();
 			} else {
 				(updateMenuCaller as CharInventoryItem).RemoveItem();
 			}
@@ -683,6 +685,7 @@ public class Inventory : SingletonMono<Inventory> {
 		// Only the bag panel's popup has the extract-all toggle. Other callers use the plain
 		// confirm popup, and each path must unsubscribe from the same event it subscribed to.
 		if (updateMenuCaller is InventoryItemSlot) { // rune doesn't have extract all option.
+			PopupConfirmMagicExtract.confirmPopupEvent -= OnConfirmExtractEvent; // still there after a cancel
 			PopupConfirmMagicExtract.confirmPopupEvent += new ConfirmEventHandler (OnConfirmExtractEvent);
 			SingletonMono<PopupConfirmMagicExtract>.Instance.Show ();
 		} else {
@@ -692,6 +695,9 @@ public class Inventory : SingletonMono<Inventory> {
 	}
 
 	void OnConfirmExtractEvent(bool confirm) {
+		// A cancelled confirm popup must not keep the handler for the next unrelated OK. The
+		// extract popup stays subscribed: it sends false before true on one click.
+		if (!confirm) ConfirmPopup.confirmPopupEvent -= OnConfirmExtractEvent;
 		if (confirm) {
 			SetButtonsDisable ();
 			if (updateMenuCaller is InventoryItemSlot) {

@@ -112,6 +112,7 @@ public class PopupSystem : MonoBehaviour
         else if (pt == SystemPopupType.ConnectError)
         {
             // Reloads scene 0 to start the connection attempt over.
+            Util.isShowSystemPopup = false;
             Application.LoadLevel(0);   
         }
         else

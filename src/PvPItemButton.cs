@@ -150,9 +150,8 @@ public class PvPItemButton : MonoBehaviour {
 		SoundManager.instance.playSound("button", 1f);	
 
 		SingletonMono<GameManager>.Instance.SearchingOpponent();
-		// Subscribed before the request so the reply is not missed; only unsubscribed on success,
-		// so after a failed search the handler stays attached and a later search attaches it
-		// again.
+		// Subscribed before the request so the reply is not missed; unsubscribed when the reply
+		// arrives, found or not, so a later search attaches it once.
 		WWWManager.opponentFoundEvent += OnOpponentFoundEvent;
 		SingletonMono<WWWManager>.Instance.GetOpponent(pvpType);
 	}
@@ -184,6 +183,7 @@ public class PvPItemButton : MonoBehaviour {
 		}
 		else
 		{
+			WWWManager.opponentFoundEvent -= OnOpponentFoundEvent;
 			SingletonMono<UIManager>.Instance.ShowConfirmPopup(ConfirmPopupType.NotFoundOpponent);
 			ResetButton();
 			

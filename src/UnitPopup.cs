@@ -203,8 +203,8 @@ public class UnitPopup : SingletonMono<UnitPopup> {
 			SingletonMono<GameManager>.Instance.DoRestart();
 			SingletonMono<UIManager>.Instance.UpdateView();
 		} else {
-			// selectIndex is a slot index used here as a character index.
-			if(selectCharacterButton && DataManager.Instance.GetCharacterData(selectIndex).allocatedUnit != null) {
+			// The selected slot may be empty (just opened, or left empty); then no button is selected.
+			if(selectCharacterButton && DataManager.Instance.GetCharacterData(selectIndex) != null && DataManager.Instance.GetCharacterData(selectIndex).allocatedUnit != null) {
 				SingletonMono<UIManager>.Instance.SetSelectCharacterButton(selectIndex);
 				SingletonMono<UIManager>.Instance.ShowMenu(GameMenu.Stat);
 			}

@@ -264,8 +264,9 @@ public class UserData
             list.Add(sd);
         }
 
-        // A formation without any hero in an open slot cannot be played (UnitPopup refuses it),
-        // so it means a new account: the starters stand in the first open slots.
+        // A formation without any hero in an open slot cannot be played (UnitPopup refuses it):
+        // a new account, or one saved while the team popup stood empty. The starters stand in the
+        // first slots, which open; slots already bought stay open.
         bool anyUnit = false;
         for (int i = 0; i < list.Count; i++)
         {
@@ -275,7 +276,7 @@ public class UserData
         {
             for (int i = 0; i < list.Count; i++)
             {
-                list[i].isOpen = i < DataManager.STARTER_OPEN_SLOTS;
+                list[i].isOpen = list[i].isOpen || i < DataManager.STARTER_OPEN_SLOTS;
                 list[i].allocatedUnitID = i < DataManager.starterUnits.Length ? DataManager.starterUnits[i] : UnitID.NONE;
             }
         }
@@ -538,9 +539,25 @@ public class UserData
     #region Saving
 
     /// <summary>
-    /// Sends the data to the server, replacing a save still under way.
+    /// Sends the data to the server at the next frame, so what the caller changes right after
+    /// (a hire, a slot or a skill level after its price was spent) goes with it.
     /// </summary>
     public void SetNeedToSave()
+    {
+        if (!loadComplete || !IsMine()) return;
+        SingletonMono<WWWManager>.Instance.StartCoroutine(coSaveNextFrame());
+    }
+
+    System.Collections.IEnumerator coSaveNextFrame()
+    {
+        yield return null;
+        SaveNow();
+    }
+
+    /// <summary>
+    /// Sends the data to the server now, replacing a save still under way.
+    /// </summary>
+    public void SaveNow()
     {
         if (!loadComplete || !IsMine()) return;
         UpdateData();
@@ -734,13 +751,15 @@ public class UserData
     }
 
     /// <summary>
-    /// After the review page was opened: the first time, pays GetJewelForReview jewels and saves.
+    /// After the review page was opened: the first time, pays GetJewelForReview jewels, shows them
+    /// and saves.
     /// </summary>
     public void CheckReview()
     {
         if (reviewed) return;
         reviewed = true;
         jewel += DataManager.GetJewelForReview();
+        SingletonMono<UIManager>.Instance.UpdateAssetText();
         ForceSaveToServer();
     }
 

@@ -114,7 +114,9 @@ namespace GameServer
                 return;
             }
             listener.Close();
-            thread.Join();
+            // The managed listener does not always wake a thread waiting in GetContext on Close, so the
+            // wait for the loop to end is bounded; a closed listener serves nothing more either way.
+            thread.Join(1000);
             listener = null;
         }
 

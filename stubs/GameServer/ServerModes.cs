@@ -37,6 +37,7 @@ namespace GameServer
                 case "UpdateVIP": reply = UpdateVIP(form); break;
                 case "SendContact":
                     data.Contacts.Add(Without(form, "Mode"));
+                    Save();
                     reply = Done();
                     break;
                 case "PurchaseLog":

@@ -250,7 +250,10 @@ namespace Player
 
             // The daily spin wheel lives on its popup, so it pauses the battle only while shown.
             GameObject spinPopup = Child(popupRoot.transform.Find("PopupSpin").gameObject, "Popup");
-            spinPopup.AddComponent<SpinGame>().spinCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            SpinGame spin = spinPopup.AddComponent<SpinGame>();
+            spin.spinCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            // The reward button shows only once the wheel has stopped.
+            spin.btnReward.SetActive(false);
 
             // Rating, ranking, grade, badge, frames and title per list: 0 ladder, 1 8v8, 2 5v5, 3 3v3.
             PopupUserInfo userInfo = Child(uiRoot, "PopupUserInfo").AddComponent<PopupUserInfo>();
@@ -275,6 +278,13 @@ namespace Player
                 Child(inventoryCharacter.slotContainer, "CharInventory" + (EquipmentType)i).AddComponent<CharInventoryItem>();
             }
             userCharacter.inventoryCharacter = inventoryCharacter;
+
+            // The character popup's page prefab (PopupCharacter.Open) has the same ten slots.
+            InventoryCharacter page = ((GameObject)Resources.Load("UI/InventoryCharacter")).GetComponent<InventoryCharacter>();
+            for (int i = 1; i <= 10; i++)
+            {
+                page.slotContainer.transform.Find("CharInventory" + (EquipmentType)i).gameObject.GetComponent<CharInventoryItem>();
+            }
 
             // Formation slots: index = position, and each name ends in its slot digit (long touch reads it).
             UnitPopup unitPopup = Child(uiRoot, "UnitPopup").AddComponent<UnitPopup>();

@@ -44,20 +44,43 @@ namespace Game.Tests
     /// <summary>Helpers the tests share: starting the game and waiting on it in game time.</summary>
     public static class Play
     {
-        /// <summary>Starts the game from scene 0 and runs it until the main scene's UI is up.</summary>
+        /// <summary>
+        /// Starts the game from scene 0 and runs it until the new main scene is up and its start-up
+        /// chain is through: a new player is named, the join gift taken, a pending daily reward
+        /// popup passed on to the spin and the spin closed.
+        /// </summary>
         public static void StartGame()
         {
+            UIManager old = UnityEngine.Object.FindObjectOfType<UIManager>();
             UIManager.isInited = false;
             Application.LoadLevel(0);
-            Until(() => Application.loadedLevel == 1 && GameObject.FindObjectOfType<UIManager>() != null
-                && Singleton<DataManager>.Instance.userData.loadComplete, 60f);
+            Until(() => Application.loadedLevel == 1 && Singleton<DataManager>.Instance.userData.loadComplete
+                && UnityEngine.Object.FindObjectOfType<UIManager>() is UIManager ui && ui != old, 60f);
             Engine.RunFor(1f);
             if (!Singleton<DataManager>.Instance.userData.setName)
             {
                 PopupSetName.Instance.nameInput.value = "Tester";
                 PopupSetName.Instance.OnClickConfirm();
             }
-            Until(() => UIManager.isInited || GameObject.Find("/UI Root/Popup/PopupJoinEvent/Popup").activeInHierarchy, 30f);
+            Until(() => UIManager.isInited || IsOpen("PopupJoinEvent") || IsOpen("PopupReward"));
+            if (IsOpen("PopupJoinEvent"))
+            {
+                PopupJoinEvent.Instance.Close();
+                Until(() => UIManager.isInited || IsOpen("PopupReward"));
+            }
+            if (IsOpen("PopupReward"))
+            {
+                SingletonMono<UIManager>.Instance.OnClickReward();
+                Until(() => IsOpen("PopupSpin"));
+                SpinGame.Instance.Close();
+            }
+            Until(() => UIManager.isInited);
+        }
+
+        /// <summary>Whether the popup under "/UI Root/Popup" shows its frame.</summary>
+        public static bool IsOpen(string popup)
+        {
+            return GameObject.Find("/UI Root/Popup/" + popup + "/Popup").activeInHierarchy;
         }
 
         /// <summary>Runs the player loop until the condition holds; fails the test when it never does.</summary>

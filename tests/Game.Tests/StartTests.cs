@@ -1,3 +1,10 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -14,6 +21,257 @@ namespace Game.Tests
             Assert.Equal(1, Application.loadedLevel);
             Assert.True(user.loadComplete);
             Assert.False(string.IsNullOrEmpty(user.userID));
+        }
+
+        [Fact]
+        public void ServerDownShowsTheServersNoticeAndOnlyQuits()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "game-down-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "server.json"), "{\"ServerInfo\":\"SERVERDOWN\",\"Description\":\"점검 중입니다\"}");
+            GameServer.Server down = new GameServer.Server(dir);
+            down.Start();
+            try
+            {
+                DataManager.URL = down.Url;
+                PopupSystem popup = StartSceneUntilSystemPopup();
+                Assert.Equal("Server Down", popup.title.text);
+                Assert.Equal("점검 중입니다", popup.content.text);
+                Assert.False(popup.closeButton.activeSelf);
+                popup.OnClickButton();
+                Assert.True(Engine.quitRequested);
+            }
+            finally
+            {
+                Engine.quitRequested = false;
+                Util.isShowSystemPopup = false;
+                DataManager.URL = null;
+                down.Stop();
+                Directory.Delete(dir, true);
+            }
+            Play.StartGame();
+        }
+
+        [Fact]
+        public void UnreachableServerShowsConnectErrorAndRetryGoesOn()
+        {
+            PopupSystem popup = ConnectErrorInStartScene();
+            Assert.Equal("Connect Error", popup.title.text);
+            Assert.True(popup.closeButton.activeSelf);
+
+            popup.OnClickButton();
+            Play.Until(() => Application.loadedLevel == 1 && Singleton<DataManager>.Instance.userData.loadComplete, 60f);
+            Assert.False(Util.isShowSystemPopup, "no system popup is up in the main scene");
+            Play.StartGame();
+        }
+
+        [Fact]
+        public void VersionCheckShowsThePopupOfEachResult()
+        {
+            ConnectErrorInStartScene().OnClickClose();
+            StartManager start = GameObject.FindObjectOfType<StartManager>();
+            MethodInfo onVersion = typeof(StartManager).GetMethod("OnGetVersionEvent", BindingFlags.NonPublic | BindingFlags.Instance);
+            Func<string, PopupSystem> answer = version =>
+            {
+                onVersion.Invoke(start, new object[] { version });
+                return GameObject.FindObjectsOfType<PopupSystem>().Last();
+            };
+
+            PopupSystem popup = answer("");
+            Assert.Equal("Connect Error", popup.title.text);
+            popup.OnClickClose();
+
+            popup = answer("9.0.0");
+            Assert.Equal(Locale.Text("You have to download the latest version."), popup.content.text);
+            Assert.False(popup.closeButton.activeSelf);
+            popup.OnClickButton();
+            Engine.RunFor(0.5f);
+            Assert.Equal(0, Application.loadedLevel);
+
+            popup = answer(Global.CLIENT_VERSION.GetVersion().Split('.')[0] + ".99.0");
+            Assert.Equal(Locale.Text("The latest version available."), popup.content.text);
+            Assert.True(popup.closeButton.activeSelf);
+            popup.OnClickButton();
+            Play.Until(() => Application.loadedLevel == 1 && Singleton<DataManager>.Instance.userData.loadComplete, 60f);
+            Play.StartGame();
+        }
+
+        [Fact]
+        public void NewPlayerIsNamedThenGetsJoinAndRewardPopupsBeforeInitFinishes()
+        {
+            StartGameWithNoGiftPending();
+            DataManager dm = Singleton<DataManager>.Instance;
+            string oldID = PlayerPrefs.GetString("UserID");
+            try
+            {
+                PlayerPrefs.SetString("UserID", Guid.NewGuid().ToString("N"));
+                dm.userData = new UserData();
+                UIManager.isInited = false;
+                Application.LoadLevel(0);
+                Play.Until(() => Application.loadedLevel == 1 && IsOpen("PopupSetName"), 60f);
+                Assert.True(SingletonMono<GameManager>.Instance.isPauseBattle);
+
+                PopupSetName.Instance.nameInput.value = "   ";
+                PopupSetName.Instance.OnClickConfirm();
+                Engine.RunFor(1f);
+                Assert.True(IsOpen("PopupSetName"), "an empty name is refused");
+                Assert.False(dm.userData.setName);
+                PopupSetName.Instance.nameInput.value = "용사 Kim";
+                PopupSetName.Instance.OnClickConfirm();
+                Play.Until(() => IsOpen("PopupJoinEvent") && !IsOpen("PopupSetName"), 5f);
+                // As if the player had last come yesterday: the daily reward is due after the gift.
+                dm.userData.lastLoginDate = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss");
+                PopupJoinEvent.Instance.Close();
+                Play.Until(() => IsOpen("PopupReward") && !IsOpen("PopupJoinEvent"), 5f);
+                Assert.False(UIManager.isInited);
+                Assert.True(SingletonMono<GameManager>.Instance.isPauseBattle);
+
+                UIManager.Instance.OnClickReward();
+                Play.Until(() => IsOpen("PopupSpin"), 5f);
+                Assert.False(UIManager.isInited);
+                SingletonMono<SpinGame>.Instance.Close();
+                Play.Until(() => UIManager.isInited && !SingletonMono<GameManager>.Instance.isPauseBattle, 5f);
+
+                // The name reached the server: the next start loads it and asks for no name.
+                Engine.RunFor(1f);
+                dm.userData = new UserData();
+                Play.StartGame();
+                Assert.Equal("용사 Kim", dm.userData.userName);
+                Assert.True(dm.userData.setName);
+                Assert.Equal("용사 Kim", UIManager.Instance.allyName.text);
+            }
+            finally
+            {
+                PlayerPrefs.SetString("UserID", oldID);
+                dm.userData = new UserData();
+            }
+            Play.StartGame();
+        }
+
+        [Fact]
+        public void DeviceLanguagePicksTheTextAndTheFont()
+        {
+            try
+            {
+                Environment.SetEnvironmentVariable("GAME_LANGUAGE", "Japanese");
+                Play.StartGame();
+                UIManager ui = UIManager.Instance;
+                Assert.Equal("インベントリ", ui.menuName[2].text);
+                Assert.Same(ui.jpnFont, ui.menuName[2].bitmapFont);
+
+                DataManager.language = SystemLanguage.Korean;
+                Assert.Equal("인벤토리", Locale.Text("Inventory"));
+                Assert.Equal("no such text", Locale.Text("no such text"));
+                DataManager.language = SystemLanguage.Chinese;
+                Assert.Equal("Inventory", Locale.Text("Inventory"));
+
+                // Every entry has both translations, and they keep every placeholder of the key.
+                foreach (var entry in Locale.dict)
+                {
+                    foreach (Match mark in Regex.Matches(entry.Key, @"\{\d\}"))
+                    {
+                        Assert.Contains(mark.Value, entry.Value[0]);
+                        Assert.Contains(mark.Value, entry.Value[1]);
+                    }
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_LANGUAGE", null);
+            }
+            Play.StartGame();
+            Assert.Equal(SystemLanguage.English, DataManager.language);
+        }
+
+        [Fact]
+        public void OpenPopupHoldsFocusAndPauseUntilTheBackKeyClosesIt()
+        {
+            StartGameWithNoGiftPending();
+            UIManager ui = UIManager.Instance;
+            GameManager gm = SingletonMono<GameManager>.Instance;
+            Play.Until(() => UIManager.isInited && !GameTooltip.Instance.IsShow() && !ui.IsExistActivePopup(), 30f);
+
+            GameObject popup = GameObject.Find("/UI Root/Popup/PopupEvent/Popup");
+            ui.PopupAnimation(popup, PopupAnimationType.Open);
+            Assert.True(gm.isPauseBattle);
+            Assert.True(ui.IsExistActivePopup());
+            gm.SetPausePlayBattle(false);
+            Engine.RunFor(1f);
+            Assert.True(gm.isPauseBattle, "an open popup pauses the battle again");
+
+            ui.CloseActivePopup();
+            Engine.RunFor(1f);
+            Assert.False(popup.activeInHierarchy);
+            Assert.False(ui.IsExistActivePopup());
+            Assert.False(gm.isPauseBattle);
+        }
+
+        [Fact]
+        public void CipherRoundTripsAndVersionsCompare()
+        {
+            foreach (string value in new[] { "", "7", "M0123456789abcde", Guid.NewGuid().ToString("N"), new string('x', 45), "용사 Kim의 이름" })
+            {
+                Assert.Equal(value, Encryption.DecryptIt(Encryption.EncryptIt(value)));
+            }
+
+            GameVersion client = new GameVersion("1.2.3");
+            Assert.Equal(VersionCompareResultType.Ok, client.CompareVersion("1.2.3"));
+            Assert.Equal(VersionCompareResultType.Ok, client.CompareVersion("1.2.9"));
+            Assert.Equal(VersionCompareResultType.ShallYouDownload, client.CompareVersion("1.3"));
+            Assert.Equal(VersionCompareResultType.HaveToDownload, client.CompareVersion("2.0.0"));
+            Assert.Equal(VersionCompareResultType.Error, client.CompareVersion(""));
+            Assert.Equal(VersionCompareResultType.Error, client.CompareVersion("<html>"));
+            try
+            {
+                Global.CHANGE_URL = "market://details?id=new.game";
+                Assert.Equal(VersionCompareResultType.Change, client.CompareVersion("1.2.3"));
+            }
+            finally
+            {
+                Global.CHANGE_URL = string.Empty;
+            }
+        }
+
+        /// <summary>Starts the game, takes a pending welcome gift and drops handlers earlier scenes left on it.</summary>
+        static void StartGameWithNoGiftPending()
+        {
+            Play.StartGame();
+            if (IsOpen("PopupJoinEvent"))
+            {
+                PopupJoinEvent.Instance.Close();
+            }
+            typeof(PopupJoinEvent).GetField("closePopupEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        static bool IsOpen(string popup)
+        {
+            return GameObject.Find("/UI Root/Popup/" + popup + "/Popup").activeInHierarchy;
+        }
+
+        /// <summary>Starts scene 0 against DataManager.URL and runs it until a system popup is up.</summary>
+        static PopupSystem StartSceneUntilSystemPopup()
+        {
+            Application.LoadLevel(0);
+            Play.Until(() => GameObject.FindObjectOfType<PopupSystem>() != null, 30f);
+            return GameObject.FindObjectOfType<PopupSystem>();
+        }
+
+        /// <summary>Scene 0 with no server at its address: the start stops at the connection error.</summary>
+        static PopupSystem ConnectErrorInStartScene()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            try
+            {
+                DataManager.URL = "http://127.0.0.1:" + port + "/";
+                return StartSceneUntilSystemPopup();
+            }
+            finally
+            {
+                DataManager.URL = null;
+            }
         }
     }
 }

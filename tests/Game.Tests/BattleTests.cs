@@ -1,0 +1,284 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Game")]
+    public class BattleTests
+    {
+        static GameManager gm => SingletonMono<GameManager>.Instance;
+        static UnitManager um => SingletonMono<UnitManager>.Instance;
+        static UIManager ui => SingletonMono<UIManager>.Instance;
+        static DataManager dm => Singleton<DataManager>.Instance;
+        static UserData user => dm.userData;
+        static GameOverPopup over => ui.gameOverPopup.GetComponent<GameOverPopup>();
+        static ConfirmPopup confirm => ui.confirmPopup.GetComponent<ConfirmPopup>();
+
+        static bool Open(string p) => GameObject.Find("/UI Root/Popup/" + p + "/Popup").activeInHierarchy;
+
+        static void Ready()
+        {
+            Play.StartGame();
+            if (Open("PopupJoinEvent")) PopupJoinEvent.Instance.Close();
+            if (Open("PopupReward")) ui.OnClickReward();
+            if (Open("PopupSpin")) SpinGame.Instance.Close();
+            Play.Until(() => UIManager.isInited, 10f);
+            for (int i = 0; i < 3 && GameTooltip.Instance.IsShow(); i++) GameTooltip.Instance.OnClick();
+            Play.Until(() => !gm.isPauseBattle && um.GetEnemyAliveCount() > 0, 20f);
+            Engine.RunFor(1f);
+        }
+
+        static void Kill(IEnumerable<Unit> team) => team.ToList().ForEach(u => u.OnBeHit(null, u.GetCurHP(), false));
+
+        static bool AlliesUp() => um.allyUnits.Count > 0 && um.allyUnits.TrueForAll(u => u.GetCurHP() == u.maxHp);
+
+        static void ClearWave()
+        {
+            int stage = gm.stage;
+            var wave = um.enemyUnits.ToList();
+            Kill(um.enemyUnits);
+            Play.Until(() => gm.stage == stage + 1, 5f);
+            Play.Until(() => um.enemyUnits.Count > 0 && !wave.Contains(um.enemyUnits[0]), 10f);
+            Engine.RunFor(1f);
+        }
+
+        static int ItemCount() => Inventory.Instance.GetComponentsInChildren<InventoryItemSlot>(true).Sum(s => s.GetItem() == null ? 0 : s.GetItem().count);
+
+        [Fact]
+        public void ClearedWavePaysGoldHealsAndBringsTheNextStage()
+        {
+            Ready();
+            Unit hurt = um.allyUnits.First(u => u.IsAlive());
+            hurt.OnBeHit(null, hurt.GetCurHP() / 2, false);
+            int hp = hurt.GetCurHP(), stage = gm.stage, gold = user.gold;
+            gm.clearedStageCount = 0; // no boss on the field
+            var wave = um.enemyUnits.ToList();
+
+            Kill(um.enemyUnits);
+            Play.Until(() => gm.stage == stage + 1, 5f);
+            Assert.Equal(stage + 1, user.currentStage);
+            Assert.Equal(gold + 10 * stage, user.gold);
+            Assert.NotNull(gm.GetComponentInChildren<GetGold>(true));
+
+            Play.Until(() => um.enemyUnits.Count > 0 && !wave.Contains(um.enemyUnits[0]), 10f);
+            Assert.InRange(hurt.GetCurHP(), hp + Mathf.RoundToInt(hurt.maxHp * 0.3f), hurt.maxHp);
+            Assert.Equal("+" + 10 * stage, ui.bonusMount2.text);
+            Assert.Equal((stage + 1).ToString(), ui.stageText.text);
+
+            // Loot: some clear within twenty drops an item into the inventory.
+            int items = ItemCount();
+            for (int i = 0; i < 20 && ItemCount() == items; i++) ClearWave();
+            Assert.True(ItemCount() > items, "no item dropped in 20 clears");
+
+            // The stage and gold reach the server: a new start loads them.
+            ui.OnClickPause();
+            Engine.RunFor(1f);
+            stage = gm.stage; gold = user.gold;
+            int max = user.maxClearStage;
+            dm.userData = new UserData();
+            Play.StartGame();
+            Assert.Equal(stage, gm.stage);
+            Assert.Equal(max, user.maxClearStage);
+            Assert.Equal(gold, user.gold);
+        }
+
+        [Fact]
+        public void BossesComeByStageBandAndAreStronger()
+        {
+            Ready();
+            int[] stages = { 5, 20, 60, 150 }, every = { 5, 10, 20, 30 };
+            float[] power = { 3f, 3f, 4f, Mathf.Log(150, 1.3f) * 1.2f };
+            for (int i = 0; i < stages.Length; i++)
+            {
+                gm.stage = stages[i];
+                gm.clearedStageCount = every[i] - 1;
+                Assert.True(um.IsBossStage());
+                Assert.Equal(power[i], um.GetBossPower(), 3);
+                gm.clearedStageCount = every[i] - 2;
+                Assert.False(um.IsBossStage());
+                Assert.Equal(1f, um.GetBossPower());
+            }
+
+            // The fifth wave below stage 10 is one Ogre with 3x HP; beating it pays jewels.
+            gm.stage = 3;
+            gm.clearedStageCount = 3;
+            ClearWave();
+            Assert.Equal(UnitID.Ogre, um.enemyUnits.Single().unitID);
+            Assert.Equal((50 + 10 * 3) * 3, um.enemyUnits[0].maxHp);
+            int gold = user.gold, jewel = user.jewel;
+            ClearWave();
+            Assert.Equal(gold, user.gold);
+            Assert.Equal(jewel + 5, user.jewel);
+            Assert.Equal(3, um.enemyUnits.Count);
+        }
+
+        [Fact]
+        public void GameOverRestartsFromTheRestartStage()
+        {
+            Ready();
+            Kill(um.allyUnits);
+            Play.Until(() => Open("PopupGameOver"), 5f);
+            Assert.True(gm.isPauseBattle);
+            Assert.Contains(user.GetRestartStage().ToString(), over.stage.text);
+
+            over.OnClickRestart();
+            Play.Until(() => AlliesUp() && !Open("PopupGameOver"), 5f);
+            Assert.Equal(user.GetRestartStage(), gm.stage);
+            Assert.Equal(0, gm.clearedStageCount);
+            Play.Until(() => !gm.isPauseBattle, 5f);
+        }
+
+        [Fact]
+        public void ReviveNeedsJewelsThenGameOverComesAgainAndQuitAsksFirst()
+        {
+            Ready();
+            int need = DataManager.GetNeedToReviveJewel();
+            user.jewel = need - 1;
+            Kill(um.allyUnits);
+            Play.Until(() => Open("PopupGameOver"), 5f);
+
+            over.OnClickRevive();
+            Play.Until(() => Open("PopupConfirm"), 2f);
+            Assert.Equal(Locale.Text("Not enough jewel."), confirm.content.text);
+            Assert.Equal(need - 1, user.jewel);
+            Assert.True(Open("PopupGameOver") && !um.allyUnits.Any(u => u.IsAlive()));
+            confirm.OnClickClose();
+            Engine.RunFor(1f);
+
+            user.jewel = need + 5;
+            over.OnClickRevive();
+            Play.Until(() => AlliesUp() && !Open("PopupGameOver"), 5f);
+            Assert.Equal(5, user.jewel);
+
+            Engine.RunFor(2f);
+            Kill(um.allyUnits); // game over is checked again after a revive
+            Play.Until(() => Open("PopupGameOver"), 5f);
+            try
+            {
+                over.OnClickGameQuit();
+                Play.Until(() => Open("PopupConfirm"), 2f);
+                Assert.Equal(Locale.Text("Do you want to quit?"), confirm.content.text);
+                Assert.False(Engine.quitRequested);
+                confirm.OnClickOK();
+                Assert.True(Engine.quitRequested);
+            }
+            finally
+            {
+                Engine.quitRequested = false;
+                confirm.OnClickClose();
+                over.OnClickRestart();
+            }
+            Play.Until(() => AlliesUp() && !Open("PopupGameOver"), 5f);
+        }
+
+        [Fact]
+        public void AutoRestartFiresAfterTheTenSecondCountdown()
+        {
+            Ready();
+            bool was = dm.IsAutoRestart();
+            try
+            {
+                if (!was) dm.SetAutoRestart();
+                Kill(um.allyUnits);
+                Play.Until(() => Open("PopupGameOver"), 5f);
+                float shown = Time.time;
+                Engine.RunFor(3.5f);
+                Assert.Equal(Locale.Text("Restart") + "(7" + Locale.Text("s") + ")", over.restartButtonTitle.text);
+                Play.Until(() => !Open("PopupGameOver"), 8f);
+                Assert.InRange(Time.time - shown, 9.9f, 10.5f);
+                Play.Until(AlliesUp, 5f);
+            }
+            finally
+            {
+                if (dm.IsAutoRestart() != was) dm.SetAutoRestart();
+            }
+        }
+
+        [Fact]
+        public void PauseStopsBattleTimeUntilResumed()
+        {
+            Ready();
+            Func<string> snapshot = () => string.Join(";", um.units.Where(u => u.IsAlive()).Select(u => u.name + u.GetCurHP() + u.GetCurPos()));
+            ui.OnClickPause();
+            Assert.True(GameTooltip.Instance.IsShow());
+            string before = snapshot();
+            Engine.RunFor(5f);
+            Assert.Equal(0f, GameManager.GetDeltaTime());
+            Assert.Equal(before, snapshot());
+
+            ui.OnClickPause();
+            Engine.Step();
+            Assert.Equal(Time.deltaTime * gm.gameSpeed, GameManager.GetDeltaTime(), 5);
+            Engine.RunFor(3f);
+            Assert.NotEqual(before, snapshot());
+        }
+
+        [Fact]
+        public void SkillSlotTapReservesOneCastAndAutoCastIsSaved()
+        {
+            Ready();
+            var cd = dm.GetCharacterData();
+            var skill = cd.skillList[0];
+            if (skill.level == 0) skill.IncreaseLevel();
+            ui.UpdateSkillSlot();
+            Engine.RunFor(0.5f);
+            var slot = ui.skillControlSlotContainer.GetComponentsInChildren<SkillSlotButton>().Single(s => s.skillData == skill);
+            Func<int> reserved = () => ui.skillReservedSlotContainer.transform.childCount;
+
+            if (skill.autoCast) skill.SetInverseAutoCast();
+            Assert.Equal(1, PlayerPrefs.GetInt(cd.unitID + skill.detailInfo.title));
+            skill.ResetSkillCooltime();
+            ui.OnClickSkillSlot(slot.gameObject);
+            Assert.Equal(0, reserved());
+            Assert.False(skill.isReservedCasting);
+
+            Play.Until(skill.CanUseSkill, 30f);
+            ui.OnClickSkillSlot(slot.gameObject);
+            ui.OnClickSkillSlot(slot.gameObject);
+            Assert.Equal(1, reserved());
+            Assert.True(skill.isReservedCasting);
+            Play.Until(() => !skill.CanUseSkill(), 20f);
+            Play.Until(() => reserved() == 0, 2f);
+
+            skill.SetInverseAutoCast();
+            Assert.Equal(0, PlayerPrefs.GetInt(cd.unitID + skill.detailInfo.title));
+            Play.Until(() => reserved() == 1, 30f);
+        }
+
+        [Fact]
+        public void KillsCountForTheDailyQuestAndOnlyADoneQuestPays()
+        {
+            Ready();
+            DailyQuest quest = DailyQuest.Instance;
+            ui.OnClickPause(); // only this test's kill counts
+            Func<int[]> progress = () => { Engine.RunFor(0.3f); return DailyQuest.Instance.content.text.Split('(', '/', ')').Skip(1).Take(2).Select(int.Parse).ToArray(); };
+            int[] was = progress();
+            Kill(um.enemyUnits.Where(u => u.IsAlive()).Take(1));
+            Assert.Equal(Math.Min(was[0] + 1, was[1]), progress()[0]);
+            if (quest.IsDone()) quest.OnClickQuest();
+
+            int jewel = user.jewel, reward = quest.GetRewardCount();
+            quest.OnClickQuest();
+            Play.Until(() => Open("PopupConfirm"), 2f);
+            Assert.Equal(string.Format(Locale.Text("If you complete a quest, you can get the {0} jewels."), reward), confirm.content.text);
+            Assert.Equal(jewel, user.jewel);
+            confirm.OnClickClose();
+            Engine.RunFor(1f);
+
+            Assert.Equal(progress()[1] / DataManager.dailyQuestRewardDiv, reward);
+            while (!quest.IsDone()) quest.IncreaseKillCount();
+            Play.StartGame(); // a done quest stays done over a restart
+            quest = DailyQuest.Instance;
+            Assert.True(quest.IsDone());
+            quest.OnClickQuest();
+            Assert.Equal(jewel + reward, user.jewel);
+            Assert.False(quest.IsDone());
+            Assert.Equal(0, progress()[0]);
+            Play.StartGame(); // the new target's count survives a restart, not the old one's
+            Assert.True(progress()[0] < reward * DataManager.dailyQuestRewardDiv);
+        }
+    }
+}
