@@ -23,6 +23,7 @@ public class GPGSManager : SingletonMono<GPGSManager>
             if (success)
             {
                 signedOut = false;
+                SingletonMono<WWWManager>.Instance.UploadPortrait();
             }
 
             Debug.Log("GPGS login " + (success ? "ok: " + Social.localUser.userName : "failed"));

@@ -73,9 +73,31 @@ public class GameManager : SingletonMono<GameManager> {
 
 		SingletonMono<UIManager>.Instance.Init();
 		SingletonMono<UnitManager>.Instance.Init();
+		CreditGift(userData);
 
 		loadDataComplete = true;
 		UpdateStageText();
+	}
+
+	/// <summary>
+	/// Jewels the server holds as the player's gift are credited once, shown, and consumed on the
+	/// server.
+	/// </summary>
+	void CreditGift(UserData userData) {
+		if(userData == null || userData.gift <= 0) return;
+		Singleton<DataManager>.Instance.IncreaseAsset(AssetType.Jewel, userData.gift, AssetGainReason.Gift);
+		SingletonMono<UIManager>.Instance.confirmPopup.GetComponent<ConfirmPopup>().ShowPopup(ConfirmPopupType.GiftJewel, userData.gift.ToString());
+		SingletonMono<WWWManager>.Instance.SendConsumeGift();
+	}
+
+	/// <summary>
+	/// The device's back key closes the open popup, or opens the menu when none is open.
+	/// </summary>
+	void Update() {
+		if(!Input.GetKeyDown(KeyCode.Escape)) return;
+		UIManager ui = SingletonMono<UIManager>.Instance;
+		if(ui.IsExistActivePopup()) ui.CloseActivePopup();
+		else ui.ShowPopup(PopupType.Menu);
 	}
 
 	void UpdateStageText() {
