@@ -9,27 +9,33 @@ namespace Game.Tests
     [Collection("Game")]
     public class BattleTests
     {
-        static GameManager gm => SingletonMono<GameManager>.Instance;
-        static UnitManager um => SingletonMono<UnitManager>.Instance;
-        static UIManager ui => SingletonMono<UIManager>.Instance;
-        static DataManager dm => Singleton<DataManager>.Instance;
+        static GameManager gm => GameManager.Instance;
+        static UnitManager um => UnitManager.Instance;
+        static UIManager ui => UIManager.Instance;
+        static DataManager dm => DataManager.Instance;
         static UserData user => dm.userData;
         static GameOverPopup over => ui.gameOverPopup.GetComponent<GameOverPopup>();
         static ConfirmPopup confirm => ui.confirmPopup.GetComponent<ConfirmPopup>();
 
-        static bool Open(string p) => GameObject.Find("/UI Root/Popup/" + p + "/Popup").activeInHierarchy;
+        static bool Open(string p) => Play.IsOpen(p);
 
         static void Ready()
         {
             Play.StartGame();
-            if (Open("PopupJoinEvent")) PopupJoinEvent.Instance.Close();
-            if (Open("PopupReward")) ui.OnClickReward();
-            if (Open("PopupSpin")) SpinGame.Instance.Close();
-            Play.Until(() => UIManager.isInited, 10f);
             for (int i = 0; i < 3 && GameTooltip.Instance.IsShow(); i++) GameTooltip.Instance.OnClick();
-            Play.Until(() => !gm.isPauseBattle && um.GetEnemyAliveCount() > 0, 20f);
             Engine.RunFor(1f);
+            WholeWave();
         }
+
+        static void WholeWave() // a wave comes, then the battle holds until all of it is in
+        {
+            Play.Until(() => !gm.isPauseBattle && um.GetEnemyAliveCount() > 0, 20f);
+            Pause();
+            Engine.RunFor(1f);
+            ui.OnClickPause();
+        }
+
+        static void Pause() { if (gm.isPauseBattle) ui.OnClickPause(); ui.OnClickPause(); }
 
         static void Kill(IEnumerable<Unit> team) => team.ToList().ForEach(u => u.OnBeHit(null, u.GetCurHP(), false));
 
@@ -38,14 +44,12 @@ namespace Game.Tests
         static void ClearWave()
         {
             int stage = gm.stage;
-            var wave = um.enemyUnits.ToList();
             Kill(um.enemyUnits);
             Play.Until(() => gm.stage == stage + 1, 5f);
-            Play.Until(() => um.enemyUnits.Count > 0 && !wave.Contains(um.enemyUnits[0]), 10f);
-            Engine.RunFor(1f);
+            WholeWave();
         }
 
-        static int ItemCount() => Inventory.Instance.GetComponentsInChildren<InventoryItemSlot>(true).Sum(s => s.GetItem() == null ? 0 : s.GetItem().count);
+        static int ItemCount() => Inventory.Instance.GetComponentsInChildren<InventoryItemSlot>(true).Sum(s => s.GetItem()?.count ?? 0);
 
         [Fact]
         public void ClearedWavePaysGoldHealsAndBringsTheNextStage()
@@ -68,21 +72,21 @@ namespace Game.Tests
             Assert.Equal("+" + 10 * stage, ui.bonusMount2.text);
             Assert.Equal((stage + 1).ToString(), ui.stageText.text);
 
-            // Loot: some clear within twenty drops an item into the inventory.
+            // Loot: some clear of twenty drops an item.
             int items = ItemCount();
             for (int i = 0; i < 20 && ItemCount() == items; i++) ClearWave();
             Assert.True(ItemCount() > items, "no item dropped in 20 clears");
 
             // The stage and gold reach the server: a new start loads them.
-            ui.OnClickPause();
+            Pause();
             Engine.RunFor(1f);
             stage = gm.stage; gold = user.gold;
             int max = user.maxClearStage;
             dm.userData = new UserData();
+            Application.LoadLevel(0);
+            Play.Until(() => user.loadComplete, 60f); // before any clear
+            Assert.Equal(new[] { stage, max, gold }, new[] { user.currentStage, user.maxClearStage, user.gold });
             Play.StartGame();
-            Assert.Equal(stage, gm.stage);
-            Assert.Equal(max, user.maxClearStage);
-            Assert.Equal(gold, user.gold);
         }
 
         [Fact]
@@ -102,7 +106,7 @@ namespace Game.Tests
                 Assert.Equal(1f, um.GetBossPower());
             }
 
-            // The fifth wave below stage 10 is one Ogre with 3x HP; beating it pays jewels.
+            // The fifth wave below stage 10: one Ogre with 3x HP that pays jewels.
             gm.stage = 3;
             gm.clearedStageCount = 3;
             ClearWave();
@@ -136,6 +140,7 @@ namespace Game.Tests
         {
             Ready();
             int need = DataManager.GetNeedToReviveJewel();
+            gm.clearedStageCount = 0; // no boss pays
             user.jewel = need - 1;
             Kill(um.allyUnits);
             Play.Until(() => Open("PopupGameOver"), 5f);
@@ -220,21 +225,25 @@ namespace Game.Tests
         public void SkillSlotTapReservesOneCastAndAutoCastIsSaved()
         {
             Ready();
+            Pause(); // the cooldown stands still
             var cd = dm.GetCharacterData();
             var skill = cd.skillList[0];
             if (skill.level == 0) skill.IncreaseLevel();
             ui.UpdateSkillSlot();
             Engine.RunFor(0.5f);
             var slot = ui.skillControlSlotContainer.GetComponentsInChildren<SkillSlotButton>().Single(s => s.skillData == skill);
-            Func<int> reserved = () => ui.skillReservedSlotContainer.transform.childCount;
+            Func<int> saved = () => PlayerPrefs.GetInt(cd.unitID + skill.detailInfo.title), reserved = () => ui.skillReservedSlotContainer.GetComponentsInChildren<SkillSlotButton>().Count(s => s.skillData == skill);
 
-            if (skill.autoCast) skill.SetInverseAutoCast();
-            Assert.Equal(1, PlayerPrefs.GetInt(cd.unitID + skill.detailInfo.title));
+            skill.autoCast = true;
+            skill.SetInverseAutoCast();
+            Assert.Equal(1, saved());
             skill.ResetSkillCooltime();
+            Play.Until(() => reserved() == 0, 2f); // an older copy leaves
             ui.OnClickSkillSlot(slot.gameObject);
             Assert.Equal(0, reserved());
             Assert.False(skill.isReservedCasting);
 
+            ui.OnClickPause();
             Play.Until(skill.CanUseSkill, 30f);
             ui.OnClickSkillSlot(slot.gameObject);
             ui.OnClickSkillSlot(slot.gameObject);
@@ -244,7 +253,7 @@ namespace Game.Tests
             Play.Until(() => reserved() == 0, 2f);
 
             skill.SetInverseAutoCast();
-            Assert.Equal(0, PlayerPrefs.GetInt(cd.unitID + skill.detailInfo.title));
+            Assert.Equal(0, saved());
             Play.Until(() => reserved() == 1, 30f);
         }
 
@@ -253,8 +262,9 @@ namespace Game.Tests
         {
             Ready();
             DailyQuest quest = DailyQuest.Instance;
-            ui.OnClickPause(); // only this test's kill counts
-            Func<int[]> progress = () => { Engine.RunFor(0.3f); return DailyQuest.Instance.content.text.Split('(', '/', ')').Skip(1).Take(2).Select(int.Parse).ToArray(); };
+            Pause(); // only this test's kill counts
+            gm.clearedStageCount = 0; // no boss pays
+            Func<int[]> progress = () => { Engine.RunFor(0.4f); return DailyQuest.Instance.content.text.Split('(', '/', ')').Skip(1).Take(2).Select(int.Parse).ToArray(); };
             int[] was = progress();
             Kill(um.enemyUnits.Where(u => u.IsAlive()).Take(1));
             Assert.Equal(Math.Min(was[0] + 1, was[1]), progress()[0]);
@@ -271,14 +281,18 @@ namespace Game.Tests
             Assert.Equal(progress()[1] / DataManager.dailyQuestRewardDiv, reward);
             while (!quest.IsDone()) quest.IncreaseKillCount();
             Play.StartGame(); // a done quest stays done over a restart
+            Pause();
             quest = DailyQuest.Instance;
             Assert.True(quest.IsDone());
+            jewel = user.jewel;
             quest.OnClickQuest();
             Assert.Equal(jewel + reward, user.jewel);
             Assert.False(quest.IsDone());
             Assert.Equal(0, progress()[0]);
-            Play.StartGame(); // the new target's count survives a restart, not the old one's
+            Play.StartGame(); // the new target's count survives a restart
+            Pause();
             Assert.True(progress()[0] < reward * DataManager.dailyQuestRewardDiv);
+            ui.OnClickPause();
         }
     }
 }

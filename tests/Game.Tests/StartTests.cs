@@ -189,18 +189,21 @@ namespace Game.Tests
             StartGameWithNoGiftPending();
             UIManager ui = UIManager.Instance;
             GameManager gm = SingletonMono<GameManager>.Instance;
-            Play.Until(() => UIManager.isInited && !GameTooltip.Instance.IsShow() && !ui.IsExistActivePopup(), 30f);
+            // Tooltips (loot keeps showing them) hold SetInteraction back: they are kept off the screen throughout.
+            GameObject tip = GameTooltip.Instance.tooltip;
+            Action<float> run = seconds => Engine.RunUntil(() => { tip.SetActive(false); return false; }, seconds);
+            Play.Until(() => { tip.SetActive(false); return UIManager.isInited && !ui.IsExistActivePopup(); }, 30f);
 
             GameObject popup = GameObject.Find("/UI Root/Popup/PopupEvent/Popup");
             ui.PopupAnimation(popup, PopupAnimationType.Open);
             Assert.True(gm.isPauseBattle);
             Assert.True(ui.IsExistActivePopup());
             gm.SetPausePlayBattle(false);
-            Engine.RunFor(1f);
+            run(1f);
             Assert.True(gm.isPauseBattle, "an open popup pauses the battle again");
 
             ui.CloseActivePopup();
-            Engine.RunFor(1f);
+            run(1f);
             Assert.False(popup.activeInHierarchy);
             Assert.False(ui.IsExistActivePopup());
             Assert.False(gm.isPauseBattle);
@@ -232,14 +235,10 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Starts the game, takes a pending welcome gift and drops handlers earlier scenes left on it.</summary>
+        /// <summary>Starts the game (which takes a pending welcome gift) and drops handlers earlier scenes left on it.</summary>
         static void StartGameWithNoGiftPending()
         {
             Play.StartGame();
-            if (IsOpen("PopupJoinEvent"))
-            {
-                PopupJoinEvent.Instance.Close();
-            }
             typeof(PopupJoinEvent).GetField("closePopupEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 

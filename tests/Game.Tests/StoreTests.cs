@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
@@ -20,22 +21,9 @@ namespace Game.Tests
         const StoreBuffType SpeedUp = StoreBuffType.GameSpeedUp;
         static float Speed { get { return GameManager.Instance.gameSpeed; } }
 
-        static bool Open(string popup)
-        {
-            return GameObject.Find("/UI Root/Popup/" + popup + "/Popup").activeInHierarchy;
-        }
-
         static void Start()
         {
             Play.StartGame();
-            if (Open("PopupJoinEvent")) PopupJoinEvent.Instance.Close();
-            Engine.RunFor(0.5f);
-            if (Open("PopupReward"))
-            {
-                UI.OnClickReward();
-                UnityEngine.Object.FindObjectOfType<SpinGame>().Close();
-            }
-            Play.Until(() => UIManager.isInited, 5f);
             Engine.RunFor(0.5f);
         }
 
@@ -78,9 +66,9 @@ namespace Game.Tests
 
         static void CloseConfirm()
         {
-            Play.Until(() => Open("PopupConfirm"), 2f);
+            Play.Until(() => Play.IsOpen("PopupConfirm"), 2f);
             Confirm.OnClickOK();
-            Play.Until(() => !Open("PopupConfirm"), 2f);
+            Play.Until(() => !Play.IsOpen("PopupConfirm"), 2f);
         }
 
         [Fact]
@@ -111,7 +99,7 @@ namespace Game.Tests
             Assert.InRange(spin.jewel, 25, 200);
             spin.GetReward();
             Assert.Equal(jewel + spin.jewel, Jewel);
-            Play.Until(() => !Open("PopupSpin") && !GameManager.Instance.isPauseBattle, 2f);
+            Play.Until(() => !Play.IsOpen("PopupSpin") && !GameManager.Instance.isPauseBattle, 2f);
         }
 
         [Fact]
@@ -210,8 +198,9 @@ namespace Game.Tests
         public void SpeedBuffIsSavedAndExpires()
         {
             Start();
+            Saved();
             DM.userData.AddStoreItemBuff(StoreItemType.GameSpeedUp30Min);
-            Play.Until(() => DM.userData.storeItemList.All(i => i.itemNo != 0), 5f);
+            Saved();
             EndSoon();
             Start();
             Assert.Contains(DM.userData.storeItemList, i => i.itemBuffType == SpeedUp && Date(3).CompareTo(i.finishDate) > 0);
@@ -230,6 +219,14 @@ namespace Game.Tests
                 item.finishDate = Date(2);
                 WWWManager.Instance.UpdateStoreItem(item);
             }
+            Saved();
+        }
+
+        /// <summary>Runs until the server keeps the speed buffs as the game does (a late request would overtake the next).</summary>
+        static void Saved()
+        {
+            Play.Until(() => DM.userData.storeItemList.Where(i => i.itemBuffType == SpeedUp).All(i => JsonNode.Parse(File.ReadAllText(Application.persistentDataPath
+                + "/server.json"))["StoreItems"].AsArray().Any(r => (int)r["No"] == i.itemNo && (string)r["FinishDate"] == i.finishDate)), 5f);
         }
 
         [Fact]
@@ -287,7 +284,7 @@ namespace Game.Tests
             UI.menuPopup.GetComponent<MenuPopup>().OnClickReview();
             Assert.Equal(paid, Jewel);
             Play.Until(() => UI.jewelText.text == paid.ToString(), 1f);
-            Play.Until(() => !Open("PopupEvent") && !GameManager.Instance.isPauseBattle, 2f);
+            Play.Until(() => !Play.IsOpen("PopupEvent") && !GameManager.Instance.isPauseBattle, 2f);
             Start();
             Assert.True(DM.userData.reviewed && paid == Jewel);
         }
@@ -298,7 +295,7 @@ namespace Game.Tests
             Start();
             StoreItemButton vip = StoreItem(11);
             Paid(() => UI.OnClickStoreItem(vip.gameObject));
-            Play.Until(() => Open("PopupRestart"), 5f);
+            Play.Until(() => Play.IsOpen("PopupRestart"), 5f);
             PopupRestart.Instance.OnClickRestart();
             Start();
             Assert.True(Buff(StoreBuffType.MagicItemFindChance) > 7000);
