@@ -129,6 +129,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void JewelGiftHeldByTheServerIsCreditedOnStart()
+        {
+            Play.StartGame();
+            int jewel = 0;
+            EditServer(d => { d = User(d); d["Gift"] = "7"; jewel = int.Parse((string)d["Jewel"]); });
+            Play.StartGame();
+            Assert.Equal(jewel + 7, DM.GetAsset(AssetType.Jewel));
+            Assert.Equal(string.Format(Locale.Text("You got the {0} jewels."), 7), Confirm.content.text);
+            Confirm.OnClickClose();
+            Play.Until(() => (string)User(ServerFile())["Gift"] == "0");
+        }
+
+        [Fact]
         public void PvPMatchFindsTheStoredRivalAndRecordsTheWin()
         {
             UserData user = StartForPvP("");
