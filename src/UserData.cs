@@ -322,18 +322,7 @@ public class UserData
 
     void DecodeSkillLevels(string data)
     {
-        string[] groups = SplitGroups(data);
-        for (int g = 0; g < groups.Length; g++)
-        {
-            List<int> v = ParseInts(groups[g]);
-            if (v.Count == 0) continue;
-            CharacterData cd = FindCharacterData((UnitID)v[0]);
-            if (cd == null) continue;
-            for (int i = 1; i < v.Count && i - 1 < cd.skillList.Count; i++)
-            {
-                cd.skillList[i - 1].level = Mathf.Max(0, v[i]);
-            }
-        }
+        DecodeLevels(data, cd => cd.skillList.Count, (cd, i, level) => cd.skillList[i].level = level);
 
         for (int c = 0; c < characterDataList.Count; c++)
         {
@@ -347,21 +336,24 @@ public class UserData
 
     string EncodeSkillLevels()
     {
-        StringBuilder sb = new StringBuilder();
-        for (int c = 0; c < characterDataList.Count; c++)
-        {
-            CharacterData cd = characterDataList[c];
-            sb.Append((int)cd.unitID);
-            for (int i = 0; i < cd.skillList.Count; i++)
-            {
-                sb.Append(',').Append(cd.skillList[i].level);
-            }
-            sb.Append(';');
-        }
-        return sb.ToString();
+        return EncodeLevels(cd => cd.skillList.Count, (cd, i) => cd.skillList[i].level);
     }
 
     void DecodeStatLevels(string data)
+    {
+        DecodeLevels(data, cd => cd.statLevel.Length, (cd, i, level) => cd.statLevel[i] = level);
+    }
+
+    string EncodeStatLevels()
+    {
+        return EncodeLevels(cd => cd.statLevel.Length, (cd, i) => cd.statLevel[i]);
+    }
+
+    /// <summary>
+    /// Reads "unitID,level,level,...;" per hero: the i-th level (never below 0) goes to set, for
+    /// the first count(hero) levels.
+    /// </summary>
+    void DecodeLevels(string data, Func<CharacterData, int> count, Action<CharacterData, int, int> set)
     {
         string[] groups = SplitGroups(data);
         for (int g = 0; g < groups.Length; g++)
@@ -370,23 +362,23 @@ public class UserData
             if (v.Count == 0) continue;
             CharacterData cd = FindCharacterData((UnitID)v[0]);
             if (cd == null) continue;
-            for (int i = 1; i < v.Count && i - 1 < cd.statLevel.Length; i++)
+            for (int i = 1; i < v.Count && i - 1 < count(cd); i++)
             {
-                cd.statLevel[i - 1] = Mathf.Max(0, v[i]);
+                set(cd, i - 1, Mathf.Max(0, v[i]));
             }
         }
     }
 
-    string EncodeStatLevels()
+    string EncodeLevels(Func<CharacterData, int> count, Func<CharacterData, int, int> get)
     {
         StringBuilder sb = new StringBuilder();
         for (int c = 0; c < characterDataList.Count; c++)
         {
             CharacterData cd = characterDataList[c];
             sb.Append((int)cd.unitID);
-            for (int i = 0; i < cd.statLevel.Length; i++)
+            for (int i = 0; i < count(cd); i++)
             {
-                sb.Append(',').Append(cd.statLevel[i]);
+                sb.Append(',').Append(get(cd, i));
             }
             sb.Append(';');
         }
