@@ -174,8 +174,8 @@ public class GameManager : SingletonMono<GameManager> {
 		// CharacterData.RefreshBonus), so the banner shows the asset only.
 		int attackBonus = 0;
 
+		Debug.Log("Stage " + clearedStage + (bossCleared ? " (boss)" : "") + " cleared: +" + amount + " " + assetType);
 		Singleton<DataManager>.Instance.IncreaseAsset(assetType, amount, AssetGainReason.StageClear);
-		SingletonMono<UIManager>.Instance.UpdateAssetText();
 		SingletonMono<UIManager>.Instance.ShowClearBonus(attackBonus, assetType, amount);
 
 		if(assetType == AssetType.Gold) {
@@ -205,6 +205,7 @@ public class GameManager : SingletonMono<GameManager> {
 
 		if(SingletonMono<Inventory>.Instance.CheckCanAdd(item)) {
 			SingletonMono<Inventory>.Instance.AddItem(item);
+			Debug.Log("Loot: " + item.GetItemName());
 			SingletonMono<GameTooltip>.Instance.Show(GameTooltipType.GetItem, Locale.Text("You have got the item: ") + item.GetItemName());
 		}
 		else {
@@ -249,6 +250,7 @@ public class GameManager : SingletonMono<GameManager> {
 	/// </summary>
 	public void GameOver() {
 		isGameOver = true;
+		Debug.Log("Game over at stage " + stage);
 		SingletonMono<UIManager>.Instance.ShowPopup(PopupType.GameOver);
 	}
 

@@ -28,6 +28,7 @@ public class GameVersion
     /// </summary>
     public VersionCompareResultType CompareVersion(string serverVersion)
     {
+        UnityEngine.Debug.Log("Version check: client " + version + ", server " + serverVersion);
         int[] server = Parse(serverVersion);
         int[] client = Parse(version);
 

@@ -14,6 +14,7 @@ public class PopupSetName : SingletonMono<PopupSetName>
     #region Public Methods
     public void Show()
     {
+        Debug.Log("PopupSetName: a new player is asked for a name");
         SingletonMono<UIManager>.Instance.UpdateUIFont();
         content.text = Locale.Text("Please input your nickname to use\r\nin the game.");
         buttonLabel.text = Locale.Text("Confirm");

@@ -166,6 +166,7 @@ public class UserData
 
         if (IsMine())
         {
+            Debug.Log("User data loaded: " + userID + ", stage " + currentStage);
             RechargeOfflineHearts();
         }
 

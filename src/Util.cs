@@ -189,6 +189,7 @@ public static class Util
     /// </summary>
     public static void ShowPopup(SystemPopupType popupType, string description)
     {
+        Debug.Log("System popup: " + popupType);
         GameObject go = CreateGameObject(GamePrefabType.UI, "PopupSystem");
         go.transform.parent = GameObject.Find("/UI Root").transform;
 

@@ -159,6 +159,7 @@ namespace UnityEngine
         /// <summary>Destroys the root objects not marked DontDestroyOnLoad, then runs the level's loader.</summary>
         internal static void LoadLevelNow(int index)
         {
+            Debug.Log("Application: loading scene " + index);
             foreach (GameObject go in s_Objects.ToArray())
             {
                 if (!go.m_Destroyed && go.transform.m_Parent == null && !go.m_DontDestroyOnLoad) DestroyNow(go);
