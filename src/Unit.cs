@@ -182,6 +182,9 @@ public class Unit : MonoBehaviour {
 			evade = DataManager.GetStatValueFloat(StatType.Evade, characterData);
 			critical = DataManager.GetStatValueFloat(StatType.Critical, characterData);
 			coolTime = DataManager.GetStatValueFloat(StatType.Cooltime, characterData);
+			// The hero's own bonus goes on top of its main stat (CharacterData.GetStatBonus).
+			if(characterData.GetMainStatType() == StatType.Vitility) maxHp += characterData.bonusAttackPower;
+			else attack += characterData.bonusAttackPower;
 		}
 		else {
 			SetStageEnemyData();
