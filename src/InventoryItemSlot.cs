@@ -43,13 +43,16 @@ public class InventoryItemSlot : MonoBehaviour
     private bool isEmpty = true;
 
     /// <summary>
-    /// Unsubscribing before subscribing keeps one handler per item when the same item is set again.
-    /// An item that was set earlier keeps its subscription.
+    /// The item the slot held is unsubscribed before the new one is subscribed, so a slot follows only
+    /// its own item, and the same item set again keeps one handler.
     /// </summary>
     public void SetItem(ItemInfo item)
     {
+        if (this.itemInfo != null)
+        {
+            this.itemInfo.removeItemEvent -= new RemoveItemEventHandler(OnRemoveItemEvent); //remove duplicate
+        }
         this.itemInfo = item;
-        this.itemInfo.removeItemEvent -= new RemoveItemEventHandler(OnRemoveItemEvent); //remove duplicate
         item.removeItemEvent += new RemoveItemEventHandler(OnRemoveItemEvent);
         
 
@@ -140,6 +143,10 @@ public class InventoryItemSlot : MonoBehaviour
 
         if (isEmpty)
         {
+            if (itemInfo != null)
+            {
+                itemInfo.removeItemEvent -= new RemoveItemEventHandler(OnRemoveItemEvent);
+            }
             if (SingletonMono<PopupCharacter>.Instance.IsOpen()) 
             {
                 SingletonMono<PopupCharacter>.Instance.GetCurrentInventoryCharacter().SetSuitableItems();

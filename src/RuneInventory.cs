@@ -54,7 +54,6 @@ public class RuneInventory : SingletonMono<RuneInventory>
 		if (GetSlotCount () >= CanHaveMaxSlot - 1) {
 			GameObject.DestroyObject (expandButton);
 		}
-		expandAmount.text = GetJewelAmountForSlotExpand().ToString();
 
 		UIGrid grid = inventoryGrid.GetComponent<UIGrid> ();
 		GameObject newSlot = Util.CreateGameObject (GamePrefabType.UI, "RuneSlot");
@@ -66,6 +65,7 @@ public class RuneInventory : SingletonMono<RuneInventory>
 		newSlot.name = "RuneSlotCol" + GetSlotCount();
 
 		addSlotCount++;
+		expandAmount.text = GetJewelAmountForSlotExpand().ToString();
 		grid.Reposition ();
 	}
 

@@ -145,6 +145,7 @@ public class ItemTests
         worn.OnClickItem();
         Inv.OnclickEquip();
         Assert.Equal(ItemID.None, worn.GetItem().itemID);
+        Assert.DoesNotContain(Slots(), s => s.IsEmpty());
         Assert.Equal(ItemID.LightShoes2, Slots()[0].GetItem().itemID);
         Assert.Equal(2, Slots()[0].GetItem().level);
         Inv.OnClickOpenCharacter();
@@ -176,12 +177,17 @@ public class ItemTests
         Runes.OnClickExpand(); Purchase.OnClickPurchase();
         Assert.Equal(jewel - price, User.jewel);
         Assert.NotNull(Runes.GetEmptyItemSlot());
+        Assert.Equal(Runes.GetJewelAmountForSlotExpand().ToString(), Runes.expandAmount.text);
     }
 
     [Fact]
     public void ExtractTurnsOneItemOrAllCommonGearIntoEssence()
     {
-        Start(ItemID.LightShoes1, ItemID.LightShoes1, ItemID.LightShoes2, ItemID.Wood1);
+        Start(ItemID.Linen1, ItemID.LightShoes1, ItemID.LightShoes1, ItemID.LightShoes2, ItemID.Wood1);
+        Slots()[0].OnClickItem();
+        Inv.OnClickDelete();
+        Confirm.OnClickOK();
+        Inv.OnClickSort();
         var popup = PopupConfirmMagicExtract.Instance;
         SlotOf(ItemID.LightShoes2).OnClickItem();
         Inv.OnClickMagicExtract();
@@ -190,6 +196,7 @@ public class ItemTests
         popup.OnClickMagicExtract();
         Engine.RunFor(1f);
         Assert.Equal(2, Inv.GetItemCount(ItemID.Essence1));
+        Assert.Equal(4, Items().Length);
 
         SlotOf(ItemID.LightShoes1).OnClickItem();
         Inv.OnClickMagicExtract();
@@ -250,7 +257,7 @@ public class ItemTests
         slot.GetItem().level = 15;
         Give(ItemID.Essence1, 2); Give(ItemID.Linen1, 11);
         Enchant(slot.OnClickItem, false);
-        Assert.True(slot.IsEmpty());
+        Assert.DoesNotContain(Items(), x => x.itemID == ItemID.LightShoes1 && x.level == 15);
         Assert.Equal(0, Inv.GetItemCount(ItemID.Essence1));
 
         var rune = AnyRune();
