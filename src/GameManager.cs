@@ -184,6 +184,11 @@ public class GameManager : SingletonMono<GameManager> {
 
 		DropItem();
 
+		// A boss clear offers the review popup; ShowEventPopup skips a player who has reviewed.
+		if(bossCleared && !isPvPMode) {
+			SingletonMono<UIManager>.Instance.ShowEventPopup();
+		}
+
 		userData.SetNeedToSave();
 		UpdateStageText();
 	}

@@ -30,6 +30,7 @@ public class UnitPopup : SingletonMono<UnitPopup> {
 			DoUnselectedSlotItems(slotItems[emptyIndex]);
 			slotItems[emptyIndex].SetSelected(true);
 		}		
+		emptyIndex = -1;
 	}
 
 	/// <summary>
@@ -100,6 +101,7 @@ public class UnitPopup : SingletonMono<UnitPopup> {
 			slotItems[selectIndex].SetSelected(true);
 			SingletonMono<UnitPopup>.Instance.needToRestart = true;
 		}
+		emptyIndex = -1;
 		// Keeps the battle paused whether or not the player confirmed.
 		SingletonMono<GameManager>.Instance.SetPausePlayBattle(true);				
 	}

@@ -575,6 +575,7 @@ public class UserData
         gold = 0;
         jewel = 0;
         heart = 0;
+        SingletonMono<UIManager>.Instance.UpdateAssetText();
         ForceSaveToServer();
     }
 

@@ -75,6 +75,8 @@ namespace Game.Tests
                 SpinGame.Instance.Close();
             }
             Until(() => UIManager.isInited);
+            // The tests' player has reviewed, so a boss clear does not stop the battle at the review popup.
+            Singleton<DataManager>.Instance.userData.reviewed = true;
         }
 
         /// <summary>Whether the popup under "/UI Root/Popup" shows its frame.</summary>

@@ -106,7 +106,18 @@ namespace Game.Tests
             Assert.Equal(cb.needJewel.ToString(), Buy.amount.text);
             Buy.OnClickPurchase();
             Assert.True(dm.GetCharacterSlotData(cb.index).isOpen && dm.GetAsset(AssetType.Jewel) == 0);
-            // Left with the new slot selected and empty.
+            // A replace cancelled on another slot keeps that slot selected, and the next tap asks again.
+            ConfirmPopup confirm = ui.confirmPopup.GetComponent<ConfirmPopup>();
+            UnitItem spare = ui.unitItems.Find(i => !dm.userData.GetTeam().Contains(i.characterData.unitID));
+            team.slotItems[0].OnClickSlot();
+            spare.OnClickSetFormation();
+            confirm.OnClickClose();
+            Play.Until(() => !Open("PopupConfirm"), 5f);
+            Assert.Equal(0, team.selectIndex);
+            spare.OnClickSetFormation();
+            Assert.True(Open("PopupConfirm"));
+            confirm.OnClickClose();
+            Play.Until(() => !Open("PopupConfirm"), 5f);
             team.OnClickClose();
             Settle();
 

@@ -268,9 +268,23 @@ namespace Game.Tests
             Assert.Equal(Locale.Text("Connected"), menu.login.text);
 
             menu.OnClickClearAsset();
+            Play.Until(() => UI.goldText.text == "0" && UI.jewelText.text == "0", 2f);
+            Assert.StartsWith("0/", UI.heartText.text);
             menu.OnClickClose();
             Start();
             Assert.Equal(0, Gold + Jewel);
+        }
+
+        /// <summary>Kills the next wave as the fifth below stage 10, a boss wave.</summary>
+        static void BossClear()
+        {
+            UnitManager um = UnitManager.Instance;
+            for (int i = 0; i < 3 && GameTooltip.Instance.IsShow(); i++) GameTooltip.Instance.OnClick();
+            Play.Until(() => !GameManager.Instance.isPauseBattle && um.GetEnemyAliveCount() > 0, 20f);
+            int stage = GameManager.Instance.stage = 3;
+            GameManager.Instance.clearedStageCount = 4;
+            um.enemyUnits.ToList().ForEach(u => u.OnBeHit(null, u.GetCurHP(), false));
+            Play.Until(() => GameManager.Instance.stage == stage + 1, 5f);
         }
 
         [Fact]
@@ -278,13 +292,16 @@ namespace Game.Tests
         {
             Start();
             DM.userData.reviewed = false;
-            UI.ShowEventPopup();
+            BossClear();
+            Assert.True(Play.IsOpen("PopupEvent"));
             int paid = Jewel + DataManager.GetJewelForReview();
             UI.OnClickEvent();
             UI.menuPopup.GetComponent<MenuPopup>().OnClickReview();
             Assert.Equal(paid, Jewel);
             Play.Until(() => UI.jewelText.text == paid.ToString(), 1f);
             Play.Until(() => !Play.IsOpen("PopupEvent") && !GameManager.Instance.isPauseBattle, 2f);
+            BossClear();
+            Assert.False(Play.IsOpen("PopupEvent"));
             Start();
             Assert.True(DM.userData.reviewed && paid == Jewel);
         }
