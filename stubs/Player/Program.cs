@@ -243,7 +243,10 @@ namespace Player
             Child(uiRoot, "ItemTooltip").AddComponent<ItemTooltip>().tooltip.SetActive(false);
             Child(uiRoot, "GameTooltip").AddComponent<GameTooltip>().tooltip.SetActive(false);
             Child(uiRoot, "PopupCharacter").AddComponent<PopupCharacter>().animationCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-            Child(uiRoot, "PopupContact").AddComponent<PopupContact>();
+            PopupContact contact = Child(uiRoot, "PopupContact").AddComponent<PopupContact>();
+            contact.emailInput.label = contact.email;
+            contact.contentInput.label = contact.content;
+            contact.popupList.textLabel = contact.kind;
             Child(uiRoot, "PopupUpgrade").AddComponent<PopupUpgrade>();
             Child(uiRoot, "PopupDoUpgrade").AddComponent<PopupDoUpgrade>();
             Child(uiRoot, "PopupDoSynthesis").AddComponent<PopupDoSynthesis>();

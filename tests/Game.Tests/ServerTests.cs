@@ -145,7 +145,7 @@ namespace Game.Tests
         public void PvPMatchFindsTheStoredRivalAndRecordsTheWin()
         {
             UserData user = StartForPvP("");
-            int wins = user.winCount, jewel = DM.GetAsset(AssetType.Jewel);
+            int wins = user.winCount;
 
             // A search that found no one first: its reply handler must not start the next match twice.
             PvPButton(PvPType.PVP3).OnClickMatch();
@@ -156,16 +156,17 @@ namespace Game.Tests
 
             UI.OnClickPvPMatching(PvPButton(PvPType.PVP3).gameObject);
             Play.Until(() => GM.isPvPMode, 60f);
+            int jewel = DM.GetAsset(AssetType.Jewel); // the stage's clears pay too, but not during the duel
             Assert.Equal("Rival", DM.opponentUserData.userName);
             Play.Until(() => !GM.searchingOpponent, 60f);
             Engine.RunFor(1.2f);
             Assert.Equal(3, UnitManager.Instance.allyUnits.Count);
             Assert.Single(UnitManager.Instance.enemyUnits);
             Play.Until(() => !GM.isPvPMode, 300f);
+            Assert.Equal(jewel + DataManager.GetJewelForPvPWin(PvPType.PVP3), DM.GetAsset(AssetType.Jewel));
             Engine.RunFor(15f);
             Assert.False(GM.isPvPMode);
             Play.Until(() => user.winCount == wins + 1);
-            Assert.Equal(jewel + DataManager.GetJewelForPvPWin(PvPType.PVP3), DM.GetAsset(AssetType.Jewel));
             JsonArray all = ServerFile()["Matches"].AsArray();
             Assert.Equal(matches + 1, all.Count);
             Assert.Equal(RivalID, (string)all.Last()["OpponentID"]);
@@ -292,15 +293,19 @@ namespace Game.Tests
             Play.StartGame();
             PopupContact contact = PopupContact.Instance;
             contact.Show();
-            string mail = contact.email.text = "tester@mail.test";
-            contact.content.text = "Question " + Guid.NewGuid().ToString("N");
+            string mail = contact.emailInput.value = "tester" + Guid.NewGuid().ToString("N") + "@mail.test";
+            string question = contact.contentInput.value = "Question " + Guid.NewGuid().ToString("N");
+            string kind = contact.popupList.value = Locale.Text("Bug report");
             contact.Send();
-            Play.Until(() => ServerFile()["Contacts"].AsArray().Any(c => (string)c["Content"] == contact.content.text
-                && (string)c["EMail"] == mail && (string)c["UserID"] == DM.GetUserID()));
-            Assert.Equal(mail, PlayerPrefs.GetString("EMail"));
+            Play.Until(() => ServerFile()["Contacts"].AsArray().Any(c => (string)c["Content"] == question
+                && (string)c["EMail"] == mail && (string)c["Kind"] == kind && (string)c["UserID"] == DM.GetUserID()));
             Confirm.OnClickOK();
             Engine.RunFor(1.5f);
             Assert.False(Play.IsOpen("PopupContact"));
+            contact.Show();
+            Assert.Equal(mail, contact.email.text);
+            contact.Close();
+            Engine.RunFor(1.5f);
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for NGUI's input controls (UIToggle, UIInput, UIPopupList): they hold their values. Nothing is
-// drawn and nothing is typed; the code sets the values.
+// Stand-in for NGUI's input controls (UIToggle, UIInput, UIPopupList): they hold their values, and the text
+// field and the list show theirs on the label linked to them. Nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,11 +14,18 @@ public class UIInput : MonoBehaviour
 {
     string m_Value = "";
 
+    /// <summary>The label that shows the text.</summary>
+    public UILabel label;
+
     /// <summary>The typed text; null is kept as an empty string.</summary>
     public string value
     {
         get { return m_Value; }
-        set { m_Value = value ?? ""; }
+        set
+        {
+            m_Value = value ?? "";
+            if (label != null) label.text = m_Value;
+        }
     }
 }
 
@@ -30,6 +37,19 @@ public class UIPopupList : UIWidgetContainer
     /// <summary>Font of the list's labels.</summary>
     public UIFont bitmapFont { get; set; }
 
+    /// <summary>The label that shows the selected item.</summary>
+    public UILabel textLabel;
+
+    string m_Value;
+
     /// <summary>The selected item.</summary>
-    public string value { get; set; }
+    public string value
+    {
+        get { return m_Value; }
+        set
+        {
+            m_Value = value;
+            if (textLabel != null) textLabel.text = value;
+        }
+    }
 }
