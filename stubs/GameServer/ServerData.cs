@@ -13,6 +13,11 @@ namespace GameServer
         public string Description = "";
         public string IAPKey = "iap-key-placeholder";
 
+        /// <summary>GetVersion's answer: the current client version, and where and as what the game has moved (empty: it has not).</summary>
+        public string Version = "1.0.0";
+        public string CHANGE_URL = "";
+        public string NEW_PACKAGE_NAME = "";
+
         public int Season = 1;
         public string SeasonEndDate = "";
 

@@ -19,7 +19,7 @@ namespace GameServer
             switch (Field(form, "Mode"))
             {
                 case "GetServerInfo": reply = GetServerInfo(); break;
-                case "GetVersion": reply = GetVersion(form); break;
+                case "GetVersion": reply = GetVersion(); break;
                 case "LoadData": reply = LoadData(form); break;
                 case "SaveData": reply = SaveData(form); break;
                 case "SetName": reply = SetName(form); break;
@@ -94,15 +94,15 @@ namespace GameServer
             };
         }
 
-        /// <summary>The stand-in holds no newer build, so the client's own version is the current one.</summary>
-        JsonObject GetVersion(Dictionary<string, string> form)
+        /// <summary>The current version and the game's new address and package, as the data file holds them.</summary>
+        JsonObject GetVersion()
         {
             return new JsonObject
             {
-                ["Version"] = Enc(Field(form, "ClientVersion")),
+                ["Version"] = Enc(data.Version),
                 ["IAPKey"] = Enc(data.IAPKey),
-                ["CHANGE_URL"] = Enc(""),
-                ["NEW_PACKAGE_NAME"] = Uri.EscapeDataString(Field(form, "Package")),
+                ["CHANGE_URL"] = Enc(data.CHANGE_URL),
+                ["NEW_PACKAGE_NAME"] = Uri.EscapeDataString(data.NEW_PACKAGE_NAME),
             };
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -33,6 +34,19 @@ namespace Game.Tests
         public void Dispose()
         {
             server.Stop();
+        }
+
+        /// <summary>Edits the server's data file while it is stopped.</summary>
+        public void EditServer(Action<JsonObject> edit)
+        {
+            Engine.RunFor(0.5f);
+            int port = new Uri(server.Url).Port;
+            server.Stop();
+            string file = Path.Combine(dataDir, "server.json");
+            JsonObject data = File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file)).AsObject() : new JsonObject();
+            edit(data);
+            File.WriteAllText(file, data.ToJsonString());
+            server.Start(port);
         }
     }
 

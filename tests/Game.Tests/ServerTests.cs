@@ -43,22 +43,10 @@ namespace Game.Tests
             return (int)(row["No"] = (int)data["LastNo"]);
         }
 
-        /// <summary>Edits the server's data file while it is stopped.</summary>
-        void EditServer(Action<JsonObject> edit)
-        {
-            Engine.RunFor(0.5f);
-            int port = new Uri(game.server.Url).Port;
-            game.server.Stop();
-            JsonObject data = ServerFile();
-            edit(data);
-            File.WriteAllText(DataFile, data.ToJsonString());
-            game.server.Start(port);
-        }
-
         /// <summary>A copy of us with the best rating, the portrait and the only other PvP 3:3 team (the Knight).</summary>
         void StoreRival(byte[] png = null, string team = null)
         {
-            EditServer(d =>
+            game.EditServer(d =>
             {
                 d["Portraits"][RivalID] = Convert.ToBase64String(png ?? new byte[0]);
                 JsonArray users = d["Users"].AsArray();
@@ -107,7 +95,7 @@ namespace Game.Tests
         {
             Play.StartGame();
             int no = 0;
-            EditServer(d => no = AddRow(d, "Gifts", new JsonObject { ["AssetType"] = (int)AssetType.Gold, ["Amount"] = 4321, ["Date"] = "2026-01-01 00:00:00" }));
+            game.EditServer(d => no = AddRow(d, "Gifts", new JsonObject { ["AssetType"] = (int)AssetType.Gold, ["Amount"] = 4321, ["Date"] = "2026-01-01 00:00:00" }));
             int gold = DM.GetAsset(AssetType.Gold) + 4321;
 
             PopupGiftBox box = PopupGiftBox.Instance;
@@ -133,7 +121,7 @@ namespace Game.Tests
         {
             Play.StartGame();
             int jewel = 0;
-            EditServer(d => { d = User(d); d["Gift"] = "7"; jewel = int.Parse((string)d["Jewel"]); });
+            game.EditServer(d => { d = User(d); d["Gift"] = "7"; jewel = int.Parse((string)d["Jewel"]); });
             Play.StartGame();
             Assert.Equal(jewel + 7, DM.GetAsset(AssetType.Jewel));
             Assert.Equal(string.Format(Locale.Text("You got the {0} jewels."), 7), Confirm.content.text);
@@ -270,7 +258,7 @@ namespace Game.Tests
         {
             Play.StartGame();
             StoreRival();
-            EditServer(d =>
+            game.EditServer(d =>
             {
                 foreach (string type in new[] { "PVP5", "Ladder" })
                 {

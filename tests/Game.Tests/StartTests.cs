@@ -13,6 +13,13 @@ namespace Game.Tests
     [Collection("Game")]
     public class StartTests
     {
+        readonly GameFixture game;
+
+        public StartTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
         [Fact]
         public void StartReachesTheMainSceneWithTheLoadedUser()
         {
@@ -68,31 +75,38 @@ namespace Game.Tests
         [Fact]
         public void VersionCheckShowsThePopupOfEachResult()
         {
-            ConnectErrorInStartScene().OnClickClose();
-            StartManager start = GameObject.FindObjectOfType<StartManager>();
-            MethodInfo onVersion = typeof(StartManager).GetMethod("OnGetVersionEvent", BindingFlags.NonPublic | BindingFlags.Instance);
-            Func<string, PopupSystem> answer = version =>
+            // The server's data file names the current version and, once the game has moved, its new address and name.
+            Func<string, string, PopupSystem> start = (version, changeUrl) =>
             {
-                onVersion.Invoke(start, new object[] { version });
-                return GameObject.FindObjectsOfType<PopupSystem>().Last();
+                game.EditServer(d => { d["Version"] = version; d["CHANGE_URL"] = changeUrl; d["NEW_PACKAGE_NAME"] = changeUrl == "" ? "" : "New Game"; });
+                return StartSceneUntilSystemPopup();
             };
+            try
+            {
+                PopupSystem popup = start("2.0.0", "");
+                Assert.Equal(Locale.Text("You have to download the latest version."), popup.content.text);
+                Assert.False(popup.closeButton.activeSelf);
+                popup.OnClickButton();
+                Engine.RunFor(5f);
+                Assert.Equal(0, Application.loadedLevel);
+                Util.isShowSystemPopup = false;
 
-            PopupSystem popup = answer("");
-            Assert.Equal("Connect Error", popup.title.text);
-            popup.OnClickClose();
+                popup = start("1.1.0", "");
+                Assert.Equal(Locale.Text("The latest version available."), popup.content.text);
+                Assert.True(popup.closeButton.activeSelf);
+                popup.OnClickButton();
+                Play.Until(() => Application.loadedLevel == 1, 60f);
 
-            popup = answer("9.0.0");
-            Assert.Equal(Locale.Text("You have to download the latest version."), popup.content.text);
-            Assert.False(popup.closeButton.activeSelf);
-            popup.OnClickButton();
-            Engine.RunFor(0.5f);
-            Assert.Equal(0, Application.loadedLevel);
-
-            popup = answer(Global.CLIENT_VERSION.GetVersion().Split('.')[0] + ".99.0");
-            Assert.Equal(Locale.Text("The latest version available."), popup.content.text);
-            Assert.True(popup.closeButton.activeSelf);
-            popup.OnClickButton();
-            Play.Until(() => Application.loadedLevel == 1 && Singleton<DataManager>.Instance.userData.loadComplete, 60f);
+                popup = start("1.0.0", "market://details?id=new.game");
+                Assert.Contains("New Game", popup.content.text);
+                popup.OnClickClose();
+                Play.Until(() => Application.loadedLevel == 1, 60f);
+            }
+            finally
+            {
+                Util.isShowSystemPopup = false;
+                game.EditServer(d => { d["Version"] = "1.0.0"; d["CHANGE_URL"] = ""; d["NEW_PACKAGE_NAME"] = ""; });
+            }
             Play.StartGame();
         }
 
