@@ -32,6 +32,16 @@ public static class Global
     /// <summary>The page where the player writes a review (placeholder).</summary>
     public static string REVIEW_URL = "https://store.example/apps/com.example.game/review";
 
+    /// <summary>Where the portrait is uploaded: the setting GAME_UPLOAD_URL, else this build's placeholder.</summary>
+    public static string UPLOAD_URL
+    {
+        get
+        {
+            string url = System.Environment.GetEnvironmentVariable("GAME_UPLOAD_URL");
+            return string.IsNullOrEmpty(url) ? "http://upload.example/upload.php" : url;
+        }
+    }
+
     /// <summary>The Unity Ads game id (placeholder).</summary>
     public static string UNITYADS_ID = "0000000";
 

@@ -17,6 +17,11 @@ public class WWWManager : SingletonMono<WWWManager> {
 
 	public string IAPKey = string.Empty;
 
+	// Kept across scenes: the IAPKey and requests begun in the start scene (the portrait upload) outlive it.
+	void Awake() {
+		DontDestroyOnLoad( gameObject );
+	}
+
 	private void AddField( WWWForm form, string str1, string str2 ) {
 		if( applyEncrypt ) {
 			str2 = "M" + str2;
@@ -277,7 +282,7 @@ public class WWWManager : SingletonMono<WWWManager> {
 		form.AddField("frameCount", Time.frameCount.ToString());
 		form.AddBinaryData("file", bytes, Singleton<DataManager>.Instance.GetUserID() + ".png", "image/png");
 		
-		WWW w = new WWW("http://upload.example/upload.php", form);
+		WWW w = new WWW(Global.UPLOAD_URL, form);
 		yield return w;
 		
 		Debug.Log( "www:" + w.text );

@@ -100,6 +100,15 @@ namespace GameServer
             }
 
             Url = "http://127.0.0.1:" + port + "/";
+            // The portraits it holds are served at this run's address.
+            foreach (Dictionary<string, string> user in data.Users)
+            {
+                string png;
+                if (data.Portraits.TryGetValue(Field(user, "UserID"), out png) && png != "")
+                {
+                    user["UserPortrait"] = Url + Field(user, "UserID") + ".png";
+                }
+            }
             listener = new HttpListener();
             listener.Prefixes.Add(Url);
             listener.Start();
@@ -309,7 +318,14 @@ namespace GameServer
                     int start = headEnd + headEndMark.Length;
                     // The part ends with CRLF before the next boundary.
                     byte[] png = body.AsSpan(start, next - 2 - start).ToArray();
-                    data.Portraits[Path.GetFileNameWithoutExtension(file.Groups[1].Value)] = Convert.ToBase64String(png);
+                    string name = Path.GetFileNameWithoutExtension(file.Groups[1].Value);
+                    data.Portraits[name] = Convert.ToBase64String(png);
+                    // The uploader's portrait address is where this server serves the PNG.
+                    Dictionary<string, string> user = FindUser(name);
+                    if (user != null)
+                    {
+                        user["UserPortrait"] = Url + name + ".png";
+                    }
                     stored++;
                 }
                 pos = next;

@@ -156,7 +156,8 @@ namespace GameServer
             {
                 return new JsonObject();
             }
-            foreach (KeyValuePair<string, string> field in Without(form, "Mode"))
+            // The portrait address is this server's (set by the upload), so a save does not change it.
+            foreach (KeyValuePair<string, string> field in Without(form, "Mode", "UserPortrait"))
             {
                 user[field.Key] = field.Value;
             }

@@ -26,6 +26,10 @@ namespace Player
                 server = new GameServer.Server();
                 server.Start();
                 Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+                if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_UPLOAD_URL")))
+                {
+                    Environment.SetEnvironmentVariable("GAME_UPLOAD_URL", server.Url + "upload");
+                }
             }
 
             Engine.RegisterSceneLoader(0, Scenes.LoadStartScene);

@@ -26,6 +26,7 @@ namespace Game.Tests
             server = new GameServer.Server(dataDir);
             server.Start();
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+            Environment.SetEnvironmentVariable("GAME_UPLOAD_URL", server.Url + "upload");
             Engine.Reset();
             Engine.RegisterSceneLoader(0, Player.Scenes.LoadStartScene);
             Engine.RegisterSceneLoader(1, Player.Scenes.LoadGameScene);

@@ -254,6 +254,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PortraitIsUploadedAfterSignInAndShownOnTheNextStart()
+        {
+            Play.StartGame();
+            Play.Until(() => (string)User(ServerFile())["UserPortrait"] == game.server.Url + DM.GetUserID() + ".png", 10f);
+            Play.StartGame();
+            Play.Until(() => UI.portraitAlly.mainTexture != null);
+            Assert.Equal(96, UI.portraitAlly.mainTexture.width);
+            Assert.Equal(DM.userData.userName, UI.allyName.text);
+            PopupUserInfo.Instance.Show();
+            Assert.Equal(96, PopupUserInfo.Instance.portrait.mainTexture.width);
+            PopupUserInfo.Instance.Close();
+        }
+
+        [Fact]
         public void PvPLogListsTheStoredMatchesNewestFirst()
         {
             Play.StartGame();

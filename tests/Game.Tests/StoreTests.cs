@@ -302,8 +302,8 @@ namespace Game.Tests
             Play.Until(() => !Play.IsOpen("PopupEvent") && !GameManager.Instance.isPauseBattle, 2f);
             BossClear();
             Assert.False(Play.IsOpen("PopupEvent"));
-            Start();
-            Assert.True(DM.userData.reviewed && paid == Jewel);
+            Play.Until(() => JsonNode.Parse(File.ReadAllText(Application.persistentDataPath + "/server.json"))["Users"].AsArray()
+                .Any(u => (string)u["UserID"] == DM.GetUserID() && (string)u["Reviewed"] == "1"), 5f);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 // Stand-in for Unity's textures, fonts, camera, colliders, physics queries and input on a console: no drawing,
-// no window, no touches. Textures keep their bytes.
+// no window, no touches. Textures keep their bytes; a PNG is encoded by the BigGustave package.
 using System;
+using BigGustave;
 
 namespace UnityEngine
 {
@@ -99,10 +100,17 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>The image file bytes it was loaded from, or its raw data when it has none (no encoder here).</summary>
+        /// <summary>The image file bytes it was loaded from, else a PNG of its raw data (RGBA32, as the game's textures are) made by BigGustave.</summary>
         public byte[] EncodeToPNG()
         {
-            return (byte[])(m_Encoded ?? m_Raw).Clone();
+            if (m_Encoded != null) return (byte[])m_Encoded.Clone();
+            PngBuilder png = PngBuilder.Create(m_Width, m_Height, true);
+            for (int p = 0; p < m_Width * m_Height && p * 4 + 3 < m_Raw.Length; p++)
+            {
+                int i = p * 4;
+                png.SetPixel(new Pixel(m_Raw[i], m_Raw[i + 1], m_Raw[i + 2], m_Raw[i + 3], false), p % m_Width, p / m_Width);
+            }
+            return png.Save();
         }
 
         public byte[] EncodeToJPG()

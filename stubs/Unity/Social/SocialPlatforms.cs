@@ -22,7 +22,7 @@ namespace UnityEngine.SocialPlatforms
 
 namespace UnityEngine.SocialPlatforms.Impl
 {
-    /// <summary>The local player: "Player", signed in as soon as Authenticate is called; no portrait.</summary>
+    /// <summary>The local player: "Player", signed in as soon as Authenticate is called, with a blank placeholder portrait.</summary>
     public class LocalUser : ILocalUser
     {
         private bool m_Authenticated;
@@ -38,10 +38,10 @@ namespace UnityEngine.SocialPlatforms.Impl
             get { return m_Authenticated ? "local-player" : "0"; }
         }
 
-        /// <summary>The portrait; the local player has none.</summary>
+        /// <summary>The portrait: a blank 128x128 placeholder (missing art; the size is chosen).</summary>
         public Texture2D image
         {
-            get { return null; }
+            get { return new Texture2D(128, 128); }
         }
 
         public bool authenticated
