@@ -1,8 +1,9 @@
 // Stand-in for the Unity player: the program's start. It starts the game server stand-in (unless GAME_SERVER_URL
 // is set), registers the two scenes' loaders and runs the player loop until Application.Quit or the given number
 // of game seconds. There are no scene files: the loaders below are the scenes' wiring (the objects a scene holds,
-// their Inspector-wired fields and the arrays the code indexes) and nothing else.
-// Usage: dotnet run --project stubs/Player -- [game seconds]
+// their Inspector-wired fields and the arrays the code indexes) and nothing else. When standard input is redirected,
+// its lines are run first as the player's taps, text and keys (Commands.cs).
+// Usage: dotnet run --project stubs/Player -- [game seconds] [< commands]
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -35,6 +36,11 @@ namespace Player
             Engine.RegisterSceneLoader(0, Scenes.LoadStartScene);
             Engine.RegisterSceneLoader(1, Scenes.LoadGameScene);
             Application.LoadLevel(0);
+            string line;
+            while (Console.IsInputRedirected && !Engine.quitRequested && (line = Console.In.ReadLine()) != null)
+            {
+                Commands.Run(line);
+            }
             while (!Engine.quitRequested && Time.time < gameSeconds)
             {
                 Engine.Step();

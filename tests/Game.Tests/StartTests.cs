@@ -216,7 +216,7 @@ namespace Game.Tests
             run(1f);
             Assert.True(gm.isPauseBattle, "an open popup pauses the battle again");
 
-            ui.CloseActivePopup();
+            Input.PressKey(KeyCode.Escape);
             run(1f);
             Assert.False(popup.activeInHierarchy);
             Assert.False(ui.IsExistActivePopup());

@@ -407,9 +407,19 @@ namespace UnityEngine
         Mouse2 = 325,
     }
 
-    /// <summary>Input on a console: no touches, no mouse buttons, no keys.</summary>
+    /// <summary>Input on a console: no touches, no mouse buttons; a key is down for one frame when the player presses it.</summary>
     public sealed class Input
     {
+        private static KeyCode s_KeyDown;
+        private static int s_KeyDownFrame = -1;
+
+        /// <summary>Not Unity's API: the player's `key` command. GetKeyDown(key) is true for the next frame.</summary>
+        public static void PressKey(KeyCode key)
+        {
+            s_KeyDown = key;
+            s_KeyDownFrame = Time.frameCount + 1;
+        }
+
         public static int touchCount
         {
             get { return 0; }
@@ -454,7 +464,7 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key)
         {
-            return false;
+            return key == s_KeyDown && Time.frameCount == s_KeyDownFrame;
         }
 
         public static bool GetKeyUp(KeyCode key)
