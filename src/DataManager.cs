@@ -11,8 +11,6 @@ public class DataManager : Singleton<DataManager>
 {
     #region Settings and server values
 
-    private static string url;
-
     /// <summary>
     /// Address of the game server: the environment setting GAME_SERVER_URL, else a loopback
     /// placeholder.
@@ -21,14 +19,9 @@ public class DataManager : Singleton<DataManager>
     {
         get
         {
-            if (string.IsNullOrEmpty(url))
-            {
-                string env = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-                return string.IsNullOrEmpty(env) ? "http://127.0.0.1:8080/" : env;
-            }
-            return url;
+            string env = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+            return string.IsNullOrEmpty(env) ? "http://127.0.0.1:8080/" : env;
         }
-        set { url = value; }
     }
 
     public static SystemLanguage language = SystemLanguage.English;

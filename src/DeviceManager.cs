@@ -88,7 +88,7 @@ public class DeviceManager : MonoBehaviour
                 if (!touching) break;
 
                 touchTime += Time.deltaTime;
-                if (!longTouchRaised && touchTime >= LongTouchTime && Distance(touch.position, touchStart) <= LongTouchSlop)
+                if (!longTouchRaised && touchTime >= LongTouchTime && Vector2.Distance(touch.position, touchStart) <= LongTouchSlop)
                 {
                     longTouchRaised = true;
                     if (longTouchHandlers != null) longTouchHandlers(touch.position);
@@ -114,12 +114,5 @@ public class DeviceManager : MonoBehaviour
                 touching = false;
                 break;
         }
-    }
-
-    private static float Distance(Vector2 a, Vector2 b)
-    {
-        float dx = a.x - b.x;
-        float dy = a.y - b.y;
-        return Mathf.Sqrt(dx * dx + dy * dy);
     }
 }

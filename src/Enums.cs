@@ -244,8 +244,8 @@ public enum StoreBuffType
 }
 
 /// <summary>
-/// Store products that grant a buff; the name gives the buff (a StoreBuffType prefix) and its
-/// length, which UserData.AddStoreItemBuff reads.
+/// Store products that grant a buff; the name gives the buff (a StoreBuffType) and its length
+/// (UserData.AddStoreItemBuff).
 /// </summary>
 public enum StoreItemType
 {

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
-using System.Text.RegularExpressions;
 using LitJson;
 
 /// <summary>
@@ -115,8 +114,6 @@ public class UserData
     /// Factor of the MagicItemFind buff on the drop rates ("Magic Item Find Chance +30%").
     /// </summary>
     public const float MAGIC_ITEM_FIND_FACTOR = 1.3f;
-
-    const string DATE_FORMAT = "yyyy-MM-dd HH:mm:ss";
 
     /// <summary>
     /// Store items whose deletion has been sent, so it is sent once.
@@ -510,7 +507,7 @@ public class UserData
     {
         int max = Singleton<DataManager>.Instance.GetMaxHeartCount();
         DateTime since;
-        if (heart >= max || !TryParseDate(heartRegenDate, out since)) return;
+        if (heart >= max || !Util.TryParseDate(heartRegenDate, out since)) return;
 
         double seconds = (DateTime.Now - since).TotalSeconds;
         if (seconds <= 0) return;
@@ -525,7 +522,7 @@ public class UserData
         else
         {
             heart += gained;
-            heartRegenDate = since.AddSeconds(gained * (double)DataManager.needRechargeTime).ToString(DATE_FORMAT, CultureInfo.InvariantCulture);
+            heartRegenDate = since.AddSeconds(gained * (double)DataManager.needRechargeTime).ToString(Util.DateFormat, CultureInfo.InvariantCulture);
         }
     }
 
@@ -684,7 +681,7 @@ public class UserData
     int GetPvPRemainSeconds()
     {
         DateTime last;
-        if (!TryParseDate(lastPvPDate, out last)) return 0;
+        if (!Util.TryParseDate(lastPvPDate, out last)) return 0;
         double passed = (DateTime.Now - last).TotalSeconds;
         return Mathf.Max(0, Mathf.CeilToInt((float)(PVP_DELAY_SECONDS - passed)));
     }
@@ -739,7 +736,7 @@ public class UserData
     public bool IsNeedToReward()
     {
         DateTime last;
-        bool due = !TryParseDate(lastLoginDate, out last) || last.Date != DateTime.Now.Date;
+        bool due = !Util.TryParseDate(lastLoginDate, out last) || last.Date != DateTime.Now.Date;
         if (due) lastLoginDate = Util.Now();
         return due;
     }
@@ -811,32 +808,29 @@ public class UserData
     #region Store buffs
 
     /// <summary>
-    /// Starts (or lengthens) the buff a store item grants. The item's name gives the buff and the
-    /// time, e.g. GameSpeedUp2Hour = GameSpeedUp for 2 hours; the server keeps the buff.
+    /// Starts (or lengthens) the buff a store item grants, e.g. GameSpeedUp2Hour = GameSpeedUp for
+    /// 2 hours; the server keeps the buff.
     /// </summary>
     public void AddStoreItemBuff(StoreItemType storeItemType)
     {
-        string name = storeItemType.ToString();
-        Match m = Regex.Match(name, @"^(.*?)(\d+)(Min|Hour|Day)s?$");
-        if (!m.Success) return;
-
-        string prefix = m.Groups[1].Value;
-        int number = int.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture);
-        TimeSpan length = m.Groups[3].Value == "Min" ? TimeSpan.FromMinutes(number)
-            : m.Groups[3].Value == "Hour" ? TimeSpan.FromHours(number) : TimeSpan.FromDays(number);
-
-        bool found = false;
         StoreBuffType buffType = StoreBuffType.GameSpeedUp;
-        foreach (StoreBuffType t in Enum.GetValues(typeof(StoreBuffType)))
+        TimeSpan length;
+        switch (storeItemType)
         {
-            if (t.ToString().StartsWith(prefix, StringComparison.Ordinal))
-            {
-                buffType = t;
-                found = true;
-                break;
-            }
+            case StoreItemType.GameSpeedUp30Min: length = TimeSpan.FromMinutes(30); break;
+            case StoreItemType.GameSpeedUp2Hour: length = TimeSpan.FromHours(2); break;
+            case StoreItemType.GameSpeedUp4Hour: length = TimeSpan.FromHours(4); break;
+            case StoreItemType.GameSpeedUp6Hour: length = TimeSpan.FromHours(6); break;
+            case StoreItemType.GameSpeedUp12Hour: length = TimeSpan.FromHours(12); break;
+            case StoreItemType.GameSpeedUp24Hour: length = TimeSpan.FromHours(24); break;
+            case StoreItemType.GameSpeedUp48Hour: length = TimeSpan.FromHours(48); break;
+            case StoreItemType.MagicItemFind30Min: buffType = StoreBuffType.MagicItemFindChance; length = TimeSpan.FromMinutes(30); break;
+            case StoreItemType.MagicItemFind2Hour: buffType = StoreBuffType.MagicItemFindChance; length = TimeSpan.FromHours(2); break;
+            case StoreItemType.MagicItemFind6Hour: buffType = StoreBuffType.MagicItemFindChance; length = TimeSpan.FromHours(6); break;
+            case StoreItemType.MagicItemFind12Hour: buffType = StoreBuffType.MagicItemFindChance; length = TimeSpan.FromHours(12); break;
+            case StoreItemType.MagicItemFind24Hour: buffType = StoreBuffType.MagicItemFindChance; length = TimeSpan.FromHours(24); break;
+            default: return;
         }
-        if (!found) return;
 
         StoreItem active = null;
         for (int i = 0; i < storeItemList.Count; i++)
@@ -851,15 +845,15 @@ public class UserData
         if (active != null)
         {
             DateTime finish;
-            TryParseDate(active.finishDate, out finish);
-            active.finishDate = (finish + length).ToString(DATE_FORMAT, CultureInfo.InvariantCulture);
+            Util.TryParseDate(active.finishDate, out finish);
+            active.finishDate = (finish + length).ToString(Util.DateFormat, CultureInfo.InvariantCulture);
             if (IsMine()) SingletonMono<WWWManager>.Instance.UpdateStoreItem(active);
         }
         else
         {
             StoreItem item = new StoreItem();
             item.itemBuffType = buffType;
-            item.finishDate = (DateTime.Now + length).ToString(DATE_FORMAT, CultureInfo.InvariantCulture);
+            item.finishDate = (DateTime.Now + length).ToString(Util.DateFormat, CultureInfo.InvariantCulture);
             storeItemList.Add(item);
             if (IsMine()) SingletonMono<WWWManager>.Instance.AddStoreItem(item);
         }
@@ -868,7 +862,7 @@ public class UserData
     static int GetRemainSeconds(StoreItem item)
     {
         DateTime finish;
-        if (!TryParseDate(item.finishDate, out finish)) return 0;
+        if (!Util.TryParseDate(item.finishDate, out finish)) return 0;
         double remain = (finish - DateTime.Now).TotalSeconds;
         if (remain <= 0) return 0;
         return remain >= int.MaxValue ? int.MaxValue : (int)Math.Ceiling(remain);
@@ -924,22 +918,6 @@ public class UserData
     {
         WWWManager.loadImageEvent -= OnLoadImageEvent;
         loadPortrait = true;
-    }
-
-    #endregion
-
-    #region Dates
-
-    /// <summary>
-    /// Reads a date written by Util.Now / the server ("yyyy-MM-dd HH:mm:ss" or any invariant
-    /// form); false (and DateTime.MinValue) when there is none.
-    /// </summary>
-    static bool TryParseDate(string text, out DateTime date)
-    {
-        date = DateTime.MinValue;
-        if (string.IsNullOrEmpty(text)) return false;
-        if (DateTime.TryParseExact(text, DATE_FORMAT, CultureInfo.InvariantCulture, DateTimeStyles.None, out date)) return true;
-        return DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out date);
     }
 
     #endregion

@@ -13,7 +13,7 @@ public static class Util
     /// <summary>
     /// The format of every date string the game writes and reads (Now, Now24, the server's dates).
     /// </summary>
-    private const string DateFormat = "yyyy-MM-dd HH:mm:ss";
+    public const string DateFormat = "yyyy-MM-dd HH:mm:ss";
 
     /// <summary>The layer of the system popup: PopupSystem limits UI input to layer 9.</summary>
     private const int SystemPopupLayer = 9;
@@ -295,7 +295,8 @@ public static class Util
         return FormatSpan(remain);
     }
 
-    private static bool TryParseDate(string text, out DateTime date)
+    /// <summary>Reads a date in DateFormat (or any invariant form); false (and DateTime.MinValue) when there is none.</summary>
+    public static bool TryParseDate(string text, out DateTime date)
     {
         if (string.IsNullOrEmpty(text))
         {

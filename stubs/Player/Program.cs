@@ -70,7 +70,7 @@ namespace Player
             "PopupDoSynthesis", "PopupDoUpgrade", "PopupEpicRandomBox", "PopupEvent", "PopupGameOver", "PopupGiftBox",
             "PopupJoinEvent", "PopupLegendRandomBox", "PopupMenu", "PopupPurchase2", "PopupPurchase3", "PopupPvPLog",
             "PopupRanking", "PopupRestart", "PopupReward", "PopupRuneBonusInfo", "PopupSeasonLadderReward",
-            "PopupSelectItem", "PopupSelectUpgrade", "PopupSetName", "PopupSpin", "PopupSynthesis", "PopupUnit",
+            "PopupSelectUpgrade", "PopupSetName", "PopupSpin", "PopupSynthesis", "PopupUnit",
             "PopupUpgrade", "PopupUserCharacter", "PopupUserInfo",
         };
 

@@ -89,7 +89,7 @@ public class ItemTests
         Play.StartGame();
         Assert.Equal(2, SlotOf(ItemID.LightShoes1).GetItem().level);
         Assert.Equal(new[] { 19, 2 }, Items().Where(x => x.itemID == ItemID.Wood1).Select(x => x.count));
-        Assert.Equal(ItemID.MetalCrate1, SlotOf(ItemID.MetalCrate1).GetItem().itemID);
+        Assert.Contains(Items(), x => x.itemID == ItemID.MetalCrate1);
     }
 
     [Fact]

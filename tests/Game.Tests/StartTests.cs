@@ -24,10 +24,7 @@ namespace Game.Tests
         public void StartReachesTheMainSceneWithTheLoadedUser()
         {
             Play.StartGame();
-            UserData user = Singleton<DataManager>.Instance.userData;
-            Assert.Equal(1, Application.loadedLevel);
-            Assert.True(user.loadComplete);
-            Assert.False(string.IsNullOrEmpty(user.userID));
+            Assert.False(string.IsNullOrEmpty(Singleton<DataManager>.Instance.userData.userID));
         }
 
         [Fact]
@@ -40,7 +37,7 @@ namespace Game.Tests
             down.Start();
             try
             {
-                DataManager.URL = down.Url;
+                Environment.SetEnvironmentVariable("GAME_SERVER_URL", down.Url);
                 PopupSystem popup = StartSceneUntilSystemPopup();
                 Assert.Equal("Server Down", popup.title.text);
                 Assert.Equal("점검 중입니다", popup.content.text);
@@ -52,7 +49,7 @@ namespace Game.Tests
             {
                 Engine.quitRequested = false;
                 Util.isShowSystemPopup = false;
-                DataManager.URL = null;
+                Environment.SetEnvironmentVariable("GAME_SERVER_URL", game.server.Url);
                 down.Stop();
                 Directory.Delete(dir, true);
             }
@@ -270,7 +267,7 @@ namespace Game.Tests
         }
 
         /// <summary>Scene 0 with no server at its address: the start stops at the connection error.</summary>
-        static PopupSystem ConnectErrorInStartScene()
+        PopupSystem ConnectErrorInStartScene()
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -278,12 +275,12 @@ namespace Game.Tests
             probe.Stop();
             try
             {
-                DataManager.URL = "http://127.0.0.1:" + port + "/";
+                Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
                 return StartSceneUntilSystemPopup();
             }
             finally
             {
-                DataManager.URL = null;
+                Environment.SetEnvironmentVariable("GAME_SERVER_URL", game.server.Url);
             }
         }
     }

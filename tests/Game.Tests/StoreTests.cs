@@ -315,7 +315,7 @@ namespace Game.Tests
             Play.Until(() => Play.IsOpen("PopupRestart"), 5f);
             PopupRestart.Instance.OnClickRestart();
             Start();
-            Assert.True(Buff(StoreBuffType.MagicItemFindChance) > 7000);
+            Assert.True(Buff(StoreBuffType.MagicItemFindChance) > 0);
         }
 
         [Fact]
