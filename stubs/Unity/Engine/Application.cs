@@ -4,76 +4,33 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using System.Text.Json;
 
 namespace UnityEngine
 {
     public enum SystemLanguage
     {
-        Afrikaans = 0,
-        Arabic = 1,
-        Basque = 2,
-        Belarusian = 3,
-        Bulgarian = 4,
-        Catalan = 5,
         Chinese = 6,
-        Czech = 7,
-        Danish = 8,
-        Dutch = 9,
         English = 10,
-        Estonian = 11,
-        Faroese = 12,
-        Finnish = 13,
         French = 14,
-        German = 15,
-        Greek = 16,
-        Hebrew = 17,
-        Icelandic = 19,
-        Indonesian = 20,
-        Italian = 21,
         Japanese = 22,
         Korean = 23,
-        Latvian = 24,
-        Lithuanian = 25,
-        Norwegian = 26,
-        Polish = 27,
-        Portuguese = 28,
-        Romanian = 29,
-        Russian = 30,
-        SerboCroatian = 31,
-        Slovak = 32,
-        Slovenian = 33,
-        Spanish = 34,
-        Swedish = 35,
-        Thai = 36,
-        Turkish = 37,
-        Ukrainian = 38,
-        Vietnamese = 39,
         ChineseSimplified = 40,
         ChineseTraditional = 41,
-        Unknown = 42,
-        Hungarian = 18,
     }
 
     public enum DeviceType
     {
-        Unknown = 0,
-        Handheld = 1,
-        Console = 2,
         Desktop = 3,
     }
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
         OSXPlayer = 1,
         WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
         LinuxPlayer = 13,
-        LinuxEditor = 16,
     }
 
     /// <summary>The running player: language, platform, level loading, URLs and quitting.</summary>
@@ -104,42 +61,6 @@ namespace UnityEngine
             }
         }
 
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
-        public static bool isMobilePlatform
-        {
-            get { return false; }
-        }
-
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
-        /// <summary>The player's version (chosen: the stand-in has no build settings).</summary>
-        public static string version
-        {
-            get { return "1.0"; }
-        }
-
-        /// <summary>The bundle id (chosen placeholder: the stand-in has no build settings).</summary>
-        public static string bundleIdentifier
-        {
-            get { return "com.example.game"; }
-        }
-
-        public static string identifier
-        {
-            get { return bundleIdentifier; }
-        }
-
-        public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
-
         /// <summary>GAME_DATA_DIR, or "GameData" under the working directory; created on demand.</summary>
         public static string persistentDataPath
         {
@@ -151,16 +72,6 @@ namespace UnityEngine
                 Directory.CreateDirectory(dir);
                 return dir;
             }
-        }
-
-        public static string temporaryCachePath
-        {
-            get { return persistentDataPath; }
-        }
-
-        public static string dataPath
-        {
-            get { return AppContext.BaseDirectory; }
         }
 
         /// <summary>Index of the level loaded last.</summary>
@@ -207,17 +118,7 @@ namespace UnityEngine
             Write(null, message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write(null, message);
-        }
-
         public static void LogWarning(object message)
-        {
-            Write("Warning: ", message);
-        }
-
-        public static void LogWarning(object message, Object context)
         {
             Write("Warning: ", message);
         }
@@ -225,31 +126,6 @@ namespace UnityEngine
         public static void LogError(object message)
         {
             Write("Error: ", message);
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            Write("Error: ", message);
-        }
-
-        public static void LogException(Exception exception)
-        {
-            Engine.LogException(exception);
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Write(null, string.Format(format, args));
-        }
-
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            Write("Error: ", string.Format(format, args));
-        }
-
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            Write("Warning: ", string.Format(format, args));
         }
 
         private static void Write(string prefix, object message)
@@ -270,11 +146,6 @@ namespace UnityEngine
             get { return Environment.MachineName; }
         }
 
-        public static string deviceName
-        {
-            get { return Environment.MachineName; }
-        }
-
         public static DeviceType deviceType
         {
             get { return DeviceType.Desktop; }
@@ -283,21 +154,6 @@ namespace UnityEngine
         public static string operatingSystem
         {
             get { return Environment.OSVersion.VersionString; }
-        }
-
-        /// <summary>A stable id for this machine and user (hash of the machine and user names).</summary>
-        public static string deviceUniqueIdentifier
-        {
-            get
-            {
-                byte[] hash = System.Security.Cryptography.SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
-                return Convert.ToHexString(hash).ToLowerInvariant();
-            }
-        }
-
-        public static int systemMemorySize
-        {
-            get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); }
         }
     }
 
@@ -313,19 +169,6 @@ namespace UnityEngine
         {
             get { return 720; }
         }
-
-        public static float dpi
-        {
-            get { return 96f; }
-        }
-
-        public static int sleepTimeout { get; set; }
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     /// <summary>Key-value settings in memory; Save() writes them to PlayerPrefs.json in the data folder, read at first use.</summary>
@@ -362,10 +205,6 @@ namespace UnityEngine
                     {
                         foreach (JsonProperty p in section.EnumerateObject()) s_Values[p.Name] = p.Value.GetInt32();
                     }
-                    if (root.TryGetProperty("float", out section))
-                    {
-                        foreach (JsonProperty p in section.EnumerateObject()) s_Values[p.Name] = p.Value.GetSingle();
-                    }
                     if (root.TryGetProperty("string", out section))
                     {
                         foreach (JsonProperty p in section.EnumerateObject()) s_Values[p.Name] = p.Value.GetString();
@@ -389,17 +228,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue;
         }
 
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            object v;
-            return Values.TryGetValue(key, out v) && v is float f ? f : defaultValue;
-        }
-
         public static string GetString(string key)
         {
             return GetString(key, string.Empty);
@@ -416,19 +244,9 @@ namespace UnityEngine
             Values[key] = value;
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Values[key] = value;
-        }
-
         public static void SetString(string key, string value)
         {
             Values[key] = value ?? string.Empty;
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
         }
 
         public static void DeleteKey(string key)
@@ -436,12 +254,7 @@ namespace UnityEngine
             Values.Remove(key);
         }
 
-        public static void DeleteAll()
-        {
-            Values.Clear();
-        }
-
-        /// <summary>Writes every key to the file: {"int": {...}, "float": {...}, "string": {...}}.</summary>
+        /// <summary>Writes every key to the file: {"int": {...}, "string": {...}}.</summary>
         public static void Save()
         {
             using (MemoryStream ms = new MemoryStream())
@@ -453,12 +266,6 @@ namespace UnityEngine
                     foreach (var pair in Values)
                     {
                         if (pair.Value is int i) w.WriteNumber(pair.Key, i);
-                    }
-                    w.WriteEndObject();
-                    w.WriteStartObject("float");
-                    foreach (var pair in Values)
-                    {
-                        if (pair.Value is float f) w.WriteNumber(pair.Key, f);
                     }
                     w.WriteEndObject();
                     w.WriteStartObject("string");
@@ -507,15 +314,6 @@ namespace UnityEngine
             }
             s_Loaded[(path, systemTypeInstance)] = loaded;
             return loaded;
-        }
-
-        public static T Load<T>(string path) where T : Object
-        {
-            return (T)Load(path, typeof(T));
-        }
-
-        public static void UnloadUnusedAssets()
-        {
         }
     }
 }

@@ -165,7 +165,6 @@ namespace UnityEngine
                 if (!go.m_Destroyed && go.transform.m_Parent == null && !go.m_DontDestroyOnLoad) DestroyNow(go);
             }
             Application.s_LoadedLevel = index;
-            Time.s_LevelLoadTime = Time.s_Time;
             Action loader;
             if (s_Loaders.TryGetValue(index, out loader))
             {
@@ -245,28 +244,6 @@ namespace UnityEngine
                 LogException(e);
                 return null;
             }
-        }
-
-        /// <summary>SendMessage: calls the method with the value (or without one); true when the behaviour has it.</summary>
-        internal static bool CallMessage(MonoBehaviour mb, string name, object value)
-        {
-            MethodInfo m = FindMethod(mb.GetType(), name, 1);
-            object[] args = new[] { value };
-            if (m == null)
-            {
-                m = FindMethod(mb.GetType(), name, 0);
-                args = null;
-            }
-            if (m == null) return false;
-            try
-            {
-                m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
-            }
-            catch (Exception e)
-            {
-                LogException(e);
-            }
-            return true;
         }
 
         /// <summary>Prints an exception a script threw (message and top stack frame), as Unity does, and carries on.</summary>
@@ -719,7 +696,6 @@ namespace UnityEngine
             map[src.transform] = dst.transform;
             dst.m_ActiveSelf = src.m_ActiveSelf;
             dst.layer = src.layer;
-            dst.tag = src.tag;
             dst.transform.localPosition = src.transform.localPosition;
             dst.transform.localRotation = src.transform.localRotation;
             dst.transform.localScale = src.transform.localScale;
@@ -772,7 +748,6 @@ namespace UnityEngine
     {
         internal static double s_Time;
         internal static double s_UnscaledTime;
-        internal static double s_LevelLoadTime;
         private static float s_DeltaTime;
         private static float s_UnscaledDeltaTime;
         private static int s_FrameCount;
@@ -789,29 +764,6 @@ namespace UnityEngine
         {
             get { return s_DeltaTime; }
         }
-
-        public static float unscaledDeltaTime
-        {
-            get { return s_UnscaledDeltaTime; }
-        }
-
-        public static float unscaledTime
-        {
-            get { return (float)s_UnscaledTime; }
-        }
-
-        /// <summary>Simulated too: unscaled frame time since the start.</summary>
-        public static float realtimeSinceStartup
-        {
-            get { return (float)s_UnscaledTime; }
-        }
-
-        public static float timeSinceLevelLoad
-        {
-            get { return (float)(s_Time - s_LevelLoadTime); }
-        }
-
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         public static int frameCount
         {
@@ -837,7 +789,6 @@ namespace UnityEngine
         {
             s_Time = 0;
             s_UnscaledTime = 0;
-            s_LevelLoadTime = 0;
             s_DeltaTime = 0f;
             s_UnscaledDeltaTime = 0f;
             s_FrameCount = 0;
@@ -858,63 +809,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds)
         {
             m_Seconds = seconds;
-        }
-    }
-
-    /// <summary>A coroutine yielding this resumes in the next frame.</summary>
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    /// <summary>A coroutine yielding this waits while keepWaiting is true.</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public void Reset()
-        {
-        }
-    }
-
-    /// <summary>Waits until the condition is true (checked once a frame).</summary>
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !m_Predicate(); }
-        }
-    }
-
-    /// <summary>Waits while the condition is true (checked once a frame).</summary>
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return m_Predicate(); }
         }
     }
 
@@ -958,7 +852,5 @@ namespace UnityEngine
 
         /// <summary>While false the load stops at progress 0.9.</summary>
         public bool allowSceneActivation { get; set; } = true;
-
-        public int priority { get; set; }
     }
 }

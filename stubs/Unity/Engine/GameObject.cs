@@ -43,11 +43,6 @@ namespace UnityEngine
             get { return !m_Transform.root.m_GameObject.m_IsAsset; }
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         public Transform transform
         {
             get { return m_Transform; }
@@ -59,13 +54,6 @@ namespace UnityEngine
         }
 
         public int layer { get; set; }
-
-        public string tag { get; set; } = "Untagged";
-
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
 
         public bool activeSelf
         {
@@ -171,12 +159,7 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        /// <summary>The first T on this object or an active descendant; a blank T is added here when none exists.</summary>
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
-        }
-
+        /// <summary>The first T on this object or a descendant; a blank T is added here when none exists.</summary>
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
@@ -206,52 +189,6 @@ namespace UnityEngine
             foreach (Transform child in go.m_Transform.m_Children.ToArray())
             {
                 CollectInChildren(child.m_GameObject, includeInactive, list);
-            }
-        }
-
-        /// <summary>The first T on this object or a parent, or default.</summary>
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                Component c = t.m_GameObject.FindComponent(typeof(T));
-                if (c != null) return (T)(object)c;
-            }
-            return default(T);
-        }
-
-        #endregion
-
-        #region Messages
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        /// <summary>Calls the method of that name on every behaviour of this object.</summary>
-        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            foreach (Component c in m_Components.ToArray())
-            {
-                if (c is MonoBehaviour mb && !mb.m_Destroyed)
-                {
-                    received |= Engine.CallMessage(mb, methodName, value);
-                }
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        /// <summary>SendMessage on this object and every descendant.</summary>
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>())
-            {
-                Engine.CallMessage(mb, methodName, value);
             }
         }
 
@@ -301,30 +238,6 @@ namespace UnityEngine
                 parent = created.m_Transform;
             }
             return parent.m_GameObject;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.s_Objects)
-            {
-                if (!go.m_Destroyed && go.activeInHierarchy && go.tag == tag) return go;
-            }
-            return null;
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindWithTag(tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Engine.s_Objects)
-            {
-                if (!go.m_Destroyed && go.activeInHierarchy && go.tag == tag) list.Add(go);
-            }
-            return list.ToArray();
         }
 
         #endregion

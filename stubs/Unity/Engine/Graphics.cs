@@ -11,9 +11,7 @@ namespace UnityEngine
         ARGB4444 = 2,
         RGB24 = 3,
         RGBA32 = 4,
-        ARGB32 = 5,
         RGB565 = 7,
-        BGRA32 = 14,
     }
 
     /// <summary>Base of textures: a size.</summary>
@@ -41,7 +39,6 @@ namespace UnityEngine
         private TextureFormat m_Format;
         private byte[] m_Raw;
         private byte[] m_Encoded;
-        private Color[] m_Pixels;
 
         private Texture2D() : this(2, 2)
         {
@@ -113,77 +110,12 @@ namespace UnityEngine
             return png.Save();
         }
 
-        public byte[] EncodeToJPG()
-        {
-            return EncodeToPNG();
-        }
-
-        public bool Resize(int width, int height)
-        {
-            m_Width = width;
-            m_Height = height;
-            m_Raw = new byte[Math.Max(0, width * height * BytesPerPixel(m_Format))];
-            m_Pixels = null;
-            return true;
-        }
-
-        public Color[] GetPixels()
-        {
-            if (m_Pixels == null) m_Pixels = new Color[Math.Max(0, m_Width * m_Height)];
-            return (Color[])m_Pixels.Clone();
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            m_Pixels = (Color[])colors.Clone();
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            Color[] p = GetPixels();
-            int i = y * m_Width + x;
-            return i >= 0 && i < p.Length ? p[i] : Color.clear;
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (m_Pixels == null) m_Pixels = new Color[Math.Max(0, m_Width * m_Height)];
-            int i = y * m_Width + x;
-            if (i >= 0 && i < m_Pixels.Length) m_Pixels[i] = color;
-        }
-
         public void Apply()
-        {
-        }
-
-        public void Apply(bool updateMipmaps)
         {
         }
     }
 
     public sealed class Font : Object
-    {
-    }
-
-    public class Material : Object
-    {
-    }
-
-    public class Shader : Object
-    {
-        public static Shader Find(string name)
-        {
-            Shader s = new Shader();
-            s.name = name;
-            return s;
-        }
-    }
-
-    public class Sprite : Object
-    {
-    }
-
-    public class AudioClip : Object
     {
     }
 
@@ -197,23 +129,11 @@ namespace UnityEngine
             this.origin = origin;
             this.direction = direction.normalized;
         }
-
-        public Vector3 GetPoint(float distance)
-        {
-            return origin + direction * distance;
-        }
     }
 
     public struct RaycastHit
     {
         internal Collider m_Collider;
-        public Vector3 point;
-        public float distance;
-
-        public Collider collider
-        {
-            get { return m_Collider; }
-        }
 
         public Transform transform
         {
@@ -224,10 +144,6 @@ namespace UnityEngine
     /// <summary>Base of colliders: a box in world space.</summary>
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
-
-        public bool isTrigger { get; set; }
-
         public virtual Bounds bounds
         {
             get { return new Bounds(transform.position, Vector3.zero); }
@@ -259,37 +175,6 @@ namespace UnityEngine
         {
             return new RaycastHit[0];
         }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
-        {
-            return new RaycastHit[0];
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            hitInfo = default(RaycastHit);
-            return false;
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = default(RaycastHit);
-            return false;
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
-        {
-            hitInfo = default(RaycastHit);
-            return false;
-        }
-    }
-
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4,
     }
 
     /// <summary>
@@ -298,72 +183,15 @@ namespace UnityEngine
     /// </summary>
     public sealed class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
-
         public float orthographicSize { get; set; } = 1f;
 
-        public float fieldOfView { get; set; } = 60f;
-
         public float nearClipPlane { get; set; } = -2f;
-
-        public float farClipPlane { get; set; } = 2f;
-
-        public float depth { get; set; }
-
-        public int cullingMask { get; set; } = -1;
-
-        public Color backgroundColor { get; set; } = Color.black;
-
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-
-        /// <summary>The first enabled camera tagged MainCamera, else the first enabled camera.</summary>
-        public static Camera main
-        {
-            get
-            {
-                Camera any = null;
-                foreach (Camera c in FindObjectsOfType<Camera>())
-                {
-                    if (!c.enabled) continue;
-                    if (c.tag == "MainCamera") return c;
-                    if (any == null) any = c;
-                }
-                return any;
-            }
-        }
-
-        public static Camera current
-        {
-            get { return main; }
-        }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             float unitsPerPixel = orthographicSize * 2f / Screen.height;
             Vector3 local = new Vector3((position.x - Screen.width * 0.5f) * unitsPerPixel, (position.y - Screen.height * 0.5f) * unitsPerPixel, position.z);
             return transform.TransformPoint(local);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 local = transform.InverseTransformPoint(position);
-            float pixelsPerUnit = Screen.height / (orthographicSize * 2f);
-            return new Vector3(local.x * pixelsPerUnit + Screen.width * 0.5f, local.y * pixelsPerUnit + Screen.height * 0.5f, local.z);
-        }
-
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
-        }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            return ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            return ScreenToViewportPoint(WorldToScreenPoint(position));
         }
 
         /// <summary>A ray from the screen point's world position along the camera's forward.</summary>
@@ -385,26 +213,13 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        Menu = 319,
-        Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325,
     }
 
     /// <summary>Input on a console: no touches, no mouse buttons; a key is down for one frame when the player presses it.</summary>
@@ -425,61 +240,14 @@ namespace UnityEngine
             get { return 0; }
         }
 
-        public static Touch[] touches
-        {
-            get { return new Touch[0]; }
-        }
-
         public static Touch GetTouch(int index)
         {
             throw new ArgumentException("Index out of bounds.");
         }
 
-        public static bool multiTouchEnabled { get; set; }
-
-        public static Vector3 mousePosition
-        {
-            get { return Vector3.zero; }
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return false;
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return false;
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return false;
-        }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return false;
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return key == s_KeyDown && Time.frameCount == s_KeyDownFrame;
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return false;
-        }
-
-        public static bool GetKeyDown(string name)
-        {
-            return false;
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return false; }
         }
     }
 
@@ -492,70 +260,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute
-    {
-        public readonly float min;
-        public readonly float max;
-
-        public RangeAttribute(float min, float max)
-        {
-            this.min = min;
-            this.max = max;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HeaderAttribute : Attribute
-    {
-        public readonly string header;
-
-        public HeaderAttribute(string header)
-        {
-            this.header = header;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute
-    {
-        public readonly string tooltip;
-
-        public TooltipAttribute(string tooltip)
-        {
-            this.tooltip = tooltip;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public Type m_Type0;
-
-        public RequireComponent(Type requiredComponent)
-        {
-            m_Type0 = requiredComponent;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute
-    {
-        public AddComponentMenu(string menuName)
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute
     {
     }
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -20,21 +19,6 @@ namespace UnityEngine
         public void AddField(string fieldName, string value)
         {
             m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? string.Empty));
-        }
-
-        public void AddField(string fieldName, int i)
-        {
-            AddField(fieldName, i.ToString());
-        }
-
-        public void AddBinaryData(string fieldName, byte[] contents)
-        {
-            AddBinaryData(fieldName, contents, null, null);
-        }
-
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName)
-        {
-            AddBinaryData(fieldName, contents, fileName, null);
         }
 
         public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
@@ -92,16 +76,14 @@ namespace UnityEngine
     }
 
     /// <summary>An HTTP request started on construction; isDone once the answer (or the failure) is in.</summary>
-    public class WWW : IDisposable
+    public class WWW
     {
         private static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
-        private readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
         internal readonly Task m_Task;
         private volatile bool m_IsDone;
         private byte[] m_Bytes = new byte[0];
         private string m_Error;
-        private Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
         private Texture2D m_Texture;
 
         /// <summary>GET.</summary>
@@ -121,7 +103,6 @@ namespace UnityEngine
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
             HttpRequestMessage request;
             try
             {
@@ -160,21 +141,12 @@ namespace UnityEngine
         {
             try
             {
-                using (HttpResponseMessage response = await s_Client.SendAsync(request, m_Cancel.Token).ConfigureAwait(false))
+                using (HttpResponseMessage response = await s_Client.SendAsync(request).ConfigureAwait(false))
                 {
-                    byte[] body = await response.Content.ReadAsByteArrayAsync(m_Cancel.Token).ConfigureAwait(false);
-                    Dictionary<string, string> h = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                    foreach (var header in response.Headers) h[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
-                    foreach (var header in response.Content.Headers) h[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
-                    h["STATUS"] = "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
+                    byte[] body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                     m_Bytes = body;
-                    m_ResponseHeaders = h;
                     if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
-            }
-            catch (OperationCanceledException) when (m_Cancel.IsCancellationRequested)
-            {
-                m_Error = "Request aborted";
             }
             catch (Exception e)
             {
@@ -186,22 +158,9 @@ namespace UnityEngine
             }
         }
 
-        public string url { get; private set; }
-
         public bool isDone
         {
             get { return m_IsDone; }
-        }
-
-        /// <summary>0 until done, then 1.</summary>
-        public float progress
-        {
-            get { return m_IsDone ? 1f : 0f; }
-        }
-
-        public float uploadProgress
-        {
-            get { return m_IsDone ? 1f : 0f; }
         }
 
         /// <summary>Null on success; the HTTP status or failure text otherwise.</summary>
@@ -222,21 +181,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes
-        {
-            get { return m_IsDone ? m_Bytes : new byte[0]; }
-        }
-
-        public int bytesDownloaded
-        {
-            get { return bytes.Length; }
-        }
-
-        public Dictionary<string, string> responseHeaders
-        {
-            get { return m_IsDone ? m_ResponseHeaders : new Dictionary<string, string>(); }
-        }
-
         /// <summary>A texture holding the downloaded bytes (null until done or on failure).</summary>
         public Texture2D texture
         {
@@ -252,11 +196,6 @@ namespace UnityEngine
             }
         }
 
-        public void LoadImageIntoTexture(Texture2D tex)
-        {
-            if (m_IsDone && tex != null) tex.LoadImage(m_Bytes);
-        }
-
         public static string EscapeURL(string s)
         {
             return s == null ? null : WebUtility.UrlEncode(s);
@@ -265,12 +204,6 @@ namespace UnityEngine
         public static string UnEscapeURL(string s)
         {
             return s == null ? null : WebUtility.UrlDecode(s);
-        }
-
-        /// <summary>Aborts the request if still running.</summary>
-        public void Dispose()
-        {
-            if (!m_IsDone) m_Cancel.Cancel();
         }
     }
 }

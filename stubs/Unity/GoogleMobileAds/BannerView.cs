@@ -26,7 +26,6 @@ namespace GoogleMobileAds.Api
     /// <summary>Where a banner sits on the screen.</summary>
     public enum AdPosition
     {
-        Top,
         Bottom,
     }
 

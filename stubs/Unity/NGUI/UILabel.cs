@@ -8,9 +8,7 @@ public class UILabel : UIWidget
     public enum Overflow
     {
         ShrinkContent,
-        ClampContent,
         ResizeFreely,
-        ResizeHeight,
     }
 
     string m_Text = "";

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIWidget: a rectangle that holds its colour, size, pivot and depth. Nothing is drawn.
+// Stand-in for NGUI's UIWidget: a rectangle that holds its colour, size and pivot. Nothing is drawn.
 using UnityEngine;
 
 /// <summary>Base of every NGUI element that would be drawn (labels, sprites, textures).</summary>
@@ -6,13 +6,11 @@ public class UIWidget : UIRect
 {
     public enum Pivot
     {
-        TopLeft,
         Top,
         TopRight,
         Left,
         Center,
         Right,
-        BottomLeft,
         Bottom,
         BottomRight,
     }
@@ -34,8 +32,6 @@ public class UIWidget : UIRect
         get { return m_Pivot; }
         set { m_Pivot = value; }
     }
-
-    public int depth { get; set; }
 
     public int width
     {
