@@ -106,7 +106,7 @@ namespace GameServer
                 string png;
                 if (data.Portraits.TryGetValue(Field(user, "UserID"), out png) && png != "")
                 {
-                    user["UserPortrait"] = Url + Field(user, "UserID") + ".png";
+                    user["UserPortrait"] = PortraitAddress(Field(user, "UserID"));
                 }
             }
             listener = new HttpListener();
@@ -282,6 +282,12 @@ namespace GameServer
         #endregion
 
         #region Portraits
+        /// <summary>Where this run serves a user's uploaded portrait.</summary>
+        string PortraitAddress(string userID)
+        {
+            return Url + userID + ".png";
+        }
+
         /// <summary>GET .../&lt;name&gt;.png: the portrait uploaded as &lt;name&gt;.png, or null.</summary>
         byte[] GetPortrait(string path)
         {
@@ -324,7 +330,7 @@ namespace GameServer
                     Dictionary<string, string> user = FindUser(name);
                     if (user != null)
                     {
-                        user["UserPortrait"] = Url + name + ".png";
+                        user["UserPortrait"] = PortraitAddress(name);
                     }
                     stored++;
                 }

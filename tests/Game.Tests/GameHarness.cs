@@ -94,6 +94,12 @@ namespace Game.Tests
             Singleton<DataManager>.Instance.userData.reviewed = true;
         }
 
+        /// <summary>The server stand-in's data file as it stands (the fixture keeps it in GAME_DATA_DIR).</summary>
+        public static JsonObject ServerFile()
+        {
+            return JsonNode.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "server.json"))).AsObject();
+        }
+
         /// <summary>Whether the popup under "/UI Root/Popup" shows its frame.</summary>
         public static bool IsOpen(string popup)
         {

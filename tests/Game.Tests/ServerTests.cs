@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -24,13 +23,6 @@ namespace Game.Tests
         static GameManager GM { get { return SingletonMono<GameManager>.Instance; } }
         static UIManager UI { get { return SingletonMono<UIManager>.Instance; } }
         static ConfirmPopup Confirm { get { return UI.confirmPopup.GetComponent<ConfirmPopup>(); } }
-        string DataFile { get { return game.dataDir + "/server.json"; } }
-
-        JsonObject ServerFile()
-        {
-            return JsonNode.Parse(File.ReadAllText(DataFile)).AsObject();
-        }
-
         static JsonObject User(JsonObject data, string userID = null)
         {
             return data["Users"].AsArray().FirstOrDefault(u => (string)u["UserID"] == (userID ?? DM.GetUserID()))?.AsObject();
@@ -108,10 +100,10 @@ namespace Game.Tests
             item.OnClickGet();
             Assert.Equal(gold, DM.GetAsset(AssetType.Gold));
 
-            Play.Until(() => !ServerFile()["Gifts"].AsArray().Any(g => (int)g["No"] == no));
+            Play.Until(() => !Play.ServerFile()["Gifts"].AsArray().Any(g => (int)g["No"] == no));
             Play.Until(() => gift() == null);
             box.Close();
-            Play.Until(() => (string)User(ServerFile())["Gold"] == (gold).ToString());
+            Play.Until(() => (string)User(Play.ServerFile())["Gold"] == (gold).ToString());
 
             Play.StartGame();
             Assert.Equal(gold, DM.GetAsset(AssetType.Gold));
@@ -127,7 +119,7 @@ namespace Game.Tests
             Assert.Equal(jewel + 7, DM.GetAsset(AssetType.Jewel));
             Assert.Equal(string.Format(Locale.Text("You got the {0} jewels."), 7), Confirm.content.text);
             Confirm.OnClickClose();
-            Play.Until(() => (string)User(ServerFile())["Gift"] == "0");
+            Play.Until(() => (string)User(Play.ServerFile())["Gift"] == "0");
         }
 
         [Fact]
@@ -141,7 +133,7 @@ namespace Game.Tests
             Play.Until(() => Confirm.content.text.Contains("couldn't find") && !GM.searchingOpponent);
             Confirm.OnClickOK();
             StoreRival();
-            int matches = ServerFile()["Matches"].AsArray().Count;
+            int matches = Play.ServerFile()["Matches"].AsArray().Count;
 
             UI.OnClickPvPMatching(PvPButton(PvPType.PVP3).gameObject);
             Play.Until(() => GM.isPvPMode, 60f);
@@ -156,7 +148,7 @@ namespace Game.Tests
             Engine.RunFor(15f);
             Assert.False(GM.isPvPMode);
             Play.Until(() => user.winCount == wins + 1);
-            JsonArray all = ServerFile()["Matches"].AsArray();
+            JsonArray all = Play.ServerFile()["Matches"].AsArray();
             Assert.Equal(matches + 1, all.Count);
             Assert.Equal(RivalID, (string)all.Last()["OpponentID"]);
             Assert.Equal(1, (int)all.Last()["Result"]);
@@ -254,7 +246,7 @@ namespace Game.Tests
         public void PortraitIsUploadedAfterSignInAndShownOnTheNextStart()
         {
             Play.StartGame();
-            Play.Until(() => (string)User(ServerFile())["UserPortrait"] == game.server.Url + DM.GetUserID() + ".png", 10f);
+            Play.Until(() => (string)User(Play.ServerFile())["UserPortrait"] == game.server.Url + DM.GetUserID() + ".png", 10f);
             Play.StartGame();
             Play.Until(() => UI.portraitAlly.mainTexture != null);
             Assert.Equal(96, UI.portraitAlly.mainTexture.width);
@@ -296,7 +288,7 @@ namespace Game.Tests
             string question = contact.contentInput.value = "Question " + Guid.NewGuid().ToString("N");
             string kind = contact.popupList.value = Locale.Text("Bug report");
             contact.Send();
-            Play.Until(() => ServerFile()["Contacts"].AsArray().Any(c => (string)c["Content"] == question
+            Play.Until(() => Play.ServerFile()["Contacts"].AsArray().Any(c => (string)c["Content"] == question
                 && (string)c["EMail"] == mail && (string)c["Kind"] == kind && (string)c["UserID"] == DM.GetUserID()));
             Confirm.OnClickOK();
             Engine.RunFor(1.5f);

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
@@ -225,8 +224,7 @@ namespace Game.Tests
         /// <summary>Runs until the server keeps the speed buffs as the game does (a late request would overtake the next).</summary>
         static void Saved()
         {
-            Play.Until(() => DM.userData.storeItemList.Where(i => i.itemBuffType == SpeedUp).All(i => JsonNode.Parse(File.ReadAllText(Application.persistentDataPath
-                + "/server.json"))["StoreItems"].AsArray().Any(r => (int)r["No"] == i.itemNo && (string)r["FinishDate"] == i.finishDate)), 5f);
+            Play.Until(() => DM.userData.storeItemList.Where(i => i.itemBuffType == SpeedUp).All(i => Play.ServerFile()["StoreItems"].AsArray().Any(r => (int)r["No"] == i.itemNo && (string)r["FinishDate"] == i.finishDate)), 5f);
         }
 
         [Fact]
@@ -302,7 +300,7 @@ namespace Game.Tests
             Play.Until(() => !Play.IsOpen("PopupEvent") && !GameManager.Instance.isPauseBattle, 2f);
             BossClear();
             Assert.False(Play.IsOpen("PopupEvent"));
-            Play.Until(() => JsonNode.Parse(File.ReadAllText(Application.persistentDataPath + "/server.json"))["Users"].AsArray()
+            Play.Until(() => Play.ServerFile()["Users"].AsArray()
                 .Any(u => (string)u["UserID"] == DM.GetUserID() && (string)u["Reviewed"] == "1"), 5f);
         }
 
