@@ -20,6 +20,11 @@ public class UnitPopup : SingletonMono<UnitPopup> {
 	
 	void Update () {
 	}
+
+	void OnDestroy () {
+		// A scene loaded while the popup is open destroys it without OnClickClose.
+		DeviceManager.longTouchEvent -= OnLongTouchEvent;
+	}
 	
 	void OnClosePopupEvent () {
 		PurchasePopup2.closePopupEvent -= OnClosePopupEvent;

@@ -4,6 +4,8 @@
 //   Type[#N].Method [ARG]    a tap on a button whose onClick calls Method on the scene's N-th Type (from 0)
 //   Type[#N].field = TEXT    types into or chooses in the NGUI control (UIInput, UIPopupList, UIToggle) in that field
 //   key NAME                 Input.GetKeyDown(KeyCode.NAME) is true for the next frame (Escape is the back key)
+//   touch Type[#N] [S]       holds one finger still on that component's object for S game seconds (1.5), then lifts it
+//   swipe left|right         moves one finger 300 px sideways across the middle of the screen and lifts it
 //   print Type[#N].field     prints a label's or text mesh's text, else the value
 using System;
 using System.Globalization;
@@ -13,7 +15,7 @@ using UnityEngine;
 
 namespace Player
 {
-    static class Commands
+    public static class Commands
     {
         sealed class CommandException : Exception
         {
@@ -59,6 +61,19 @@ namespace Player
                 Input.PressKey((KeyCode)Convert(rest, typeof(KeyCode)));
                 Engine.Step();
             }
+            else if (words[0] == "touch")
+            {
+                string[] args = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (args.Length == 0)
+                {
+                    throw new CommandException("touch takes a component: touch Type[#N] [S]");
+                }
+                Touch(Find(args[0]), args.Length > 1 ? (float)Convert(args[1], typeof(float)) : 1.5f);
+            }
+            else if (words[0] == "swipe")
+            {
+                Swipe(rest == "right" ? 1f : rest == "left" ? -1f : throw new CommandException("swipe takes left or right"));
+            }
             else if (words[0] == "print")
             {
                 object value = FieldOf(rest, out Component target).GetValue(target);
@@ -87,6 +102,32 @@ namespace Player
             }
             object[] args = method.GetParameters().Select((p, i) => i < given ? Convert(arg, p.ParameterType) : p.DefaultValue).ToArray();
             method.Invoke(target, args);
+        }
+
+        /// <summary>One finger held still for that many game seconds on the screen point where the UI camera sees the object, then lifted.</summary>
+        public static void Touch(Component target, float seconds)
+        {
+            Camera camera = UnityEngine.Object.FindObjectOfType<UICamera>().GetComponent<Camera>();
+            Vector2 point = camera.WorldToScreenPoint(target.transform.position);
+            for (int frames = Math.Max(1, (int)Math.Round(seconds / Engine.FrameSeconds)); frames > 0; frames--)
+            {
+                Input.HoldTouch(point);
+                Engine.Step();
+            }
+            Input.LiftTouch();
+            Engine.Step();
+        }
+
+        /// <summary>One finger moved 300 px across the middle of the screen over six frames, rightwards for 1, leftwards for -1, then lifted.</summary>
+        public static void Swipe(float direction)
+        {
+            for (int frame = 0; frame < 6; frame++)
+            {
+                Input.HoldTouch(new Vector2(Screen.width * 0.5f + direction * (60f * frame - 150f), Screen.height * 0.5f));
+                Engine.Step();
+            }
+            Input.LiftTouch();
+            Engine.Step();
         }
 
         /// <summary>Types or chooses the text in the NGUI control the field holds.</summary>
@@ -131,7 +172,12 @@ namespace Player
                 throw new CommandException("unknown command '" + path + "'");
             }
             member = path.Substring(dot + 1);
-            string typeName = path.Substring(0, dot);
+            return Find(path.Substring(0, dot));
+        }
+
+        /// <summary>"Type[#N]": the N-th active component of that type in the scene.</summary>
+        static Component Find(string typeName)
+        {
             int index = 0;
             int hash = typeName.IndexOf('#');
             if (hash >= 0)

@@ -2,7 +2,7 @@
 // is set), registers the two scenes' loaders and runs the player loop until Application.Quit or the given number
 // of game seconds. There are no scene files: the loaders below are the scenes' wiring (the objects a scene holds,
 // their Inspector-wired fields and the arrays the code indexes) and nothing else. When standard input is redirected,
-// its lines are run first as the player's taps, text and keys (Commands.cs).
+// its lines are run first as the player's taps, touches, text and keys (Commands.cs).
 // Usage: dotnet run --project stubs/Player -- [game seconds] [< commands]
 using System;
 using System.Globalization;
@@ -299,13 +299,18 @@ namespace Player
                 page.slotContainer.transform.Find("CharInventory" + (EquipmentType)i).gameObject.GetComponent<CharInventoryItem>();
             }
 
-            // Formation slots: index = position, and each name ends in its slot digit (long touch reads it).
+            // Formation slots: index = position, and each name ends in its slot digit (long touch reads it). Each is an
+            // NGUI slot button in a scroll view, which a long touch's ray finds: a box collider, a drag component and a
+            // place of its own (a row of 200-unit cells above the skill bar's, chosen).
             UnitPopup unitPopup = Child(uiRoot, "UnitPopup").AddComponent<UnitPopup>();
             GameObject slotParent = Child(popupRoot.transform.Find("PopupUnit").gameObject, "Popup");
             unitPopup.slotItems = new UnitSlotItem[Global.MAX_CHARACTER_SLOT];
             for (int i = 0; i < Global.MAX_CHARACTER_SLOT; i++)
             {
                 UnitSlotItem slot = Child(slotParent, "Slot" + i).AddComponent<UnitSlotItem>();
+                slot.gameObject.AddComponent<BoxCollider>();
+                slot.gameObject.AddComponent<UIDragScrollView>();
+                slot.transform.localPosition = new Vector3(200f * i, 200f, 0f);
                 slot.index = i;
                 unitPopup.slotItems[i] = slot;
             }

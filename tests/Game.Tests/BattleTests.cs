@@ -228,15 +228,20 @@ namespace Game.Tests
             Pause(); // the cooldown stands still
             var cd = dm.GetCharacterData();
             var skill = cd.skillList[0];
+            var other = cd.skillList[1];
             if (skill.level == 0) skill.IncreaseLevel();
+            if (other.level == 0) other.IncreaseLevel();
             ui.UpdateSkillSlot();
             Engine.RunFor(0.5f);
             var slot = ui.skillControlSlotContainer.GetComponentsInChildren<SkillSlotButton>().Single(s => s.skillData == skill);
             Func<int> saved = () => PlayerPrefs.GetInt(cd.unitID + skill.detailInfo.title), reserved = () => ui.skillReservedSlotContainer.GetComponentsInChildren<SkillSlotButton>().Count(s => s.skillData == skill);
 
-            skill.autoCast = true;
-            skill.SetInverseAutoCast();
+            skill.autoCast = other.autoCast = true;
+            Player.Commands.Touch(slot, 1.5f); // a long touch on the slot
             Assert.Equal(1, saved());
+            Assert.True(other.autoCast);
+            Player.Commands.Touch(slot, 0.3f); // too short
+            Assert.False(skill.autoCast);
             skill.ResetSkillCooltime();
             Play.Until(() => reserved() == 0, 2f); // an older copy leaves
             ui.OnClickSkillSlot(slot.gameObject);
@@ -252,7 +257,7 @@ namespace Game.Tests
             Play.Until(() => !skill.CanUseSkill(), 20f);
             Play.Until(() => reserved() == 0, 2f);
 
-            skill.SetInverseAutoCast();
+            Player.Commands.Touch(slot, 1.5f);
             Assert.Equal(0, saved());
             Play.Until(() => reserved() == 1, 30f);
         }

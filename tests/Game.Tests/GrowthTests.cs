@@ -141,7 +141,12 @@ namespace Game.Tests
             ConfirmPopup confirm = ui.confirmPopup.GetComponent<ConfirmPopup>();
             List<UnitID> team = dm.userData.GetTeam();
             ui.OnClickTeamButton();
-            foreach (UnitID id in team)
+            Engine.RunFor(0.5f); // the popup has grown to its size
+            Player.Commands.Touch(popup.slotItems[dm.userData.slotDataList.FindIndex(s => s.allocatedUnitID == team[0])], 1.5f);
+            Assert.Equal(Locale.Text("Do you want to unassign?"), confirm.content.text);
+            confirm.OnClickOK();
+            Assert.Equal(team.GetRange(1, team.Count - 1), dm.userData.GetTeam());
+            foreach (UnitID id in team.GetRange(1, team.Count - 1))
             {
                 Item(id).OnClickSetFormation();
                 if (Open("PopupConfirm")) confirm.OnClickOK();

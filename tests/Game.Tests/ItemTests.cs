@@ -86,9 +86,10 @@ public class ItemTests
         Give(ItemID.Wood1, 21);
         User.ForceSaveToServer();
         Engine.RunFor(2f);
+        int[] wood = Items().Where(x => x.itemID == ItemID.Wood1).Select(x => x.count).ToArray(); // as saved, with any loot
         Play.StartGame();
         Assert.Equal(2, SlotOf(ItemID.LightShoes1).GetItem().level);
-        Assert.Equal(new[] { 19, 2 }, Items().Where(x => x.itemID == ItemID.Wood1).Select(x => x.count));
+        Assert.Equal(wood, Items().Where(x => x.itemID == ItemID.Wood1).Select(x => x.count));
         Assert.Contains(Items(), x => x.itemID == ItemID.MetalCrate1);
     }
 
@@ -125,6 +126,10 @@ public class ItemTests
         Start(ItemID.LightShoes1, ItemID.LightShoes2);
         Inv.OnClickOpenCharacter();
         var ch = PopupCharacter.Instance.GetCurrentInventoryCharacter();
+        Player.Commands.Swipe(1f);
+        Assert.NotSame(ch, PopupCharacter.Instance.GetCurrentInventoryCharacter());
+        Player.Commands.Swipe(-1f);
+        Assert.Same(ch, PopupCharacter.Instance.GetCurrentInventoryCharacter());
         var worn = ch.slotContainer.transform.Find("CharInventoryFoot").GetComponent<CharInventoryItem>();
         foreach (ItemID id in new[] { ItemID.LightShoes1, ItemID.LightShoes2 })
         {

@@ -1,6 +1,8 @@
 // Stand-in for Unity's textures, fonts, camera, colliders, physics queries and input on a console: no drawing,
-// no window, no touches. Textures keep their bytes; a PNG is encoded by the BigGustave package.
+// no window; the one finger and the keys are the console player's. Textures keep their bytes; a PNG is encoded by
+// the BigGustave package.
 using System;
+using System.Linq;
 using BigGustave;
 
 namespace UnityEngine
@@ -168,12 +170,37 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Physics queries: there are no physics bodies, so nothing is hit.</summary>
+    /// <summary>Physics queries: there are no physics bodies; a ray hits the active box colliders.</summary>
     public sealed class Physics
     {
+        /// <summary>A hit for each active BoxCollider whose bounds the ray passes through (no length limit).</summary>
         public static RaycastHit[] RaycastAll(Ray ray)
         {
-            return new RaycastHit[0];
+            return Object.FindObjectsOfType<BoxCollider>().Where(c => Crosses(ray, c.bounds)).Select(c => new RaycastHit { m_Collider = c }).ToArray();
+        }
+
+        /// <summary>Whether the ray meets the box: the distances along it at which it is inside each axis' slab overlap.</summary>
+        private static bool Crosses(Ray ray, Bounds bounds)
+        {
+            float[] origin = { ray.origin.x, ray.origin.y, ray.origin.z };
+            float[] direction = { ray.direction.x, ray.direction.y, ray.direction.z };
+            float[] min = { bounds.min.x, bounds.min.y, bounds.min.z };
+            float[] max = { bounds.max.x, bounds.max.y, bounds.max.z };
+            float near = 0f;
+            float far = float.PositiveInfinity;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                if (direction[axis] == 0f)
+                {
+                    if (origin[axis] < min[axis] || origin[axis] > max[axis]) return false;
+                    continue;
+                }
+                float t1 = (min[axis] - origin[axis]) / direction[axis];
+                float t2 = (max[axis] - origin[axis]) / direction[axis];
+                near = Math.Max(near, Math.Min(t1, t2));
+                far = Math.Min(far, Math.Max(t1, t2));
+            }
+            return near <= far;
         }
     }
 
@@ -192,6 +219,14 @@ namespace UnityEngine
             float unitsPerPixel = orthographicSize * 2f / Screen.height;
             Vector3 local = new Vector3((position.x - Screen.width * 0.5f) * unitsPerPixel, (position.y - Screen.height * 0.5f) * unitsPerPixel, position.z);
             return transform.TransformPoint(local);
+        }
+
+        /// <summary>The screen point (z kept) that ScreenToWorldPoint takes back to this world point.</summary>
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            float unitsPerPixel = orthographicSize * 2f / Screen.height;
+            Vector3 local = transform.InverseTransformPoint(position);
+            return new Vector3(local.x / unitsPerPixel + Screen.width * 0.5f, local.y / unitsPerPixel + Screen.height * 0.5f, local.z);
         }
 
         /// <summary>A ray from the screen point's world position along the camera's forward.</summary>
@@ -222,11 +257,16 @@ namespace UnityEngine
         Escape = 27,
     }
 
-    /// <summary>Input on a console: no touches, no mouse buttons; a key is down for one frame when the player presses it.</summary>
+    /// <summary>
+    /// Input on a console: no mouse buttons; a key is down for one frame when the player presses it, and the player's
+    /// one finger is down on the frames it holds it.
+    /// </summary>
     public sealed class Input
     {
         private static KeyCode s_KeyDown;
         private static int s_KeyDownFrame = -1;
+        private static Touch s_Touch;
+        private static int s_TouchFrame = -1;
 
         /// <summary>Not Unity's API: the player's `key` command. GetKeyDown(key) is true for the next frame.</summary>
         public static void PressKey(KeyCode key)
@@ -235,14 +275,35 @@ namespace UnityEngine
             s_KeyDownFrame = Time.frameCount + 1;
         }
 
+        /// <summary>
+        /// Not Unity's API: the player's finger is on that screen point for the next frame: Began when it was not down
+        /// this frame, else Stationary or Moved.
+        /// </summary>
+        public static void HoldTouch(Vector2 position)
+        {
+            TouchPhase phase = touchCount == 0 || s_Touch.phase == TouchPhase.Ended ? TouchPhase.Began
+                : Vector2.Distance(position, s_Touch.position) == 0f ? TouchPhase.Stationary : TouchPhase.Moved;
+            s_Touch = new Touch { position = position, phase = phase };
+            s_TouchFrame = Time.frameCount + 1;
+        }
+
+        /// <summary>Not Unity's API: a finger held this frame is lifted where it is: Ended for the next frame.</summary>
+        public static void LiftTouch()
+        {
+            if (touchCount == 0 || s_Touch.phase == TouchPhase.Ended) return;
+            s_Touch.phase = TouchPhase.Ended;
+            s_TouchFrame = Time.frameCount + 1;
+        }
+
         public static int touchCount
         {
-            get { return 0; }
+            get { return Time.frameCount == s_TouchFrame ? 1 : 0; }
         }
 
         public static Touch GetTouch(int index)
         {
-            throw new ArgumentException("Index out of bounds.");
+            if (index != 0 || touchCount == 0) throw new ArgumentException("Index out of bounds.");
+            return s_Touch;
         }
 
         public static bool GetKeyDown(KeyCode key)

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UICamera: holds which layers receive UI events. There is no touch or mouse input here.
+// Stand-in for NGUI's UICamera: holds which layers receive UI events. It sends no events here: the console player taps a handler by name.
 using UnityEngine;
 
 /// <summary>Sends input events to objects on the layers of eventReceiverMask.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIScrollView and UIDragScrollView: nothing scrolls here (there is no touch input);
+// Stand-in for NGUI's UIScrollView and UIDragScrollView: nothing scrolls here (no drag reaches it);
 // the drag component only keeps which view it belongs to.
 using UnityEngine;
 
