@@ -145,8 +145,9 @@ namespace Game.Tests
             Player.Commands.Touch(popup.slotItems[dm.userData.slotDataList.FindIndex(s => s.allocatedUnitID == team[0])], 1.5f);
             Assert.Equal(Locale.Text("Do you want to unassign?"), confirm.content.text);
             confirm.OnClickOK();
-            Assert.Equal(team.GetRange(1, team.Count - 1), dm.userData.GetTeam());
-            foreach (UnitID id in team.GetRange(1, team.Count - 1))
+            List<UnitID> rest = team.GetRange(1, team.Count - 1);
+            Assert.Equal(rest, dm.userData.GetTeam());
+            foreach (UnitID id in rest)
             {
                 Item(id).OnClickSetFormation();
                 if (Open("PopupConfirm")) confirm.OnClickOK();
