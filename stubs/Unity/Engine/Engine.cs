@@ -34,7 +34,6 @@ namespace UnityEngine
             public MonoBehaviour target;
             public string method;
             public double due;
-            public float repeat;
         }
 
         #region Frames
@@ -47,7 +46,8 @@ namespace UnityEngine
             s_InStep = true;
             try
             {
-                foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+                MonoBehaviour[] behaviours = s_Behaviours.ToArray();
+                foreach (MonoBehaviour mb in behaviours)
                 {
                     if (!mb.m_Started && mb.m_Awoken && mb.isActiveAndEnabled)
                     {
@@ -56,11 +56,11 @@ namespace UnityEngine
                         if (result is IEnumerator routine && mb.isActiveAndEnabled) StartCoroutine(mb, routine);
                     }
                 }
-                foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+                foreach (MonoBehaviour mb in behaviours)
                 {
                     if (mb.m_Started && mb.isActiveAndEnabled) CallMethod(mb, "Update");
                 }
-                foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+                foreach (MonoBehaviour mb in behaviours)
                 {
                     if (mb.m_Started && mb.isActiveAndEnabled) CallMethod(mb, "LateUpdate");
                 }
@@ -132,10 +132,7 @@ namespace UnityEngine
         /// <summary>Destroys every object (DontDestroyOnLoad ones too), resets Time and forgets the scene loaders.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in s_Objects.ToArray())
-            {
-                if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyNow(go);
-            }
+            DestroyRoots(false);
             s_Objects.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();
@@ -160,10 +157,7 @@ namespace UnityEngine
         internal static void LoadLevelNow(int index)
         {
             Debug.Log("Application: loading scene " + index);
-            foreach (GameObject go in s_Objects.ToArray())
-            {
-                if (!go.m_Destroyed && go.transform.m_Parent == null && !go.m_DontDestroyOnLoad) DestroyNow(go);
-            }
+            DestroyRoots(true);
             Application.s_LoadedLevel = index;
             Action loader;
             if (s_Loaders.TryGetValue(index, out loader))
@@ -183,6 +177,15 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Destroys every root object (but those marked DontDestroyOnLoad when keepDontDestroyOnLoad is set).</summary>
+        private static void DestroyRoots(bool keepDontDestroyOnLoad)
+        {
+            foreach (GameObject go in s_Objects.ToArray())
+            {
+                if (!go.m_Destroyed && go.transform.m_Parent == null && !(keepDontDestroyOnLoad && go.m_DontDestroyOnLoad)) DestroyNow(go);
+            }
+        }
+
         private static void RunAsyncOperations()
         {
             foreach (AsyncOperation op in s_AsyncOperations.ToArray())
@@ -197,7 +200,6 @@ namespace UnityEngine
                     s_AsyncOperations.Remove(op);
                     if (op.m_LevelIndex >= 0) LoadLevelNow(op.m_LevelIndex);
                     op.m_Progress = 1f;
-                    op.m_IsDone = true;
                 }
             }
         }
@@ -206,19 +208,19 @@ namespace UnityEngine
 
         #region Messages
 
-        private static readonly Dictionary<(Type, string, int), MethodInfo> s_MethodCache = new Dictionary<(Type, string, int), MethodInfo>();
+        private static readonly Dictionary<(Type, string), MethodInfo> s_MethodCache = new Dictionary<(Type, string), MethodInfo>();
 
-        /// <summary>The instance method of that name (any access, declared on the type or a base) with that many parameters.</summary>
-        internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
+        /// <summary>The parameterless instance method of that name (any access, declared on the type or a base).</summary>
+        internal static MethodInfo FindMethod(Type type, string name)
         {
-            var key = (type, name, parameterCount);
+            var key = (type, name);
             MethodInfo found;
             if (s_MethodCache.TryGetValue(key, out found)) return found;
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (m.Name == name && m.GetParameters().Length == parameterCount && !m.ContainsGenericParameters)
+                    if (m.Name == name && m.GetParameters().Length == 0 && !m.ContainsGenericParameters)
                     {
                         found = m;
                         break;
@@ -233,7 +235,7 @@ namespace UnityEngine
         /// <summary>Calls a parameterless message (Awake, Start, Update...) if the behaviour declares it; errors are logged.</summary>
         internal static object CallMethod(MonoBehaviour mb, string name)
         {
-            MethodInfo m = FindMethod(mb.GetType(), name, 0);
+            MethodInfo m = FindMethod(mb.GetType(), name);
             if (m == null) return null;
             try
             {
@@ -517,19 +519,9 @@ namespace UnityEngine
 
         #region Invoke
 
-        internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour target, string method, float time)
         {
-            s_Invokes.Add(new InvokeEntry { target = target, method = method, due = Time.s_Time + time, repeat = repeat });
-        }
-
-        internal static void CancelInvokes(MonoBehaviour target, string method)
-        {
-            s_Invokes.RemoveAll(i => ReferenceEquals(i.target, target) && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return s_Invokes.Exists(i => ReferenceEquals(i.target, target) && (method == null || i.method == method));
+            s_Invokes.Add(new InvokeEntry { target = target, method = method, due = Time.s_Time + time });
         }
 
         private static void RunInvokes()
@@ -542,9 +534,8 @@ namespace UnityEngine
                     s_Invokes.Remove(entry);
                     continue;
                 }
-                if (entry.repeat > 0f) entry.due += entry.repeat;
-                else s_Invokes.Remove(entry);
-                if (FindMethod(entry.target.GetType(), entry.method, 0) == null)
+                s_Invokes.Remove(entry);
+                if (FindMethod(entry.target.GetType(), entry.method) == null)
                 {
                     Debug.LogError("Trying to Invoke method: " + entry.target.GetType().Name + "." + entry.method + " couldn't be called.");
                     continue;
@@ -559,7 +550,7 @@ namespace UnityEngine
 
         private static readonly Dictionary<Type, List<FieldInfo>> s_SerializedFields = new Dictionary<Type, List<FieldInfo>>();
 
-        /// <summary>Fields the scene would have set: public or [SerializeField] instance fields, not [NonSerialized].</summary>
+        /// <summary>Fields the scene would have set: public instance fields, not [NonSerialized].</summary>
         private static List<FieldInfo> SerializedFields(Type type)
         {
             List<FieldInfo> list;
@@ -572,7 +563,7 @@ namespace UnityEngine
 #pragma warning disable SYSLIB0050 // [NonSerialized] is how Unity scripts opt a public field out of serialization.
                     if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
 #pragma warning restore SYSLIB0050
-                    if (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) list.Add(f);
+                    if (f.IsPublic) list.Add(f);
                 }
             }
             s_SerializedFields[type] = list;
@@ -606,7 +597,6 @@ namespace UnityEngine
                 bool isTransform = ft == typeof(Transform);
                 bool isEngineComponent = !isTransform && ft.Assembly == typeof(GameObject).Assembly && GameObject.CanCreateBlank(ft);
                 if (!isGameObject && !isTransform && !isEngineComponent) continue;
-                if (f.IsDefined(typeof(HideInInspector), true)) continue;
                 if (f.GetValue(mb) is Object current && current != null) continue;
                 GameObject child = new GameObject(f.Name);
                 child.transform.SetParent(mb.transform, false);
@@ -657,8 +647,7 @@ namespace UnityEngine
             }
 
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-            List<GameObject> created = new List<GameObject>();
-            GameObject rootCopy = CloneTree(sourceRoot, map, created);
+            GameObject rootCopy = CloneTree(sourceRoot, map);
             rootCopy.name = sourceRoot.name + "(Clone)";
 
             // Copy component fields, pointing references into the copied hierarchy at the copies.
@@ -688,10 +677,9 @@ namespace UnityEngine
             return map[original];
         }
 
-        private static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map, List<GameObject> created)
+        private static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
         {
             GameObject dst = new GameObject(src.name);
-            created.Add(dst);
             map[src] = dst;
             map[src.transform] = dst.transform;
             dst.m_ActiveSelf = src.m_ActiveSelf;
@@ -711,7 +699,7 @@ namespace UnityEngine
             foreach (Transform child in src.transform.m_Children)
             {
                 if (child.m_GameObject.m_Destroyed) continue;
-                GameObject childCopy = CloneTree(child.m_GameObject, map, created);
+                GameObject childCopy = CloneTree(child.m_GameObject, map);
                 childCopy.transform.m_Parent = dst.transform;
                 dst.transform.m_Children.Add(childCopy.transform);
             }
@@ -749,7 +737,6 @@ namespace UnityEngine
         internal static double s_Time;
         internal static double s_UnscaledTime;
         private static float s_DeltaTime;
-        private static float s_UnscaledDeltaTime;
         private static int s_FrameCount;
         private static float s_TimeScale = 1f;
 
@@ -779,9 +766,8 @@ namespace UnityEngine
         internal static void Advance()
         {
             s_FrameCount++;
-            s_UnscaledDeltaTime = Engine.FrameSeconds;
             s_DeltaTime = Engine.FrameSeconds * s_TimeScale;
-            s_UnscaledTime += s_UnscaledDeltaTime;
+            s_UnscaledTime += Engine.FrameSeconds;
             s_Time += s_DeltaTime;
         }
 
@@ -790,7 +776,6 @@ namespace UnityEngine
             s_Time = 0;
             s_UnscaledTime = 0;
             s_DeltaTime = 0f;
-            s_UnscaledDeltaTime = 0f;
             s_FrameCount = 0;
             s_TimeScale = 1f;
         }
@@ -822,7 +807,6 @@ namespace UnityEngine
         internal double m_ResumeTime;
         internal int m_LastFrame;
         internal bool m_Done;
-        internal string m_MethodName;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -836,12 +820,11 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal float m_Progress;
-        internal bool m_IsDone;
         internal int m_LevelIndex = -1;
 
         public bool isDone
         {
-            get { return m_IsDone; }
+            get { return m_Progress >= 1f; }
         }
 
         /// <summary>0 to 0.9 while loading; 1 once done.</summary>

@@ -119,11 +119,7 @@ namespace UnityEngine
         /// <summary>The object's first T; a blank T is added when there is none (T a concrete component type), else null.</summary>
         public T GetComponent<T>()
         {
-            Component found = FindComponent(typeof(T));
-            if (found != null) return (T)(object)found;
-            Type t = typeof(T);
-            if (!CanCreateBlank(t) || m_Destroyed) return default(T);
-            return (T)(object)AddComponent(t);
+            return (T)(object)GetComponent(typeof(T));
         }
 
         /// <summary>The object's first component of that type; a blank one is added when there is none.</summary>

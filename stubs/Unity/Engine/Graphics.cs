@@ -9,11 +9,7 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        ARGB4444 = 2,
-        RGB24 = 3,
         RGBA32 = 4,
-        RGB565 = 7,
     }
 
     /// <summary>Base of textures: a size.</summary>
@@ -22,16 +18,14 @@ namespace UnityEngine
         internal int m_Width;
         internal int m_Height;
 
-        public virtual int width
+        public int width
         {
             get { return m_Width; }
-            set { m_Width = value; }
         }
 
-        public virtual int height
+        public int height
         {
             get { return m_Height; }
-            set { m_Height = value; }
         }
     }
 
@@ -55,24 +49,12 @@ namespace UnityEngine
             m_Width = width;
             m_Height = height;
             m_Format = textureFormat;
-            m_Raw = new byte[Math.Max(0, width * height * BytesPerPixel(textureFormat))];
+            m_Raw = new byte[Math.Max(0, width * height * 4)];
         }
 
         public TextureFormat format
         {
             get { return m_Format; }
-        }
-
-        private static int BytesPerPixel(TextureFormat f)
-        {
-            switch (f)
-            {
-                case TextureFormat.Alpha8: return 1;
-                case TextureFormat.ARGB4444:
-                case TextureFormat.RGB565: return 2;
-                case TextureFormat.RGB24: return 3;
-                default: return 4;
-            }
         }
 
         public byte[] GetRawTextureData()
@@ -311,18 +293,4 @@ namespace UnityEngine
             return key == s_KeyDown && Time.frameCount == s_KeyDownFrame;
         }
     }
-
-    #region Attributes
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
-    {
-    }
-
-    #endregion
 }

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -119,32 +120,27 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
-            foreach (GameObject go in Engine.s_Objects)
-            {
-                if (go.m_Destroyed || !go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) return go;
-                foreach (Component c in go.m_Components)
-                {
-                    if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
-                }
-            }
-            return null;
+            return ActiveObjects().FirstOrDefault(type.IsInstanceOfType);
         }
 
         /// <summary>Every component of type T on active objects.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            List<T> found = new List<T>();
+            return ActiveObjects().OfType<T>().ToArray();
+        }
+
+        /// <summary>Each active object in the scene, followed by its components.</summary>
+        private static IEnumerable<Object> ActiveObjects()
+        {
             foreach (GameObject go in Engine.s_Objects)
             {
                 if (go.m_Destroyed || !go.activeInHierarchy) continue;
-                if (go is T g) found.Add(g);
+                yield return go;
                 foreach (Component c in go.m_Components)
                 {
-                    if (!c.m_Destroyed && c is T t) found.Add(t);
+                    if (!c.m_Destroyed) yield return c;
                 }
             }
-            return found.ToArray();
         }
 
         #endregion
@@ -268,7 +264,7 @@ namespace UnityEngine
         /// <summary>Calls the method of that name on this behaviour after time game seconds.</summary>
         public void Invoke(string methodName, float time)
         {
-            Engine.AddInvoke(this, methodName, time, -1f);
+            Engine.AddInvoke(this, methodName, time);
         }
 
         #endregion

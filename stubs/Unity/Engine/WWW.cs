@@ -123,13 +123,6 @@ namespace UnityEngine
                 content.Headers.TryAddWithoutValidation("Content-Type", contentType);
                 request.Content = content;
             }
-            if (headers != null)
-            {
-                foreach (var h in headers)
-                {
-                    if (h.Key != "Content-Type") request.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                }
-            }
             lock (Engine.s_PendingRequests)
             {
                 m_Task = Task.Run(() => Send(request));
