@@ -76,7 +76,7 @@ namespace Player
             }
             else if (words[0] == "print")
             {
-                object value = FieldOf(rest, out Component target).GetValue(target);
+                object value = FieldValue(rest);
                 Console.WriteLine(rest + ": " + (value is UILabel label ? label.text : value is tk2dTextMesh mesh ? mesh.text : value));
             }
             else if (eq > 0 && !line.Substring(0, eq).Trim().Contains(' '))
@@ -133,7 +133,7 @@ namespace Player
         /// <summary>Types or chooses the text in the NGUI control the field holds.</summary>
         static void SetControl(string path, string text)
         {
-            object control = FieldOf(path, out Component target).GetValue(target);
+            object control = FieldValue(path);
             if (control is UIInput input)
             {
                 input.value = text;
@@ -152,15 +152,16 @@ namespace Player
             }
         }
 
-        static FieldInfo FieldOf(string path, out Component target)
+        /// <summary>"Type[#N].field": the value of that field (of any access) on the component.</summary>
+        static object FieldValue(string path)
         {
-            target = Target(path, out string name);
+            Component target = Target(path, out string name);
             FieldInfo field = target.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             if (field == null)
             {
                 throw new CommandException(target.GetType().Name + " has no field " + name);
             }
-            return field;
+            return field.GetValue(target);
         }
 
         /// <summary>"Type[#N].member": the N-th active component of that type in the scene, and the member's name.</summary>

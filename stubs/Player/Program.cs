@@ -142,23 +142,20 @@ namespace Player
                 button.needJewelForRevive.text = "1";
                 ui.characterButtons.Add(button);
             }
-            for (int i = 0; i < 6; i++)
-            {
-                ui.statUpgradeButtons.Add(Child(statMenu, "UpgradeButton" + i).AddComponent<UpgradeButton>());
-            }
+            ui.statUpgradeButtons.AddRange(Children<UpgradeButton>(statMenu, "UpgradeButton", 6));
 
             // The asset counters count up from the number they show, so they start at "0".
             ui.goldText.text = "0";
             ui.jewelText.text = "0";
 
-            ui.storeItemTitle = Labels(storeMenu, "StoreItemTitle", 16);
-            ui.storeItemBonus = Labels(storeMenu, "StoreItemBonus", 13);
-            ui.storeItemPrice = Labels(storeMenu, "StoreItemPrice", 14);
+            ui.storeItemTitle = Children<UILabel>(storeMenu, "StoreItemTitle", 16);
+            ui.storeItemBonus = Children<UILabel>(storeMenu, "StoreItemBonus", 13);
+            ui.storeItemPrice = Children<UILabel>(storeMenu, "StoreItemPrice", 14);
             ui.clearBonusTitle = new UILabel[] { Child(ui.clearBonus1, "Title").AddComponent<UILabel>(), Child(ui.clearBonus2, "Title").AddComponent<UILabel>() };
-            ui.showADTitle = Labels(storeMenu, "ShowADTitle", 2);
-            ui.showADContent = Labels(storeMenu, "ShowADContent", 2);
-            ui.showADButtonTitle = Labels(storeMenu, "ShowADButtonTitle", 2);
-            ui.adButtons = new UIButton[] { Child(storeMenu, "ADButton0").AddComponent<UIButton>(), Child(storeMenu, "ADButton1").AddComponent<UIButton>() };
+            ui.showADTitle = Children<UILabel>(storeMenu, "ShowADTitle", 2);
+            ui.showADContent = Children<UILabel>(storeMenu, "ShowADContent", 2);
+            ui.showADButtonTitle = Children<UILabel>(storeMenu, "ShowADButtonTitle", 2);
+            ui.adButtons = Children<UIButton>(storeMenu, "ADButton", 2);
 
             ui.randomBoxItem = new RandomBoxItem[2];
             ui.randomBoxItem[0] = Child(storeMenu, "EpicRandomBox").AddComponent<RandomBoxItem>();
@@ -190,12 +187,8 @@ namespace Player
             ui.purchasePopup3 = Popup<PurchasePopup3>(popupRoot, "PopupPurchase3").gameObject;
             ui.gameOverPopup = Popup<GameOverPopup>(popupRoot, "PopupGameOver").gameObject;
             MenuPopup menuPopup = Popup<MenuPopup>(popupRoot, "PopupMenu");
-            menuPopup.label = Labels(menuPopup.gameObject, "Label", 14);
+            menuPopup.label = Children<UILabel>(menuPopup.gameObject, "Label", 14);
             ui.menuPopup = menuPopup.gameObject;
-
-            ui.updateAssetCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-            ui.animationOpenCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-            ui.animationCloseCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 
             // Shown only when their menu, banner, weather or duel is on.
             ui.inventoryMenu.SetActive(false);
@@ -252,7 +245,7 @@ namespace Player
             Child(uiRoot, "DailyQuest").AddComponent<DailyQuest>();
             Child(uiRoot, "ItemTooltip").AddComponent<ItemTooltip>().tooltip.SetActive(false);
             Child(uiRoot, "GameTooltip").AddComponent<GameTooltip>().tooltip.SetActive(false);
-            Child(uiRoot, "PopupCharacter").AddComponent<PopupCharacter>().animationCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            Child(uiRoot, "PopupCharacter").AddComponent<PopupCharacter>();
             PopupContact contact = Child(uiRoot, "PopupContact").AddComponent<PopupContact>();
             contact.emailInput.label = contact.email;
             contact.contentInput.label = contact.content;
@@ -264,40 +257,32 @@ namespace Player
             // The daily spin wheel lives on its popup, so it pauses the battle only while shown.
             GameObject spinPopup = Child(popupRoot.transform.Find("PopupSpin").gameObject, "Popup");
             SpinGame spin = spinPopup.AddComponent<SpinGame>();
-            spin.spinCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
             // The reward button shows only once the wheel has stopped.
             spin.btnReward.SetActive(false);
 
             // Rating, ranking, grade, badge, frames and title per list: 0 ladder, 1 8v8, 2 5v5, 3 3v3.
             PopupUserInfo userInfo = Child(uiRoot, "PopupUserInfo").AddComponent<PopupUserInfo>();
-            userInfo.rating = Labels(userInfo.gameObject, "Rating", 4);
-            userInfo.ranking = Labels(userInfo.gameObject, "Ranking", 4);
-            userInfo.grade = Labels(userInfo.gameObject, "Grade", 4);
-            userInfo.title = Labels(userInfo.gameObject, "Title", 4);
+            userInfo.rating = Children<UILabel>(userInfo.gameObject, "Rating", 4);
+            userInfo.ranking = Children<UILabel>(userInfo.gameObject, "Ranking", 4);
+            userInfo.grade = Children<UILabel>(userInfo.gameObject, "Grade", 4);
+            userInfo.title = Children<UILabel>(userInfo.gameObject, "Title", 4);
             // Each badge sits on its own panel (PopupUserInfo sets the badge parent's UIPanel).
             userInfo.badge = new UISprite[4];
             for (int i = 0; i < 4; i++)
             {
                 userInfo.badge[i] = Child(Child(userInfo.gameObject, "BadgePanel" + i), "Badge").AddComponent<UISprite>();
             }
-            userInfo.frame1 = Sprites(userInfo.gameObject, "Frame1_", 4);
-            userInfo.frame2 = Sprites(userInfo.gameObject, "Frame2_", 4);
+            userInfo.frame1 = Children<UISprite>(userInfo.gameObject, "Frame1_", 4);
+            userInfo.frame2 = Children<UISprite>(userInfo.gameObject, "Frame2_", 4);
 
             // The equipment page of another player's character: one slot per EquipmentType, in enum order.
             PopupUserCharacter userCharacter = Child(uiRoot, "PopupUserCharacter").AddComponent<PopupUserCharacter>();
             InventoryCharacter inventoryCharacter = Child(userCharacter.gameObject, "InventoryCharacter").AddComponent<InventoryCharacter>();
-            for (int i = 1; i <= 10; i++)
-            {
-                Child(inventoryCharacter.slotContainer, "CharInventory" + (EquipmentType)i).AddComponent<CharInventoryItem>();
-            }
+            EquipmentSlots(inventoryCharacter);
             userCharacter.inventoryCharacter = inventoryCharacter;
 
             // The character popup's page prefab (PopupCharacter.Open) has the same ten slots.
-            InventoryCharacter page = ((GameObject)Resources.Load("UI/InventoryCharacter")).GetComponent<InventoryCharacter>();
-            for (int i = 1; i <= 10; i++)
-            {
-                page.slotContainer.transform.Find("CharInventory" + (EquipmentType)i).gameObject.GetComponent<CharInventoryItem>();
-            }
+            EquipmentSlots(((GameObject)Resources.Load("UI/InventoryCharacter")).GetComponent<InventoryCharacter>());
 
             // Formation slots: index = position, and each name ends in its slot digit (long touch reads it). Each is an
             // NGUI slot button in a scroll view, which a long touch's ray finds: a box collider, a drag component and a
@@ -337,24 +322,27 @@ namespace Player
             return popupRoot.transform.Find(name).gameObject.AddComponent<T>();
         }
 
-        static UILabel[] Labels(GameObject parent, string name, int count)
+        /// <summary>count new children "name0", "name1", ... of parent, each with a new T, in that order.</summary>
+        static T[] Children<T>(GameObject parent, string name, int count) where T : Component
         {
-            UILabel[] labels = new UILabel[count];
+            T[] components = new T[count];
             for (int i = 0; i < count; i++)
             {
-                labels[i] = Child(parent, name + i).AddComponent<UILabel>();
+                components[i] = Child(parent, name + i).AddComponent<T>();
             }
-            return labels;
+            return components;
         }
 
-        static UISprite[] Sprites(GameObject parent, string name, int count)
+        /// <summary>
+        /// The page's slot per EquipmentType, "CharInventory" + the type under slotContainer, each with its
+        /// CharInventoryItem (the blank object and component come into being where missing).
+        /// </summary>
+        static void EquipmentSlots(InventoryCharacter page)
         {
-            UISprite[] sprites = new UISprite[count];
-            for (int i = 0; i < count; i++)
+            for (int i = 1; i <= 10; i++)
             {
-                sprites[i] = Child(parent, name + i).AddComponent<UISprite>();
+                page.slotContainer.transform.Find("CharInventory" + (EquipmentType)i).gameObject.GetComponent<CharInventoryItem>();
             }
-            return sprites;
         }
 
         #endregion

@@ -10,13 +10,7 @@ public class UIWidgetContainer : MonoBehaviour
 /// <summary>A control with a colour for its normal state.</summary>
 public class UIButtonColor : UIWidgetContainer
 {
-    Color m_DefaultColor = Color.white;
-
-    public Color defaultColor
-    {
-        get { return m_DefaultColor; }
-        set { m_DefaultColor = value; }
-    }
+    public Color defaultColor { get; set; } = Color.white;
 
     /// <summary>Whether the control reacts; it is the component's enabled state.</summary>
     public virtual bool isEnabled

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>Places its children in rows or columns of cellWidth by cellHeight.</summary>
+/// <summary>Places its children in a row or a column of cellWidth by cellHeight cells.</summary>
 public class UIGrid : UIWidgetContainer
 {
     public enum Arrangement
@@ -22,8 +22,6 @@ public class UIGrid : UIWidgetContainer
 
     public Arrangement arrangement = Arrangement.Horizontal;
     public Sorting sorting = Sorting.None;
-    /// <summary>Children per row (or column); 0 puts them all on one line.</summary>
-    public int maxPerLine = 0;
     // NGUI's default cell size.
     public float cellWidth = 200f;
     public float cellHeight = 200f;
@@ -39,7 +37,7 @@ public class UIGrid : UIWidgetContainer
 
     /// <summary>
     /// Puts the children (in child order, or by name when sorting is Alphabetic) in cells: Horizontal
-    /// fills x first, Vertical fills downwards first; y grows downwards as negative values.
+    /// in one row along x, Vertical in one column downwards (y grows downwards as negative values).
     /// </summary>
     public void Reposition()
     {
@@ -56,20 +54,13 @@ public class UIGrid : UIWidgetContainer
             list = list.OrderBy(t => t.name, StringComparer.Ordinal).ToList();
         }
 
-        int x = 0;
-        int y = 0;
-        foreach (Transform t in list)
+        for (int i = 0; i < list.Count; i++)
         {
+            Transform t = list[i];
             float depth = t.localPosition.z;
             t.localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * x, -cellHeight * y, depth)
-                : new Vector3(cellWidth * y, -cellHeight * x, depth);
-
-            if (++x >= maxPerLine && maxPerLine > 0)
-            {
-                x = 0;
-                ++y;
-            }
+                ? new Vector3(cellWidth * i, 0f, depth)
+                : new Vector3(0f, -cellHeight * i, depth);
         }
     }
 }

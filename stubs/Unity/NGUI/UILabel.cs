@@ -12,10 +12,6 @@ public class UILabel : UIWidget
     }
 
     string m_Text = "";
-    // NGUI's default font size and overflow for a new label.
-    int m_FontSize = 16;
-    Overflow m_Overflow = Overflow.ShrinkContent;
-    UIFont m_Font;
 
     /// <summary>The text; null is kept as an empty string, as NGUI does.</summary>
     public string text
@@ -24,23 +20,11 @@ public class UILabel : UIWidget
         set { m_Text = value ?? ""; }
     }
 
-    public UIFont bitmapFont
-    {
-        get { return m_Font; }
-        set { m_Font = value; }
-    }
+    public UIFont bitmapFont { get; set; }
 
-    public int fontSize
-    {
-        get { return m_FontSize; }
-        set { m_FontSize = value; }
-    }
-
-    public Overflow overflowMethod
-    {
-        get { return m_Overflow; }
-        set { m_Overflow = value; }
-    }
+    // NGUI's default font size and overflow for a new label.
+    public int fontSize { get; set; } = 16;
+    public Overflow overflowMethod { get; set; } = Overflow.ShrinkContent;
 
     public int spacingY { get; set; }
 }

@@ -17,9 +17,15 @@ public abstract class UIRect : MonoBehaviour
         /// <summary>Sets the offset so that the anchored side lies at localPos in parent's space.</summary>
         public void SetHorizontal(Transform parent, float localPos)
         {
+            absolute = Mathf.FloorToInt(localPos - TargetX(parent) + 0.5f);
+        }
+
+        /// <summary>The target's x in parent's space.</summary>
+        internal float TargetX(Transform parent)
+        {
             Vector3 targetPos = target.position;
             if (parent != null) targetPos = parent.InverseTransformPoint(targetPos);
-            absolute = Mathf.FloorToInt(localPos - targetPos.x + 0.5f);
+            return targetPos.x;
         }
     }
 
@@ -36,17 +42,7 @@ public abstract class UIRect : MonoBehaviour
     {
         leftAnchor.target = t;
         if (t == null) return;
-        float left = transform.localPosition.x - leftExtent;
-        leftAnchor.absolute = Mathf.FloorToInt(left - TargetX() + 0.5f);
-    }
-
-    /// <summary>The anchor target's x in this object's parent space.</summary>
-    float TargetX()
-    {
-        Vector3 targetPos = leftAnchor.target.position;
-        Transform parent = transform.parent;
-        if (parent != null) targetPos = parent.InverseTransformPoint(targetPos);
-        return targetPos.x;
+        leftAnchor.SetHorizontal(transform.parent, transform.localPosition.x - leftExtent);
     }
 
     /// <summary>Moves the rectangle after its anchor target, as NGUI does every frame.</summary>
@@ -54,7 +50,7 @@ public abstract class UIRect : MonoBehaviour
     {
         if (leftAnchor.target == null) return;
         Vector3 pos = transform.localPosition;
-        float x = TargetX() + leftAnchor.absolute + leftExtent;
+        float x = leftAnchor.TargetX(transform.parent) + leftAnchor.absolute + leftExtent;
         if (pos.x != x) transform.localPosition = new Vector3(x, pos.y, pos.z);
     }
 }

@@ -15,56 +15,34 @@ public class UIWidget : UIRect
         BottomRight,
     }
 
-    Color m_Color = Color.white;
-    Pivot m_Pivot = Pivot.Center;
+    public Color color { get; set; } = Color.white;
+
+    public Pivot pivot { get; set; } = Pivot.Center;
+
     // NGUI's default size for a new widget.
-    int m_Width = 100;
-    int m_Height = 100;
-
-    public Color color
-    {
-        get { return m_Color; }
-        set { m_Color = value; }
-    }
-
-    public Pivot pivot
-    {
-        get { return m_Pivot; }
-        set { m_Pivot = value; }
-    }
-
-    public int width
-    {
-        get { return m_Width; }
-        set { m_Width = value; }
-    }
-
-    public int height
-    {
-        get { return m_Height; }
-        set { m_Height = value; }
-    }
+    public int width { get; set; } = 100;
+    public int height { get; set; } = 100;
 
     /// <summary>Width and height as a vector.</summary>
     public Vector2 localSize
     {
-        get { return new Vector2(m_Width, m_Height); }
+        get { return new Vector2(width, height); }
     }
 
     protected override float leftExtent
     {
         get
         {
-            switch (m_Pivot)
+            switch (pivot)
             {
                 case Pivot.Top:
                 case Pivot.Center:
                 case Pivot.Bottom:
-                    return m_Width * 0.5f;
+                    return width * 0.5f;
                 case Pivot.TopRight:
                 case Pivot.Right:
                 case Pivot.BottomRight:
-                    return m_Width;
+                    return width;
                 default:
                     return 0f;
             }

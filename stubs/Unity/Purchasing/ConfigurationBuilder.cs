@@ -36,8 +36,6 @@ namespace UnityEngine.Purchasing
     /// </summary>
     public class ConfigurationBuilder
     {
-        readonly List<ProductDefinition> definitions = new List<ProductDefinition>();
-
         ConfigurationBuilder()
         {
         }
@@ -49,13 +47,10 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            definitions.Add(new ProductDefinition(id));
+            products.Add(new ProductDefinition(id));
             return this;
         }
 
-        internal List<ProductDefinition> products
-        {
-            get { return definitions; }
-        }
+        internal List<ProductDefinition> products { get; } = new List<ProductDefinition>();
     }
 }

@@ -103,34 +103,20 @@ namespace UnityEngine.Purchasing
     class StandInStoreController : IStoreController
     {
         readonly IStoreListener listener;
-        readonly ProductCollection productCollection = new ProductCollection();
 
         public StandInStoreController(IStoreListener listener)
         {
             this.listener = listener;
         }
 
-        public ProductCollection products
-        {
-            get { return productCollection; }
-        }
+        public ProductCollection products { get; } = new ProductCollection();
 
         public void InitiatePurchase(string productId)
         {
-            Product product = productCollection.WithID(productId);
+            Product product = products.WithID(productId);
             if (product == null)
             {
                 listener.OnPurchaseFailed(new Product(new ProductDefinition(productId)), PurchaseFailureReason.ProductUnavailable);
-                return;
-            }
-            InitiatePurchase(product);
-        }
-
-        public void InitiatePurchase(Product product)
-        {
-            if (product == null || productCollection.WithID(product.definition.id) != product)
-            {
-                listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
                 return;
             }
             if (!PurchasingStandIn.paid)

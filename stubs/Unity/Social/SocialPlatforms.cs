@@ -32,10 +32,10 @@ namespace UnityEngine.SocialPlatforms.Impl
             get { return "Player"; }
         }
 
-        /// <summary>The player id: "local-player" once signed in, "0" before (as Unity's default).</summary>
+        /// <summary>The player id (GPGSManager reads it only once signed in).</summary>
         public string id
         {
-            get { return m_Authenticated ? "local-player" : "0"; }
+            get { return "local-player"; }
         }
 
         /// <summary>The portrait: a blank 128x128 placeholder (missing art; the size is chosen).</summary>

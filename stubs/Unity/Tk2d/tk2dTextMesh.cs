@@ -4,35 +4,14 @@ using UnityEngine;
 /// <summary>A text drawn with a 2D Toolkit font.</summary>
 public class tk2dTextMesh : MonoBehaviour
 {
-    string m_Text = "";
-    Color m_Color = Color.white;
-    Color m_Color2 = Color.white;
-    Vector3 m_Scale = new Vector3(1f, 1f, 1f);
-
-    public string text
-    {
-        get { return m_Text; }
-        set { m_Text = value; }
-    }
+    public string text { get; set; } = "";
 
     /// <summary>Top colour of the text.</summary>
-    public Color color
-    {
-        get { return m_Color; }
-        set { m_Color = value; }
-    }
+    public Color color { get; set; } = Color.white;
 
     /// <summary>Bottom colour of the text (used when the gradient is on).</summary>
-    public Color color2
-    {
-        get { return m_Color2; }
-        set { m_Color2 = value; }
-    }
+    public Color color2 { get; set; } = Color.white;
 
     /// <summary>Scale of the text mesh.</summary>
-    public Vector3 scale
-    {
-        get { return m_Scale; }
-        set { m_Scale = value; }
-    }
+    public Vector3 scale { get; set; } = new Vector3(1f, 1f, 1f);
 }
