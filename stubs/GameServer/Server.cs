@@ -38,8 +38,6 @@ namespace GameServer
         static readonly ItemID RewardItem = (ItemID)2100;
         #endregion
 
-        const string DateFormat = "yyyy-MM-dd HH:mm:ss";
-
         /// <summary>The user row's stored keys (as JsonToUserData reads them) with a new user's values.</summary>
         static readonly Dictionary<string, string> NewUserRow = new Dictionary<string, string>
         {
@@ -210,18 +208,13 @@ namespace GameServer
             foreach (string pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
             {
                 int eq = pair.IndexOf('=');
-                string key = Unescape(eq < 0 ? pair : pair.Substring(0, eq));
-                string value = eq < 0 ? "" : Unescape(pair.Substring(eq + 1));
+                string key = WebUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq));
+                string value = eq < 0 ? "" : WebUtility.UrlDecode(pair.Substring(eq + 1));
                 // Base64 has no spaces: a '+' the client left unescaped came back as ' '.
-                value = Encryption.DecryptIt(value.Replace(' ', '+')).TrimEnd('\0');
+                value = Encryption.DecryptIt(value.Replace(' ', '+'));
                 form[key] = value.StartsWith("M") ? value.Substring(1) : value;
             }
             return form;
-        }
-
-        static string Unescape(string s)
-        {
-            return Uri.UnescapeDataString(s.Replace('+', ' '));
         }
 
         static string Enc(object value)
@@ -242,22 +235,12 @@ namespace GameServer
             return value;
         }
 
-        static int GetInt(Dictionary<string, string> user, string key)
-        {
-            return FieldInt(user, key);
-        }
-
         static void AddInt(Dictionary<string, string> user, string key, int amount)
         {
             if (user != null)
             {
-                user[key] = (GetInt(user, key) + amount).ToString(CultureInfo.InvariantCulture);
+                user[key] = (FieldInt(user, key) + amount).ToString(CultureInfo.InvariantCulture);
             }
-        }
-
-        static string Now()
-        {
-            return DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture);
         }
 
         Dictionary<string, string> FindUser(string userID)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace GameServer
 {
     /// <summary>
-    /// Everything the stand-in stores: users, gifts, PvP matches, store buffs, season results, contacts and logs.
+    /// Everything the stand-in stores: users, gifts, PvP matches, store buffs, season results and contacts.
     /// </summary>
     public class ServerData
     {
@@ -31,7 +31,6 @@ namespace GameServer
         public List<StoreItemRow> StoreItems = new List<StoreItemRow>();
         public List<SeasonResultRow> SeasonResults = new List<SeasonResultRow>();
         public List<Dictionary<string, string>> Contacts = new List<Dictionary<string, string>>();
-        public List<Dictionary<string, string>> Logs = new List<Dictionary<string, string>>();
 
         /// <summary>Uploaded portrait PNGs, Base64, keyed by the uploaded file name without ".png".</summary>
         public Dictionary<string, string> Portraits = new Dictionary<string, string>();
@@ -75,6 +74,5 @@ namespace GameServer
         public int Season;
         public string UserID;
         public int Rating;
-        public int Ranking;
     }
 }

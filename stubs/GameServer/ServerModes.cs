@@ -43,7 +43,6 @@ namespace GameServer
                 case "PurchaseLog":
                 case "AssetLog":
                 case "ADLog":
-                    data.Logs.Add(new Dictionary<string, string>(form));
                     reply = Done();
                     break;
                 default: reply = new JsonObject(); break;
@@ -90,7 +89,7 @@ namespace GameServer
             {
                 ["ServerInfo"] = Enc(data.ServerInfo),
                 ["Description"] = Enc(data.Description),
-                ["ServerTime"] = Enc(Now()),
+                ["ServerTime"] = Enc(Util.Now()),
             };
         }
 
@@ -161,7 +160,7 @@ namespace GameServer
             {
                 user[field.Key] = field.Value;
             }
-            user["RealMaxClearStage"] = Math.Max(GetInt(user, "RealMaxClearStage"), GetInt(user, "MaxClearStage"))
+            user["RealMaxClearStage"] = Math.Max(FieldInt(user, "RealMaxClearStage"), FieldInt(user, "MaxClearStage"))
                 .ToString(CultureInfo.InvariantCulture);
             Save();
 
@@ -215,8 +214,8 @@ namespace GameServer
         /// <summary>1 + the number of users rated higher.</summary>
         int Ranking(Dictionary<string, string> user, string ratingKey)
         {
-            int rating = GetInt(user, ratingKey);
-            return 1 + data.Users.Count(u => GetInt(u, ratingKey) > rating);
+            int rating = FieldInt(user, ratingKey);
+            return 1 + data.Users.Count(u => FieldInt(u, ratingKey) > rating);
         }
         #endregion
 
@@ -249,7 +248,7 @@ namespace GameServer
         {
             data.Gifts.Add(new GiftRow
             {
-                No = ++data.LastNo, UserID = userID, AssetType = (int)assetType, ItemID = (int)itemID, Amount = amount, Date = Now(),
+                No = ++data.LastNo, UserID = userID, AssetType = (int)assetType, ItemID = (int)itemID, Amount = amount, Date = Util.Now(),
             });
         }
 
@@ -261,7 +260,7 @@ namespace GameServer
             {
                 return new JsonObject();
             }
-            user["Gift"] = Math.Max(0, GetInt(user, "Gift") - FieldInt(form, "Gift")).ToString(CultureInfo.InvariantCulture);
+            user["Gift"] = Math.Max(0, FieldInt(user, "Gift") - FieldInt(form, "Gift")).ToString(CultureInfo.InvariantCulture);
             Save();
             return Done();
         }
@@ -302,7 +301,7 @@ namespace GameServer
 
             Dictionary<string, string> opponent = data.Users
                 .Where(u => Field(u, "UserID") != userID && Field(u, team + "Data") != "")
-                .OrderBy(u => Math.Abs(GetInt(u, team + "Power") - power))
+                .OrderBy(u => Math.Abs(FieldInt(u, team + "Power") - power))
                 .FirstOrDefault();
             if (opponent == null)
             {
@@ -312,7 +311,7 @@ namespace GameServer
             MatchRow match = new MatchRow
             {
                 No = ++data.LastNo, UserID = userID, OpponentID = Field(opponent, "UserID"), PvPType = pvpType,
-                Season = data.Season, Date = Now(), Result = 0,
+                Season = data.Season, Date = Util.Now(), Result = 0,
             };
             data.Matches.Add(match);
             Score(match, 1);
@@ -367,8 +366,8 @@ namespace GameServer
             Dictionary<string, string> searcher = FindUser(match.UserID);
             return new JsonObject
             {
-                ["WinCount"] = Enc(GetInt(searcher, "WinCount")),
-                ["LoseCount"] = Enc(GetInt(searcher, "LoseCount")),
+                ["WinCount"] = Enc(FieldInt(searcher, "WinCount")),
+                ["LoseCount"] = Enc(FieldInt(searcher, "LoseCount")),
             };
         }
 
@@ -419,7 +418,7 @@ namespace GameServer
             }
             else
             {
-                entries = data.Users.Select(u => new KeyValuePair<Dictionary<string, string>, int>(u, GetInt(u, ratingKey))).ToList();
+                entries = data.Users.Select(u => new KeyValuePair<Dictionary<string, string>, int>(u, FieldInt(u, ratingKey))).ToList();
             }
             if (lang != "" && lang != "Global")
             {
@@ -446,11 +445,15 @@ namespace GameServer
             DateTime now = DateTime.Now;
             if (data.SeasonEndDate == "")
             {
-                data.SeasonEndDate = now.AddDays(SeasonDays).ToString(DateFormat, CultureInfo.InvariantCulture);
+                data.SeasonEndDate = now.AddDays(SeasonDays).ToString(Util.DateFormat, CultureInfo.InvariantCulture);
                 Save();
             }
 
-            DateTime end = DateTime.ParseExact(data.SeasonEndDate, DateFormat, CultureInfo.InvariantCulture);
+            DateTime end = DateTime.ParseExact(data.SeasonEndDate, Util.DateFormat, CultureInfo.InvariantCulture);
+            if (now < end)
+            {
+                return;
+            }
             while (now >= end)
             {
                 foreach (Dictionary<string, string> user in data.Users)
@@ -459,7 +462,7 @@ namespace GameServer
                     int ranking = Ranking(user, "SeasonLadderRating");
                     data.SeasonResults.Add(new SeasonResultRow
                     {
-                        Season = data.Season, UserID = userID, Rating = GetInt(user, "SeasonLadderRating"), Ranking = ranking,
+                        Season = data.Season, UserID = userID, Rating = FieldInt(user, "SeasonLadderRating"),
                     });
                     user["LastSeasonLadderRanking"] = ranking.ToString(CultureInfo.InvariantCulture);
 
@@ -484,9 +487,9 @@ namespace GameServer
 
                 data.Season++;
                 end = end.AddDays(SeasonDays);
-                data.SeasonEndDate = end.ToString(DateFormat, CultureInfo.InvariantCulture);
-                Save();
+                data.SeasonEndDate = end.ToString(Util.DateFormat, CultureInfo.InvariantCulture);
             }
+            Save();
         }
         #endregion
 
@@ -569,7 +572,7 @@ namespace GameServer
                 return;
             }
             int hours = int.Parse(vip, CultureInfo.InvariantCulture) == (int)VIPType.VIP2 ? 12 : 2;
-            string finish = DateTime.Now.AddHours(hours).ToString(DateFormat, CultureInfo.InvariantCulture);
+            string finish = DateTime.Now.AddHours(hours).ToString(Util.DateFormat, CultureInfo.InvariantCulture);
             foreach (StoreBuffType buff in new[] { StoreBuffType.GameSpeedUp, StoreBuffType.MagicItemFindChance })
             {
                 data.StoreItems.Add(new StoreItemRow { No = ++data.LastNo, UserID = Field(user, "UserID"), ItemBuffType = (int)buff, FinishDate = finish });
