@@ -57,13 +57,13 @@ public class CharacterData
         unitIcon1 = unitID.ToString() + "_icon";
         unitIcon2 = "class_" + unitClass.ToString();
 
-        itemInfo = new ItemInfo[GetEquipmentSlotCount()];
+        itemInfo = new ItemInfo[(int)EquipmentType.Trinket]; // a slot for each EquipmentType after None
         for (int i = 0; i < itemInfo.Length; i++)
         {
             itemInfo[i] = new ItemInfo();
         }
 
-        statLevel = new int[GetStatCount()];
+        statLevel = new int[Global.MAX_STAT_DATA];
 
         skillList = new List<SkillDataInfo>();
         List<SkillType> types = SkillManager.GetSkillList(unitClass, unitType);
@@ -113,27 +113,6 @@ public class CharacterData
     #endregion
 
     #region Slots and items
-
-    /// <summary>
-    /// Number of equipment slots: every EquipmentType except None (10).
-    /// </summary>
-    public static int GetEquipmentSlotCount()
-    {
-        return Mathf.Max(10, System.Enum.GetNames(typeof(EquipmentType)).Length - 1);
-    }
-
-    /// <summary>
-    /// Number of stat level entries: the highest StatType value plus one.
-    /// </summary>
-    public static int GetStatCount()
-    {
-        int max = 0;
-        foreach (StatType t in System.Enum.GetValues(typeof(StatType)))
-        {
-            if ((int)t > max) max = (int)t;
-        }
-        return max + 1;
-    }
 
     /// <summary>
     /// True when the hero stands in an open slot of its owner's formation.

@@ -638,11 +638,7 @@ public class DataManager : Singleton<DataManager>
     {
         float add = 0f;
         float mul = 0f;
-        List<ItemInfo> items = new List<ItemInfo>();
-        for (int i = 0; i < characterData.itemInfo.Length; i++)
-        {
-            items.Add(characterData.itemInfo[i]);
-        }
+        List<ItemInfo> items = new List<ItemInfo>(characterData.itemInfo);
         if (characterData.owner != null)
         {
             items.AddRange(characterData.owner.gameRuneInventoryDataList);

@@ -41,15 +41,7 @@ public class DeviceManager : MonoBehaviour
 
     private static void EnsureInstance()
     {
-        if (current == null)
-        {
-            current = FindObjectOfType<DeviceManager>();
-
-            if (current == null)
-            {
-                current = new GameObject("DeviceManager").AddComponent<DeviceManager>();
-            }
-        }
+        current = SingletonMono<DeviceManager>.Instance;
     }
 
     void Awake()

@@ -334,7 +334,6 @@ public class GameManager : SingletonMono<GameManager> {
 			int jewel = DataManager.GetJewelForPvPWin(pvpType);
 			if(jewel > 0) {
 				Singleton<DataManager>.Instance.IncreaseAsset(AssetType.Jewel, jewel, AssetGainReason.PvPWin);
-				SingletonMono<UIManager>.Instance.UpdateAssetText();
 				SingletonMono<GameTooltip>.Instance.Show(GameTooltipType.Custom, string.Format(Locale.Text("You got the {0} jewels."), jewel));
 			}
 		}

@@ -6,14 +6,9 @@ using UnityEngine;
 /// </summary>
 public class MsgManager : SingletonMono<MsgManager>
 {
-    private bool initialized = false;
-
-    /// <summary>Starts the manager once and keeps it across scene loads.</summary>
+    /// <summary>Keeps the manager across scene loads.</summary>
     public void Init()
     {
-        if (initialized) return;
-
-        initialized = true;
         DontDestroyOnLoad(gameObject);
     }
 }

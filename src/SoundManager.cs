@@ -13,20 +13,7 @@ public class SoundManager : MonoBehaviour
     /// <summary>The scene's SoundManager, or a new one that lasts the whole run.</summary>
     public static SoundManager instance
     {
-        get
-        {
-            if (current == null)
-            {
-                current = FindObjectOfType<SoundManager>();
-
-                if (current == null)
-                {
-                    current = new GameObject("SoundManager").AddComponent<SoundManager>();
-                }
-            }
-
-            return current;
-        }
+        get { return SingletonMono<SoundManager>.Instance; }
     }
 
     // The effects the game plays, by name.

@@ -210,12 +210,13 @@ public class UserData
         statLevelData = EncodeStatLevels();
         charInventoryData = EncodeCharInventory();
 
-        PvP3Data = EncodeTeam(GetPvPTeam(3));
-        PvP5Data = EncodeTeam(GetPvPTeam(5));
-        PvP8Data = EncodeTeam(GetPvPTeam(8));
-        PvP3Power = GetTeamBattlePower(GetPvPTeam(3));
-        PvP5Power = GetTeamBattlePower(GetPvPTeam(5));
-        PvP8Power = GetTeamBattlePower(GetPvPTeam(8));
+        List<UnitID> team3 = GetPvPTeam(3), team5 = GetPvPTeam(5), team8 = GetPvPTeam(8);
+        PvP3Data = EncodeTeam(team3);
+        PvP5Data = EncodeTeam(team5);
+        PvP8Data = EncodeTeam(team8);
+        PvP3Power = GetTeamBattlePower(team3);
+        PvP5Power = GetTeamBattlePower(team5);
+        PvP8Power = GetTeamBattlePower(team8);
     }
 
     static List<int> ParseInts(string group)
@@ -334,7 +335,7 @@ public class UserData
 
     string EncodeSkillLevels()
     {
-        return EncodeLevels(cd => cd.skillList.Count, (cd, i) => cd.skillList[i].level);
+        return EncodeHeroGroups(cd => cd.skillList.ConvertAll(skill => skill.level));
     }
 
     void DecodeStatLevels(string data)
@@ -344,7 +345,7 @@ public class UserData
 
     string EncodeStatLevels()
     {
-        return EncodeLevels(cd => cd.statLevel.Length, (cd, i) => cd.statLevel[i]);
+        return EncodeHeroGroups(cd => cd.statLevel);
     }
 
     /// <summary>
@@ -353,6 +354,20 @@ public class UserData
     /// </summary>
     void DecodeLevels(string data, Func<CharacterData, int> count, Action<CharacterData, int, int> set)
     {
+        ForEachHeroGroup(data, (cd, v) =>
+        {
+            for (int i = 1; i < v.Count && i - 1 < count(cd); i++)
+            {
+                set(cd, i - 1, Mathf.Max(0, v[i]));
+            }
+        });
+    }
+
+    /// <summary>
+    /// Hands each "unitID,number,...;" group of a known hero to read, with the group's numbers.
+    /// </summary>
+    void ForEachHeroGroup(string data, Action<CharacterData, List<int>> read)
+    {
         string[] groups = SplitGroups(data);
         for (int g = 0; g < groups.Length; g++)
         {
@@ -360,23 +375,23 @@ public class UserData
             if (v.Count == 0) continue;
             CharacterData cd = FindCharacterData((UnitID)v[0]);
             if (cd == null) continue;
-            for (int i = 1; i < v.Count && i - 1 < count(cd); i++)
-            {
-                set(cd, i - 1, Mathf.Max(0, v[i]));
-            }
+            read(cd, v);
         }
     }
 
-    string EncodeLevels(Func<CharacterData, int> count, Func<CharacterData, int, int> get)
+    /// <summary>
+    /// Writes "unitID,number,...;" for every hero, with the numbers that numbers gives it.
+    /// </summary>
+    string EncodeHeroGroups(Func<CharacterData, IEnumerable<int>> numbers)
     {
         StringBuilder sb = new StringBuilder();
         for (int c = 0; c < characterDataList.Count; c++)
         {
             CharacterData cd = characterDataList[c];
             sb.Append((int)cd.unitID);
-            for (int i = 0; i < count(cd); i++)
+            foreach (int n in numbers(cd))
             {
-                sb.Append(',').Append(get(cd, i));
+                sb.Append(',').Append(n);
             }
             sb.Append(';');
         }
@@ -385,43 +400,32 @@ public class UserData
 
     void DecodeCharInventory(string data)
     {
-        string[] groups = SplitGroups(data);
-        for (int g = 0; g < groups.Length; g++)
+        ForEachHeroGroup(data, (cd, v) =>
         {
-            List<int> v = ParseInts(groups[g]);
-            if (v.Count == 0) continue;
-            CharacterData cd = FindCharacterData((UnitID)v[0]);
-            if (cd == null) continue;
             for (int s = 0; s < cd.itemInfo.Length && 2 + s * 2 < v.Count; s++)
             {
                 ItemInfo item = MakeItem(v[1 + s * 2], v[2 + s * 2]);
                 cd.itemInfo[s] = item != null ? item : new ItemInfo();
             }
-        }
+        });
     }
 
     string EncodeCharInventory()
     {
-        StringBuilder sb = new StringBuilder();
-        for (int c = 0; c < characterDataList.Count; c++)
+        return EncodeHeroGroups(cd => ItemNumbers(cd.itemInfo));
+    }
+
+    /// <summary>
+    /// Id and level of each worn item; an empty slot gives None and 0.
+    /// </summary>
+    static IEnumerable<int> ItemNumbers(ItemInfo[] items)
+    {
+        foreach (ItemInfo item in items)
         {
-            CharacterData cd = characterDataList[c];
-            sb.Append((int)cd.unitID);
-            for (int s = 0; s < cd.itemInfo.Length; s++)
-            {
-                ItemInfo item = cd.itemInfo[s];
-                if (item == null || item.itemID == ItemID.None)
-                {
-                    sb.Append(',').Append((int)ItemID.None).Append(',').Append(0);
-                }
-                else
-                {
-                    sb.Append(',').Append((int)item.itemID).Append(',').Append(item.GetLevel());
-                }
-            }
-            sb.Append(';');
+            bool empty = item == null || item.itemID == ItemID.None;
+            yield return (int)(empty ? ItemID.None : item.itemID);
+            yield return empty ? 0 : item.GetLevel();
         }
-        return sb.ToString();
     }
 
     /// <summary>
@@ -528,14 +532,20 @@ public class UserData
 
     #region Saving
 
+    System.Collections.IEnumerator pendingSave;
+
     /// <summary>
     /// Sends the data to the server at the next frame, so what the caller changes right after
-    /// (a hire, a slot or a skill level after its price was spent) goes with it.
+    /// (a hire, a slot or a skill level after its price was spent) goes with it. Several requests
+    /// in one frame make one save.
     /// </summary>
     public void SetNeedToSave()
     {
         if (!loadComplete || !IsMine()) return;
-        SingletonMono<WWWManager>.Instance.StartCoroutine(coSaveNextFrame());
+        WWWManager www = SingletonMono<WWWManager>.Instance;
+        if (pendingSave != null) www.StopCoroutine(pendingSave);
+        pendingSave = coSaveNextFrame();
+        www.StartCoroutine(pendingSave);
     }
 
     System.Collections.IEnumerator coSaveNextFrame()

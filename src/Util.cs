@@ -97,11 +97,7 @@ public static class Util
     /// <summary>Distance in the battle plane (x, y) between two objects, e.g. units and bullets.</summary>
     public static float Distance(Component a, Component b)
     {
-        Vector3 pa = a.transform.position;
-        Vector3 pb = b.transform.position;
-        float dx = pa.x - pb.x;
-        float dy = pa.y - pb.y;
-        return Mathf.Sqrt(dx * dx + dy * dy);
+        return Vector2.Distance(a.transform.position, b.transform.position);
     }
 
     #endregion
