@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -17,19 +16,17 @@ namespace Game.Tests
         static GameOverPopup over => ui.gameOverPopup.GetComponent<GameOverPopup>();
         static ConfirmPopup confirm => ui.confirmPopup.GetComponent<ConfirmPopup>();
 
-        static bool Open(string p) => Play.IsOpen(p);
-
         static void Ready()
         {
             Play.StartGame();
-            for (int i = 0; i < 3 && GameTooltip.Instance.IsShow(); i++) GameTooltip.Instance.OnClick();
+            Play.DismissTooltips();
             Engine.RunFor(1f);
             WholeWave();
         }
 
         static void WholeWave() // a wave comes, then the battle holds until all of it is in
         {
-            Play.Until(() => !gm.isPauseBattle && um.GetEnemyAliveCount() > 0, 20f);
+            Play.UntilWave();
             Pause();
             Engine.RunFor(1f);
             ui.OnClickPause();
@@ -37,14 +34,12 @@ namespace Game.Tests
 
         static void Pause() { if (gm.isPauseBattle) ui.OnClickPause(); ui.OnClickPause(); }
 
-        static void Kill(IEnumerable<Unit> team) => team.ToList().ForEach(u => u.OnBeHit(null, u.GetCurHP(), false));
-
         static bool AlliesUp() => um.allyUnits.Count > 0 && um.allyUnits.TrueForAll(u => u.GetCurHP() == u.maxHp);
 
         static void ClearWave()
         {
             int stage = gm.stage;
-            Kill(um.enemyUnits);
+            Play.Kill(um.enemyUnits);
             Play.Until(() => gm.stage == stage + 1, 5f);
             WholeWave();
         }
@@ -61,7 +56,7 @@ namespace Game.Tests
             gm.clearedStageCount = 0; // no boss on the field
             var wave = um.enemyUnits.ToList();
 
-            Kill(um.enemyUnits);
+            Play.Kill(um.enemyUnits);
             Play.Until(() => gm.stage == stage + 1, 5f);
             Assert.Equal(stage + 1, user.currentStage);
             Assert.Equal(gold + 10 * stage, user.gold);
@@ -123,13 +118,13 @@ namespace Game.Tests
         public void GameOverRestartsFromTheRestartStage()
         {
             Ready();
-            Kill(um.allyUnits);
-            Play.Until(() => Open("PopupGameOver"), 5f);
+            Play.Kill(um.allyUnits);
+            Play.Until(() => Play.IsOpen("PopupGameOver"), 5f);
             Assert.True(gm.isPauseBattle);
             Assert.Contains(user.GetRestartStage().ToString(), over.stage.text);
 
             over.OnClickRestart();
-            Play.Until(() => AlliesUp() && !Open("PopupGameOver"), 5f);
+            Play.Until(() => AlliesUp() && !Play.IsOpen("PopupGameOver"), 5f);
             Assert.Equal(user.GetRestartStage(), gm.stage);
             Assert.Equal(0, gm.clearedStageCount);
             Play.Until(() => !gm.isPauseBattle, 5f);
@@ -142,29 +137,29 @@ namespace Game.Tests
             int need = DataManager.GetNeedToReviveJewel();
             gm.clearedStageCount = 0; // no boss pays
             user.jewel = need - 1;
-            Kill(um.allyUnits);
-            Play.Until(() => Open("PopupGameOver"), 5f);
+            Play.Kill(um.allyUnits);
+            Play.Until(() => Play.IsOpen("PopupGameOver"), 5f);
 
             over.OnClickRevive();
-            Play.Until(() => Open("PopupConfirm"), 2f);
+            Play.Until(() => Play.IsOpen("PopupConfirm"), 2f);
             Assert.Equal(Locale.Text("Not enough jewel."), confirm.content.text);
             Assert.Equal(need - 1, user.jewel);
-            Assert.True(Open("PopupGameOver") && !um.allyUnits.Any(u => u.IsAlive()));
+            Assert.True(Play.IsOpen("PopupGameOver") && !um.allyUnits.Any(u => u.IsAlive()));
             confirm.OnClickClose();
             Engine.RunFor(1f);
 
             user.jewel = need + 5;
             over.OnClickRevive();
-            Play.Until(() => AlliesUp() && !Open("PopupGameOver"), 5f);
+            Play.Until(() => AlliesUp() && !Play.IsOpen("PopupGameOver"), 5f);
             Assert.Equal(5, user.jewel);
 
             Engine.RunFor(2f);
-            Kill(um.allyUnits); // game over is checked again after a revive
-            Play.Until(() => Open("PopupGameOver"), 5f);
+            Play.Kill(um.allyUnits); // game over is checked again after a revive
+            Play.Until(() => Play.IsOpen("PopupGameOver"), 5f);
             try
             {
                 over.OnClickGameQuit();
-                Play.Until(() => Open("PopupConfirm"), 2f);
+                Play.Until(() => Play.IsOpen("PopupConfirm"), 2f);
                 Assert.Equal(Locale.Text("Do you want to quit?"), confirm.content.text);
                 Assert.False(Engine.quitRequested);
                 confirm.OnClickOK();
@@ -176,7 +171,7 @@ namespace Game.Tests
                 confirm.OnClickClose();
                 over.OnClickRestart();
             }
-            Play.Until(() => AlliesUp() && !Open("PopupGameOver"), 5f);
+            Play.Until(() => AlliesUp() && !Play.IsOpen("PopupGameOver"), 5f);
         }
 
         [Fact]
@@ -187,12 +182,12 @@ namespace Game.Tests
             try
             {
                 if (!was) dm.SetAutoRestart();
-                Kill(um.allyUnits);
-                Play.Until(() => Open("PopupGameOver"), 5f);
+                Play.Kill(um.allyUnits);
+                Play.Until(() => Play.IsOpen("PopupGameOver"), 5f);
                 float shown = Time.time;
                 Engine.RunFor(3.5f);
                 Assert.Equal(Locale.Text("Restart") + "(7" + Locale.Text("s") + ")", over.restartButtonTitle.text);
-                Play.Until(() => !Open("PopupGameOver"), 8f);
+                Play.Until(() => !Play.IsOpen("PopupGameOver"), 8f);
                 Assert.InRange(Time.time - shown, 9.9f, 10.5f);
                 Play.Until(AlliesUp, 5f);
             }
@@ -271,13 +266,13 @@ namespace Game.Tests
             gm.clearedStageCount = 0; // no boss pays
             Func<int[]> progress = () => { Engine.RunFor(0.4f); return DailyQuest.Instance.content.text.Split('(', '/', ')').Skip(1).Take(2).Select(int.Parse).ToArray(); };
             int[] was = progress();
-            Kill(um.enemyUnits.Where(u => u.IsAlive()).Take(1));
+            Play.Kill(um.enemyUnits.Where(u => u.IsAlive()).Take(1));
             Assert.Equal(Math.Min(was[0] + 1, was[1]), progress()[0]);
             if (quest.IsDone()) quest.OnClickQuest();
 
             int jewel = user.jewel, reward = quest.GetRewardCount();
             quest.OnClickQuest();
-            Play.Until(() => Open("PopupConfirm"), 2f);
+            Play.Until(() => Play.IsOpen("PopupConfirm"), 2f);
             Assert.Equal(string.Format(Locale.Text("If you complete a quest, you can get the {0} jewels."), reward), confirm.content.text);
             Assert.Equal(jewel, user.jewel);
             confirm.OnClickClose();

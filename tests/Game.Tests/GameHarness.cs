@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -56,7 +58,7 @@ namespace Game.Tests
     {
     }
 
-    /// <summary>Helpers the tests share: starting the game and waiting on it in game time.</summary>
+    /// <summary>Helpers the tests share: starting the game, waiting on it in game time and driving the battle.</summary>
     public static class Play
     {
         /// <summary>
@@ -105,6 +107,21 @@ namespace Game.Tests
         {
             return GameObject.Find("/UI Root/Popup/" + popup + "/Popup").activeInHierarchy;
         }
+
+        /// <summary>Clicks away the battle tooltip, up to three times while it shows.</summary>
+        public static void DismissTooltips()
+        {
+            for (int i = 0; i < 3 && GameTooltip.Instance.IsShow(); i++) GameTooltip.Instance.OnClick();
+        }
+
+        /// <summary>Runs until the battle is not paused and a wave has enemies alive.</summary>
+        public static void UntilWave()
+        {
+            Until(() => !GameManager.Instance.isPauseBattle && UnitManager.Instance.GetEnemyAliveCount() > 0, 20f);
+        }
+
+        /// <summary>Kills every unit of the team with one hit of its current HP.</summary>
+        public static void Kill(IEnumerable<Unit> team) => team.ToList().ForEach(u => u.OnBeHit(null, u.GetCurHP(), false));
 
         /// <summary>Runs the player loop until the condition holds; fails the test when it never does.</summary>
         public static void Until(Func<bool> condition, float gameSeconds = 30f)

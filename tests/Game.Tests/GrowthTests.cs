@@ -8,27 +8,16 @@ namespace Game.Tests
     [Collection("Game")]
     public class GrowthTests
     {
-        DataManager dm;
-        UIManager ui;
-
-        static bool Open(string popup) => GameObject.Find("/UI Root/Popup/" + popup + "/Popup").activeInHierarchy;
+        static DataManager dm => Singleton<DataManager>.Instance;
+        static UIManager ui => SingletonMono<UIManager>.Instance;
 
         PurchasePopup2 Buy => ui.purchasePopup2.GetComponent<PurchasePopup2>();
         PurchasePopup3 Store => ui.purchasePopup3.GetComponent<PurchasePopup3>();
 
         void Ready()
         {
-            UIManager old = Object.FindObjectOfType<UIManager>();
             Play.StartGame();
-            // From a main scene StartGame can return before the new one is up.
-            Play.Until(() => Application.loadedLevel == 1 && !ReferenceEquals(Object.FindObjectOfType<UIManager>() ?? old, old)
-                && (UIManager.isInited || Open("PopupJoinEvent") || Open("PopupReward")), 60f);
-            if (Open("PopupJoinEvent")) PopupJoinEvent.Instance.Close();
-            if (Open("PopupReward")) SingletonMono<UIManager>.Instance.OnClickReward();
-            if (Open("PopupSpin")) SpinGame.Instance.Close();
-            Play.Until(() => UIManager.isInited && !Open("PopupReward") && !Open("PopupSpin"), 10f);
-            dm = Singleton<DataManager>.Instance;
-            ui = SingletonMono<UIManager>.Instance;
+            Play.Until(() => !Play.IsOpen("PopupReward") && !Play.IsOpen("PopupSpin"), 10f);
         }
 
         void Assets(int gold, int jewel, int heart)
@@ -38,7 +27,7 @@ namespace Game.Tests
             dm.userData.heart = heart;
         }
 
-        void Settle() => Play.Until(() => !Open("PopupPurchase2") && !Open("PopupPurchase3") && !Open("PopupUnit") && !Open("PopupConfirm"), 5f);
+        void Settle() => Play.Until(() => !Play.IsOpen("PopupPurchase2") && !Play.IsOpen("PopupPurchase3") && !Play.IsOpen("PopupUnit") && !Play.IsOpen("PopupConfirm"), 5f);
 
         [Fact]
         public void MenuButtonShowsItsMenuButNotDuringPvP()
@@ -112,12 +101,12 @@ namespace Game.Tests
             team.slotItems[0].OnClickSlot();
             spare.OnClickSetFormation();
             confirm.OnClickClose();
-            Play.Until(() => !Open("PopupConfirm"), 5f);
+            Play.Until(() => !Play.IsOpen("PopupConfirm"), 5f);
             Assert.Equal(0, team.selectIndex);
             spare.OnClickSetFormation();
-            Assert.True(Open("PopupConfirm"));
+            Assert.True(Play.IsOpen("PopupConfirm"));
             confirm.OnClickClose();
-            Play.Until(() => !Open("PopupConfirm"), 5f);
+            Play.Until(() => !Play.IsOpen("PopupConfirm"), 5f);
             team.OnClickClose();
             Settle();
 
@@ -126,7 +115,7 @@ namespace Game.Tests
             ui.OnClickCharacterSlotButton(cb.gameObject);
             Buy.OnClickPurchase();
             Assert.False(dm.GetCharacterSlotData(cb.index).isOpen);
-            Assert.True(Open("PopupPurchase3") && dm.GetAsset(AssetType.Jewel) == cb.needJewel - 1);
+            Assert.True(Play.IsOpen("PopupPurchase3") && dm.GetAsset(AssetType.Jewel) == cb.needJewel - 1);
             Store.OnClickClose();
             Settle();
         }
@@ -150,15 +139,15 @@ namespace Game.Tests
             foreach (UnitID id in rest)
             {
                 Item(id).OnClickSetFormation();
-                if (Open("PopupConfirm")) confirm.OnClickOK();
+                if (Play.IsOpen("PopupConfirm")) confirm.OnClickOK();
             }
             Assert.True(dm.CheckAllSlotEmpty());
-            Play.Until(() => !Open("PopupConfirm"), 5f);
+            Play.Until(() => !Play.IsOpen("PopupConfirm"), 5f);
 
             popup.OnClickClose();
             Assert.Equal(Locale.Text("You should assign on the slot at least one more unit."), confirm.content.text);
             confirm.OnClickOK();
-            Assert.True(Open("PopupUnit"));
+            Assert.True(Play.IsOpen("PopupUnit"));
 
             for (int i = 0; i < team.Count; i++)
             {
@@ -223,7 +212,7 @@ namespace Game.Tests
             Assets(0, 0, 0);
             button.OnClickUpgrade();
             Buy.OnClickPurchase();
-            Assert.True(cd.GetStatLevel(StatType.Vitility) == 10 && Open("PopupPurchase3"));
+            Assert.True(cd.GetStatLevel(StatType.Vitility) == 10 && Play.IsOpen("PopupPurchase3"));
             Store.OnClickClose();
             Settle();
 
@@ -256,7 +245,7 @@ namespace Game.Tests
 
             Assets(0, item.GetNeedAmount() - 1, 0);
             ui.OnClickSkillItem(item.gameObject);
-            Assert.True(item.skillData.level == 1 && Open("PopupPurchase3"));
+            Assert.True(item.skillData.level == 1 && Play.IsOpen("PopupPurchase3"));
             Store.OnClickClose();
             Settle();
         }

@@ -44,8 +44,9 @@ namespace Game.Tests
                 d["Portraits"][RivalID] = Convert.ToBase64String(png ?? new byte[0]);
                 JsonArray users = d["Users"].AsArray();
                 users.Remove(User(d, RivalID));
-                JsonObject rival = User(d).DeepClone().AsObject();
-                users.Where(u => u != User(d)).ToList().ForEach(u => u["PvP3Data"] = "");
+                JsonObject me = User(d);
+                JsonObject rival = me.DeepClone().AsObject();
+                users.Where(u => u != me).ToList().ForEach(u => u["PvP3Data"] = "");
                 rival["UserID"] = RivalID;
                 rival["UserName"] = "Rival";
                 rival["UserPortrait"] = png == null ? "" : game.server.Url + RivalID + ".png";

@@ -1,8 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -30,14 +27,9 @@ namespace Game.Tests
         [Fact]
         public void ServerDownShowsTheServersNoticeAndOnlyQuits()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "game-down-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "server.json"), "{\"ServerInfo\":\"SERVERDOWN\",\"Description\":\"점검 중입니다\"}");
-            GameServer.Server down = new GameServer.Server(dir);
-            down.Start();
             try
             {
-                Environment.SetEnvironmentVariable("GAME_SERVER_URL", down.Url);
+                game.EditServer(d => { d["ServerInfo"] = "SERVERDOWN"; d["Description"] = "점검 중입니다"; });
                 PopupSystem popup = StartSceneUntilSystemPopup();
                 Assert.Equal("Server Down", popup.title.text);
                 Assert.Equal("점검 중입니다", popup.content.text);
@@ -49,9 +41,7 @@ namespace Game.Tests
             {
                 Engine.quitRequested = false;
                 Util.isShowSystemPopup = false;
-                Environment.SetEnvironmentVariable("GAME_SERVER_URL", game.server.Url);
-                down.Stop();
-                Directory.Delete(dir, true);
+                game.EditServer(d => { d["ServerInfo"] = "OK"; d["Description"] = ""; });
             }
             Play.StartGame();
         }
@@ -119,26 +109,26 @@ namespace Game.Tests
                 dm.userData = new UserData();
                 UIManager.isInited = false;
                 Application.LoadLevel(0);
-                Play.Until(() => Application.loadedLevel == 1 && IsOpen("PopupSetName"), 60f);
+                Play.Until(() => Application.loadedLevel == 1 && Play.IsOpen("PopupSetName"), 60f);
                 Assert.True(SingletonMono<GameManager>.Instance.isPauseBattle);
 
                 PopupSetName.Instance.nameInput.value = "   ";
                 PopupSetName.Instance.OnClickConfirm();
                 Engine.RunFor(1f);
-                Assert.True(IsOpen("PopupSetName"), "an empty name is refused");
+                Assert.True(Play.IsOpen("PopupSetName"), "an empty name is refused");
                 Assert.False(dm.userData.setName);
                 PopupSetName.Instance.nameInput.value = "용사 Kim";
                 PopupSetName.Instance.OnClickConfirm();
-                Play.Until(() => IsOpen("PopupJoinEvent") && !IsOpen("PopupSetName"), 5f);
+                Play.Until(() => Play.IsOpen("PopupJoinEvent") && !Play.IsOpen("PopupSetName"), 5f);
                 // As if the player had last come yesterday: the daily reward is due after the gift.
-                dm.userData.lastLoginDate = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss");
+                dm.userData.lastLoginDate = DateTime.Now.AddDays(-1).ToString(Util.DateFormat);
                 PopupJoinEvent.Instance.Close();
-                Play.Until(() => IsOpen("PopupReward") && !IsOpen("PopupJoinEvent"), 5f);
+                Play.Until(() => Play.IsOpen("PopupReward") && !Play.IsOpen("PopupJoinEvent"), 5f);
                 Assert.False(UIManager.isInited);
                 Assert.True(SingletonMono<GameManager>.Instance.isPauseBattle);
 
                 UIManager.Instance.OnClickReward();
-                Play.Until(() => IsOpen("PopupSpin"), 5f);
+                Play.Until(() => Play.IsOpen("PopupSpin"), 5f);
                 Assert.False(UIManager.isInited);
                 SingletonMono<SpinGame>.Instance.Close();
                 Play.Until(() => UIManager.isInited && !SingletonMono<GameManager>.Instance.isPauseBattle, 5f);
@@ -253,11 +243,6 @@ namespace Game.Tests
             typeof(PopupJoinEvent).GetField("closePopupEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
-        static bool IsOpen(string popup)
-        {
-            return GameObject.Find("/UI Root/Popup/" + popup + "/Popup").activeInHierarchy;
-        }
-
         /// <summary>Starts scene 0 against DataManager.URL and runs it until a system popup is up.</summary>
         static PopupSystem StartSceneUntilSystemPopup()
         {
@@ -266,21 +251,19 @@ namespace Game.Tests
             return GameObject.FindObjectOfType<PopupSystem>();
         }
 
-        /// <summary>Scene 0 with no server at its address: the start stops at the connection error.</summary>
+        /// <summary>Scene 0 with the server stopped at its address: the start stops at the connection error.</summary>
         PopupSystem ConnectErrorInStartScene()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            Engine.RunFor(0.5f);
+            int port = new Uri(game.server.Url).Port;
+            game.server.Stop();
             try
             {
-                Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
                 return StartSceneUntilSystemPopup();
             }
             finally
             {
-                Environment.SetEnvironmentVariable("GAME_SERVER_URL", game.server.Url);
+                game.server.Start(port);
             }
         }
     }

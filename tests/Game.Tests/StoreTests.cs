@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
@@ -47,7 +48,7 @@ namespace Game.Tests
 
         static string Date(double seconds)
         {
-            return DateTime.Now.AddSeconds(seconds).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+            return DateTime.Now.AddSeconds(seconds).ToString(Util.DateFormat, CultureInfo.InvariantCulture);
         }
 
         static void Paid(Action buy)
@@ -224,7 +225,11 @@ namespace Game.Tests
         /// <summary>Runs until the server keeps the speed buffs as the game does (a late request would overtake the next).</summary>
         static void Saved()
         {
-            Play.Until(() => DM.userData.storeItemList.Where(i => i.itemBuffType == SpeedUp).All(i => Play.ServerFile()["StoreItems"].AsArray().Any(r => (int)r["No"] == i.itemNo && (string)r["FinishDate"] == i.finishDate)), 5f);
+            Play.Until(() =>
+            {
+                JsonArray rows = Play.ServerFile()["StoreItems"].AsArray();
+                return DM.userData.storeItemList.Where(i => i.itemBuffType == SpeedUp).All(i => rows.Any(r => (int)r["No"] == i.itemNo && (string)r["FinishDate"] == i.finishDate));
+            }, 5f);
         }
 
         [Fact]
@@ -276,12 +281,11 @@ namespace Game.Tests
         /// <summary>Kills the next wave as the fifth below stage 10, a boss wave.</summary>
         static void BossClear()
         {
-            UnitManager um = UnitManager.Instance;
-            for (int i = 0; i < 3 && GameTooltip.Instance.IsShow(); i++) GameTooltip.Instance.OnClick();
-            Play.Until(() => !GameManager.Instance.isPauseBattle && um.GetEnemyAliveCount() > 0, 20f);
+            Play.DismissTooltips();
+            Play.UntilWave();
             int stage = GameManager.Instance.stage = 3;
             GameManager.Instance.clearedStageCount = 4;
-            um.enemyUnits.ToList().ForEach(u => u.OnBeHit(null, u.GetCurHP(), false));
+            Play.Kill(UnitManager.Instance.enemyUnits);
             Play.Until(() => GameManager.Instance.stage == stage + 1, 5f);
         }
 
