@@ -213,6 +213,7 @@ public class ConfirmPopup : MonoBehaviour {
 			SingletonMono<GameManager>.Instance.GameQuit();
 		}
 		else {
+			CancelInvoke("SetFocus"); // a popup closed within a second takes no focus later
 			if(confirmPopupEvent != null) {
 				confirmPopupEvent(true);
 			}
@@ -240,6 +241,7 @@ public class ConfirmPopup : MonoBehaviour {
 	/// Close starts the animation first, then fires confirm(false) and the close event.
 	/// </summary>
 	public void OnClickClose() {
+		CancelInvoke("SetFocus");
 		if(popupType == ConfirmPopupType.MagicExtractComplete) {
 			Invoke("SetUIFocus", 1f);
 		}

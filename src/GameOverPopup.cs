@@ -36,11 +36,12 @@ public class GameOverPopup : MonoBehaviour {
 	
 	bool canAutoRestart;
 	/// <summary>
-	/// The countdown runs only while canAutoRestart is set; clearing it before calling
-	/// OnClickRestart keeps the restart from firing again on the next frame.
+	/// The countdown runs only while canAutoRestart is set and the popup holds focus (a dialog
+	/// over it stops it); clearing it before calling OnClickRestart keeps the restart from firing
+	/// again on the next frame.
 	/// </summary>
 	void Update () {
-		if (canAutoRestart) {
+		if (canAutoRestart && enabeCounting) {
 			if (sumTimeForCount < 10) {
 				sumTimeForCount += Time.deltaTime;
 				// Shows whole seconds left, rounded up: at 3.2 s elapsed, 10 - 3.2 = 6.8 shows as
@@ -55,6 +56,14 @@ public class GameOverPopup : MonoBehaviour {
 	
 	void OnClosePopupEvent() {
 		SetFocus(true);
+	}
+
+	void OnDestroy() {
+		// A scene loaded while the popup is shown destroys it without Close.
+		PurchasePopup2.closePopupEvent -= OnClosePopupEvent;
+		PurchasePopup3.closePopupEvent -= OnClosePopupEvent;
+		ConfirmPopup.closePopupEvent -= OnClosePopupEvent;
+		ConfirmPopup.confirmPopupEvent -= OnConfirmPopupEvent;
 	}
 	
 	bool GetEnableCounting() {

@@ -101,9 +101,9 @@ public class Inventory : SingletonMono<Inventory> {
 
 	void AddSlotRow()
 	{
-		// The check runs before the new row is added. With 3 default rows the button is destroyed
-		// when the eighth extra row is built, so the row count tops out at 11 (3 + 8).
-		if (GetSlotRowCount () >= 10) {
+		// GetSlotRowCount already counts the row being built. With 3 default rows the button is
+		// destroyed when the eighth extra row is built, so the row count tops out at 11 (3 + 8).
+		if (GetSlotRowCount () >= 11) {
 			DestroyObject (expandButton);
 		}
 
@@ -307,8 +307,8 @@ public class Inventory : SingletonMono<Inventory> {
 	}
 		
 	/// <summary>
-	/// Format: "id,level," for each occupied slot in row-major order, with a trailing comma. The
-	/// stack count is not written.
+	/// Format: "id,level," for each occupied slot in row-major order, with a trailing comma. A
+	/// stack writes its count as the level (ItemInfo.GetLevel).
 	/// </summary>
 	public string GetEncodeData()
 	{
@@ -696,7 +696,7 @@ public class Inventory : SingletonMono<Inventory> {
 
 	void OnConfirmExtractEvent(bool confirm) {
 		// A cancelled confirm popup must not keep the handler for the next unrelated OK. The
-		// extract popup stays subscribed: it sends false before true on one click.
+		// extract popup's handler is replaced when that popup is next shown.
 		if (!confirm) ConfirmPopup.confirmPopupEvent -= OnConfirmExtractEvent;
 		if (confirm) {
 			SetButtonsDisable ();

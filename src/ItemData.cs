@@ -1203,7 +1203,7 @@ public class ItemData : Singleton<ItemData>
         itemInfo.weaponType = WeaponType.Staff;
         itemInfo.itemClass = ItemClass.None;
         itemInfo.upgradeNeedMaterial = ItemID.Wood1;
-        itemInfo.AddStat(new StatAddInfo{increaseType = IncreaseType.Add, statType = StatType.Attack, statValue = 10});
+        itemInfo.AddStat(new StatAddInfo{increaseType = IncreaseType.Add, statType = StatType.SpellPower, statValue = 10});
         itemList.Add(itemInfo);
 
         itemInfo = new ItemInfo();

@@ -245,7 +245,7 @@ public class Locale
 		dict.Add("Review", new string[]{"평가", "評価", ""});
 		dict.Add("If you write a review, you can receive {0} jewels.", new string[]{
 			"* 평가를 하시면 보석 {0}개를 지급해드려요^^\r\n5점을 주시면 확인 후 추가로 {1}개를 더 지급해드립니다.",
-			"評価を残すと、宝石{0}個を支給しています.\r\n5点をいただければ確認後に追加で{0}個を、より支給いたします.",
+			"評価を残すと、宝石{0}個を支給しています.\r\n5点をいただければ確認後に追加で{1}個を、より支給いたします.",
 			""}
 		);
 
@@ -519,7 +519,7 @@ public class Locale
 		// with the caller's arguments.
 		dict.Add("Drop Rate: [00FF00]Rare({0}%)[-] [FF00FF]Epic({1}%)[-] [FF0000]Legend({2}%)[-]", new string[]{
 			"드랍율: [00FF00]레어({0}%)[-] [FF00FF]에픽({1}%)[-] [FF0000]전설({2}%)[-]", 
-			"ドロップ率: [00FF00]レア({0}%)[-] [FF00FF]伝説({1}%)[-] [FF0000]エピック({2}%)[-]", 
+			"ドロップ率: [00FF00]レア({0}%)[-] [FF00FF]エピック({1}%)[-] [FF0000]伝説({2}%)[-]", 
 			""}
 		);
 		dict.Add("Greatsword of Chaos", new string[]{"혼돈의 대검", "カオスのグレートソード", ""});

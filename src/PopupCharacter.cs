@@ -105,8 +105,8 @@ public class PopupCharacter : SingletonMono<PopupCharacter>
 
             inventoryCharacterList.Add(charInventory);
         }
-        // The strip is moved by 341 per index (682 / 2), half the page spacing.
-        inventoryCharacterList[0].transform.localPosition = new Vector3(-selectedIndex * 682 / 2, 0, 0);
+        // The strip is moved by 682 per index, the page spacing, so the selected page is centred.
+        inventoryCharacterList[0].transform.localPosition = new Vector3(-selectedIndex * 682, 0, 0);
 
         ButtonUpdate();
 
@@ -196,8 +196,8 @@ public class PopupCharacter : SingletonMono<PopupCharacter>
     private IEnumerator coShowCharacter()
     {
 
-        // Tweens page 0 to -341 * selectedIndex over 0.4 s; index 2 gives x = -682.
-        Vector3 destPos = new Vector3(-selectedIndex * 682 / 2, 0, 0);
+        // Tweens page 0 to -682 * selectedIndex over 0.4 s; index 2 gives x = -1364.
+        Vector3 destPos = new Vector3(-selectedIndex * 682, 0, 0);
         GameObject pivot = inventoryCharacterList[0].gameObject;
         TweenPosition tween = TweenPosition.Begin(pivot, 0.4f, destPos);
         tween.animationCurve = animationCurve;

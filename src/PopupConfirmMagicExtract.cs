@@ -55,9 +55,10 @@ public class PopupConfirmMagicExtract : SingletonMono<PopupConfirmMagicExtract>
 
     public void OnClickMagicExtract()
     {
-        // OnClose already raises confirmPopupEvent(false), so listeners receive false and then
-        // true for a single extract click.
-        OnClose();
+        // Closes without OnClose, whose confirmPopupEvent(false) is the cancel: listeners receive
+        // only true for an extract click.
+        GameObject popup = GameObject.Find("/UI Root/Popup/PopupConfirmMagicExtract/Popup");
+        SingletonMono<UIManager>.Instance.PopupAnimation(popup, PopupAnimationType.Close);
         if (confirmPopupEvent != null) confirmPopupEvent(true);
     }
 

@@ -15,6 +15,7 @@ public class PopupEpicRandomBox : SingletonMono<PopupEpicRandomBox>
         SingletonMono<ItemTooltip>.Instance.DisapearTooltip();
         // The grid is cleared before loading so repeated shows do not pile up entries.
         Util.DestroyChild(grid.transform);
+        StopAllCoroutines(); // an earlier show's loading would add its entries again
         StartCoroutine(coLoadItem());
         GameObject popup = GameObject.Find("/UI Root/Popup/PopupEpicRandomBox/Popup");
         SingletonMono<UIManager>.Instance.PopupAnimation(popup, PopupAnimationType.Open);

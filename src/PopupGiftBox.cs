@@ -31,6 +31,8 @@ public class PopupGiftBox : SingletonMono<PopupGiftBox>
 
     private void SetFocus()
     {
+        // A list that arrives after the box was closed moves no focus to it.
+        if (!GameObject.Find("/UI Root/Popup/PopupGiftBox/Popup").activeSelf) return;
         SingletonMono<UIManager>.Instance.SetUICameraEventMask(LayerType.Popup);
         Util.SetLayer(GameObject.Find("UI Root").transform, LayerType.UI);
         Util.SetLayer(GameObject.Find("/UI Root/Popup/PopupGiftBox/Popup").transform, LayerType.Popup);
@@ -39,6 +41,7 @@ public class PopupGiftBox : SingletonMono<PopupGiftBox>
 
     public void Close()
     {
+        CancelInvoke("SetFocus");
         GameObject popup = GameObject.Find("/UI Root/Popup/PopupGiftBox/Popup");
         SingletonMono<UIManager>.Instance.PopupAnimation(popup, PopupAnimationType.Close);
         SingletonMono<ItemTooltip>.Instance.DisapearTooltip();

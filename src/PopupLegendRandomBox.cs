@@ -17,6 +17,7 @@ public class PopupLegendRandomBox : SingletonMono<PopupLegendRandomBox>
         Util.DestroyChild(grid.transform);
         Util.DestroyChild(grid2.transform);
         SingletonMono<ItemTooltip>.Instance.DisapearTooltip();
+        StopAllCoroutines(); // an earlier show's loading would add its entries again
         StartCoroutine(coLoadItem());
         GameObject popup = GameObject.Find("/UI Root/Popup/PopupLegendRandomBox/Popup");
         SingletonMono<UIManager>.Instance.PopupAnimation(popup, PopupAnimationType.Open);

@@ -35,6 +35,7 @@ public class PopupPvPLog : SingletonMono<PopupPvPLog>
 
     public void Close()
     {
+        CancelInvoke("SetFocus");
         GameObject popup = GameObject.Find("/UI Root/Popup/PopupPvPLog/Popup");
         SingletonMono<UIManager>.Instance.PopupAnimation(popup, PopupAnimationType.Close);
     }

@@ -74,6 +74,8 @@ public class PopupUserInfo : SingletonMono<PopupUserInfo>
 	public void Close()
 	{
 		isShow = false;
+		CancelInvoke("SetFocus");
+		StopAllCoroutines(); // coSetData would fill the closed popup
 
 		GameObject go = GameObject.Find("/UI Root/Popup/PopupUserInfo/Popup");
 		SingletonMono<UIManager>.Instance.PopupAnimation(go, PopupAnimationType.Close);

@@ -49,10 +49,6 @@ public class PvPItemButton : MonoBehaviour {
 	{	
 		if(Singleton<DataManager>.Instance.IsConsumeableAsset(AssetType.Heart, needHeart))
 		{
-			// The heart is consumed before the readiness checks, so a failed check still keeps the
-			// heart spent.
-			Singleton<DataManager>.Instance.ConsumeAsset(AssetType.Heart, needHeart);
-			
 			bool checkIsReady = Singleton<DataManager>.Instance.userData.CanPvP();
 			// Ladder ignores the battle-delay check from CanPvP.
 			if(pvpType == PvPType.Ladder)
@@ -90,7 +86,8 @@ public class PvPItemButton : MonoBehaviour {
 				return;
 			}
 			
-			
+			// The heart is consumed only once every readiness check has passed.
+			Singleton<DataManager>.Instance.ConsumeAsset(AssetType.Heart, needHeart);
 			StartCoroutine(coWaitForBattle());
 
 		}

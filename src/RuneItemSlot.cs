@@ -54,16 +54,20 @@ public class RuneItemSlot : MonoBehaviour {
 
 	public void SetItem(ItemInfo item, bool justView = false)
 	{	
+		// The item held before is unhooked first, so this slot follows only its own item.
+		if (this.itemInfo != null) {
+			this.itemInfo.removeItemEvent -= new RemoveItemEventHandler (OnRemoveItemEvent);
+		}
 		this.itemInfo = item;
 		this.justView = justView;
 
-		// Each SetItem call adds another UIDragScrollView to the slot box. justView slots scroll
+		// The slot box gets one UIDragScrollView, on the first SetItem. justView slots scroll
 		// inside the user-info popup rather than the rune menu.
 		if (justView == false) {
-			scroll = this.slotBox.AddComponent<UIDragScrollView> ();
+			if (scroll == null) scroll = this.slotBox.AddComponent<UIDragScrollView> ();
 			scroll.scrollView = GameObject.Find ("/UI Root/InventoryMenu/RuneMenu/RuneView").gameObject.GetComponent<UIScrollView>();	
 		} else {
-			scroll = this.slotBox.AddComponent<UIDragScrollView> ();
+			if (scroll == null) scroll = this.slotBox.AddComponent<UIDragScrollView> ();
 			scroll.scrollView = GameObject.Find ("/UI Root/Popup/PopupUserInfo/Popup/Runes/RuneView").gameObject.GetComponent<UIScrollView>();
 		}
 

@@ -17,7 +17,7 @@ public class SkillDataInfo {
 	/// <summary>
 	/// After UpdateCoolTime runs, this holds a fraction such as 0.2 for an incoming 20.
 	/// </summary>
-	private float coolTimeRate = 100.0f ;
+	private float coolTimeRate = 0.0f ;
 
 	public SKillDetailInfo detailInfo = new SKillDetailInfo() ;
 
@@ -77,8 +77,8 @@ public class SkillDataInfo {
 			}
 		}
 		// 0 means auto-cast on and 1 means off, so a key never written reads as 0 and defaults to
-		// on. The key is the unit ID joined with the current title text.
-		PlayerPrefs.SetInt(charData.unitID + this.detailInfo.title, autoCast == true ? 0 : 1) ;
+		// on. The key is the unit ID joined with the skill type, which no level or language changes.
+		PlayerPrefs.SetInt(charData.unitID + skillType.ToString(), autoCast == true ? 0 : 1) ;
 	}
 
 	public float GetRemainCoolTime() {
@@ -162,7 +162,7 @@ public class SkillDataInfo {
 		if(this.charData == null) {
 			return ;
 		}
-		if(PlayerPrefs.GetInt(charData.unitID + this.detailInfo.title) == 0) {
+		if(PlayerPrefs.GetInt(charData.unitID + skillType.ToString()) == 0) {
 			this.autoCast = true ;
 		}
 		else {
@@ -171,9 +171,8 @@ public class SkillDataInfo {
 	}
 
 	/// <summary>
-	/// Rebuilds all display fields for the current level. The title is needed before SetAutoCast
-	/// because it is part of the saved key. A skill type with no case keeps its old text and still
-	/// gets its cool time and auto-cast refreshed.
+	/// Rebuilds all display fields for the current level. A skill type with no case keeps its old
+	/// text and still gets its cool time and auto-cast refreshed.
 	/// </summary>
 	public void UpdateSkillDetailInfo() {
 		switch(skillType) {

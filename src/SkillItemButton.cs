@@ -55,6 +55,7 @@ public class SkillItemButton : MonoBehaviour {
 			DataManager.Instance.ConsumeAsset(AssetType.Jewel, GetNeedAmount());
 			DoPurchase ();	
 		} else {
+			PurchasePopup3.confirmPopupEvent += new ConfirmEventHandler (OnStoreConfirmPopupEvent);
 			UIManager.Instance.ShowPopup (PopupType.Purchase3);
 		}
 	}

@@ -63,7 +63,8 @@ public class SkillSlotButton : MonoBehaviour {
 				remainCooltime.text = string.Empty;
 			}
 
-			autoTitle.text = string.Empty;
+			// A manual skill that is ready and not reserved keeps its "Ready".
+			if (skillData.autoCast || !skillData.CanUseSkill() || skillData.isReservedCasting) autoTitle.text = string.Empty;
 			if (skillData.autoCast== true) {
 				autoTitle.text = "Auto";
 			}
@@ -91,6 +92,11 @@ public class SkillSlotButton : MonoBehaviour {
 	public void SetSkillData(SkillDataInfo data, bool isReserved = false)
 	{
 		this.isReserved = isReserved;
+		if (skillData != null) {
+			// The data held before is unhooked before it is replaced; the same data set again
+			// keeps a single handler.
+			skillData.readySkillEvent -= new ReadySkillEventHandler (OnReadySkillEvent);
+		}
 		skillData = data;
 
 		// Reserved copies drop their button and drag components and subscribe to no events.
@@ -108,6 +114,7 @@ public class SkillSlotButton : MonoBehaviour {
 				// set again.
 				skillData.readySkillEvent -= new ReadySkillEventHandler (OnReadySkillEvent);
 			}
+			DeviceManager.longTouchEvent -= new LongTouchEventHandler(OnLongTouchEvent); // one handler however often set
 			DeviceManager.longTouchEvent += new LongTouchEventHandler(OnLongTouchEvent);
 			skillData.readySkillEvent += new ReadySkillEventHandler (OnReadySkillEvent);			
 		}

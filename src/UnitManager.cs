@@ -951,7 +951,7 @@ public class UnitManager : SingletonMono<UnitManager> {
 		{
 			float distance = Vector2.Distance(bullet.GetCurPos(), enemyList[i].GetCurPos());
 
-			if(searchDistance > distance)
+			if(searchDistance > distance && enemyList[i].IsAlive())
 			{
 				inDistEnemyList.Add(enemyList[i]);
 			}

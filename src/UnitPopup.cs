@@ -24,6 +24,9 @@ public class UnitPopup : SingletonMono<UnitPopup> {
 	void OnDestroy () {
 		// A scene loaded while the popup is open destroys it without OnClickClose.
 		DeviceManager.longTouchEvent -= OnLongTouchEvent;
+		PurchasePopup2.closePopupEvent -= OnClosePopupEvent;
+		PurchasePopup3.closePopupEvent -= OnClosePopupEvent;
+		ConfirmPopup.closePopupEvent -= OnClosePopupEvent;
 	}
 	
 	void OnClosePopupEvent () {

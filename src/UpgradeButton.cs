@@ -117,7 +117,7 @@ public class UpgradeButton : MonoBehaviour {
 			float nextValue = DataManager.GetLevelValueFloat(upgradeType, targetLv);
 			float plusValue = nextValue - nowValue;
 			
-			if(nextValue >= DataManager.GetMaxValue(upgradeType)) {
+			if(nowValue >= DataManager.GetMaxValue(upgradeType)) {
 				title.text = GetUpgradeTypeTitle();				
 				detail.text = DataManager.GetMaxValue(upgradeType) + "%";
 				button.isEnabled = false;

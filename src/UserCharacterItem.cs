@@ -10,9 +10,10 @@ public class UserCharacterItem : MonoBehaviour {
 	public void SetData(CharacterData data) {
 		this.data = data;
 		portrait.spriteName = data.unitIcon1;
-		// The tint is never reset, so a reused entry stays dimmed after showing an unhired hero.
 		if(data.purchased == false) {
 			portrait.color = new Color(0.7372549f, 0.7372549f, 0.7372549f, 0.15686275f);
+		} else {
+			portrait.color = Color.white;
 		}
 	}
 	

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using LitJson;
 using UnityEngine.Purchasing;
 
@@ -163,13 +164,13 @@ public class WWWManager : SingletonMono<WWWManager> {
 		else {
 			JsonData json = JsonMapper.ToObject( www.text );
 			if( json.Count > 0 ) {
-				DataManager.itemDropChance = float.Parse( ToData( json["ItemDropChance"].ToString() ) );
-				DataManager.consumeItemChance = float.Parse( ToData( json["ConsumeItemChance"].ToString() ) );
-				DataManager.materialItemChance = float.Parse( ToData( json["MaterialItemChance"].ToString() ) );
-				DataManager.legendItemChange = float.Parse( ToData( json["LegendItemChange"].ToString() ) );
-				DataManager.epicItemChance = float.Parse( ToData( json["EpicItemChance"].ToString() ) );
-				DataManager.rareItemChance = float.Parse( ToData( json["RareItemChance"].ToString() ) );
-				DataManager.bossAttackPower = float.Parse( ToData( json["BossAttackPower"].ToString() ) );
+				DataManager.itemDropChance = float.Parse( ToData( json["ItemDropChance"].ToString() ), CultureInfo.InvariantCulture );
+				DataManager.consumeItemChance = float.Parse( ToData( json["ConsumeItemChance"].ToString() ), CultureInfo.InvariantCulture );
+				DataManager.materialItemChance = float.Parse( ToData( json["MaterialItemChance"].ToString() ), CultureInfo.InvariantCulture );
+				DataManager.legendItemChange = float.Parse( ToData( json["LegendItemChange"].ToString() ), CultureInfo.InvariantCulture );
+				DataManager.epicItemChance = float.Parse( ToData( json["EpicItemChance"].ToString() ), CultureInfo.InvariantCulture );
+				DataManager.rareItemChance = float.Parse( ToData( json["RareItemChance"].ToString() ), CultureInfo.InvariantCulture );
+				DataManager.bossAttackPower = float.Parse( ToData( json["BossAttackPower"].ToString() ), CultureInfo.InvariantCulture );
 
 				JsonToUserData( json, Singleton<DataManager>.Instance.userData );
 			}
@@ -516,6 +517,7 @@ public class WWWManager : SingletonMono<WWWManager> {
 				SingletonMono<Inventory>.Instance.SetGiftItemCount( count );
 				if( needUpdate ) {
 					if( confirmCount % 30 == 0 ) {
+						ConfirmPopup.confirmPopupEvent -= OnConfirmUpdate; // still there while unanswered
 						ConfirmPopup.confirmPopupEvent += OnConfirmUpdate;
 						SingletonMono<UIManager>.Instance.ShowConfirmPopup( ConfirmPopupType.NeedToUpdate );
 					}
@@ -610,6 +612,7 @@ public class WWWManager : SingletonMono<WWWManager> {
         WWW www = new WWW( DataManager.URL, rawData ); 
         
         yield return www;
+        if( www.error != null ) yield break;
         
         JsonData json = JsonMapper.ToObject( www.text );
 		if( json.Count > 0 ) {
@@ -777,6 +780,7 @@ public class WWWManager : SingletonMono<WWWManager> {
         byte[] rawData = form.data;
         WWW www = new WWW( DataManager.URL, rawData ); 
         yield return www;
+        Util.StopLoadingIndicator(); // the reload below starts its own
         
         if( www.error == null ) {
             SingletonMono<PopupGiftBox>.Instance.LoadItem();

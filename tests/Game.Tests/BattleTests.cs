@@ -128,6 +128,15 @@ namespace Game.Tests
             Assert.Equal(user.GetRestartStage(), gm.stage);
             Assert.Equal(0, gm.clearedStageCount);
             Play.Until(() => !gm.isPauseBattle, 5f);
+
+            // A restart of the game while popups are up (as after a VIP purchase) leaves none of their handlers behind.
+            Play.Kill(um.allyUnits);
+            Play.Until(() => Play.IsOpen("PopupGameOver"), 5f);
+            ui.OnClickTeamButton();
+            Play.StartGame();
+            ui.ShowConfirmPopup(ConfirmPopupType.SendContact);
+            Engine.RunFor(1.2f);
+            Play.StaysUnfocused(confirm.OnClickClose);
         }
 
         [Fact]
@@ -187,8 +196,13 @@ namespace Game.Tests
                 float shown = Time.time;
                 Engine.RunFor(3.5f);
                 Assert.Equal(Locale.Text("Restart") + "(7" + Locale.Text("s") + ")", over.restartButtonTitle.text);
+                user.jewel = 0;
+                over.OnClickRevive(); // the not-enough-jewel dialog holds the countdown
+                Engine.RunFor(8f);
+                Assert.True(Play.IsOpen("PopupGameOver"));
+                confirm.OnClickClose();
                 Play.Until(() => !Play.IsOpen("PopupGameOver"), 8f);
-                Assert.InRange(Time.time - shown, 9.9f, 10.5f);
+                Assert.InRange(Time.time - shown, 17.9f, 18.5f);
                 Play.Until(AlliesUp, 5f);
             }
             finally
@@ -229,12 +243,14 @@ namespace Game.Tests
             ui.UpdateSkillSlot();
             Engine.RunFor(0.5f);
             var slot = ui.skillControlSlotContainer.GetComponentsInChildren<SkillSlotButton>().Single(s => s.skillData == skill);
-            Func<int> saved = () => PlayerPrefs.GetInt(cd.unitID + skill.detailInfo.title), reserved = () => ui.skillReservedSlotContainer.GetComponentsInChildren<SkillSlotButton>().Count(s => s.skillData == skill);
+            Func<int> saved = () => PlayerPrefs.GetInt(cd.unitID + skill.skillType.ToString()), reserved = () => ui.skillReservedSlotContainer.GetComponentsInChildren<SkillSlotButton>().Count(s => s.skillData == skill);
 
             skill.autoCast = other.autoCast = true;
             Player.Commands.Touch(slot, 1.5f); // a long touch on the slot
             Assert.Equal(1, saved());
             Assert.True(other.autoCast);
+            skill.IncreaseLevel();
+            Assert.False(skill.autoCast); // the choice outlives an upgrade
             Player.Commands.Touch(slot, 0.3f); // too short
             Assert.False(skill.autoCast);
             skill.ResetSkillCooltime();
@@ -266,8 +282,15 @@ namespace Game.Tests
             gm.clearedStageCount = 0; // no boss pays
             Func<int[]> progress = () => { Engine.RunFor(0.4f); return DailyQuest.Instance.content.text.Split('(', '/', ')').Skip(1).Take(2).Select(int.Parse).ToArray(); };
             int[] was = progress();
-            Play.Kill(um.enemyUnits.Where(u => u.IsAlive()).Take(1));
+            Unit dead = um.enemyUnits.First(u => u.IsAlive());
+            Play.Kill(new[] { dead });
             Assert.Equal(Math.Min(was[0] + 1, was[1]), progress()[0]);
+            // A homing shot whose target fell turns to a living enemy, not to the corpse under it.
+            Bullet shot = new GameObject("Shot").AddComponent<Bullet>();
+            shot.transform.position = dead.transform.position;
+            Unit target = um.GetInDistanceEnemy(um.allyUnits[0], shot, 1000f);
+            Assert.True(target == null || target.IsAlive());
+            UnityEngine.Object.Destroy(shot.gameObject);
             if (quest.IsDone()) quest.OnClickQuest();
 
             int jewel = user.jewel, reward = quest.GetRewardCount();

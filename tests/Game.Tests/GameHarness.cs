@@ -120,6 +120,25 @@ namespace Game.Tests
             Until(() => !GameManager.Instance.isPauseBattle && UnitManager.Instance.GetEnemyAliveCount() > 0, 20f);
         }
 
+        /// <summary>
+        /// Closes a popup and fails when, in the next 1.5 game seconds, something turns the UI camera to the popup layer.
+        /// UIManager's own check of the open popups, every 20 frames, is held off meanwhile: it would hide a late focus.
+        /// </summary>
+        public static void StaysUnfocused(Action close)
+        {
+            UIManager ui = UIManager.Instance;
+            ui.enabled = false;
+            try
+            {
+                close();
+                Assert.False(Engine.RunUntil(() => ui.uiCamera.eventReceiverMask == 1 << (int)LayerType.Popup, 1.5f), "a closed popup took the focus");
+            }
+            finally
+            {
+                ui.enabled = true;
+            }
+        }
+
         /// <summary>Kills every unit of the team with one hit of its current HP.</summary>
         public static void Kill(IEnumerable<Unit> team) => team.ToList().ForEach(u => u.OnBeHit(null, u.GetCurHP(), false));
 

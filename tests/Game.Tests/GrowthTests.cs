@@ -218,10 +218,10 @@ namespace Game.Tests
 
             // Evade (0.5% a level) reaches its 30% cap at level 61: the button goes off.
             button = ui.statUpgradeButtons.Find(b => b.upgradeType == StatType.Evade);
-            cd.statLevel[(int)StatType.Evade] = 58;
+            cd.statLevel[(int)StatType.Evade] = 59; // 29.5%: the last upgrade reaches the cap
             button.UpdateLabel();
             Assert.True(button.GetComponent<UIButton>().isEnabled);
-            cd.statLevel[(int)StatType.Evade] = 59;
+            cd.statLevel[(int)StatType.Evade] = 60;
             button.UpdateLabel();
             Assert.False(button.GetComponent<UIButton>().isEnabled);
             Assert.Equal(DataManager.GetMaxValue(StatType.Evade) + "%", button.detail.text);
@@ -247,6 +247,7 @@ namespace Game.Tests
             ui.OnClickSkillItem(item.gameObject);
             Assert.True(item.skillData.level == 1 && Play.IsOpen("PopupPurchase3"));
             Store.OnClickClose();
+            Assert.Equal((int)LayerType.Popup, item.gameObject.layer); // the item's store answer ran
             Settle();
         }
 

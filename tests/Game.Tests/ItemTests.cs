@@ -128,6 +128,11 @@ public class ItemTests
         var ch = PopupCharacter.Instance.GetCurrentInventoryCharacter();
         Player.Commands.Swipe(1f);
         Assert.NotSame(ch, PopupCharacter.Instance.GetCurrentInventoryCharacter());
+        // Pages stand 682 apart: the strip moves a whole page, on a swipe and when opened on a later hero.
+        System.Func<int> page = () => int.Parse(PopupCharacter.Instance.GetCurrentInventoryCharacter().gameObject.name.Replace("InventoryCharacter", ""));
+        System.Func<float> strip = () => PopupCharacter.Instance.GetCurrentInventoryCharacter().transform.parent.Find("InventoryCharacter0").localPosition.x;
+        Engine.RunFor(0.5f);
+        Assert.Equal(-682f * page(), strip());
         Player.Commands.Swipe(-1f);
         Assert.Same(ch, PopupCharacter.Instance.GetCurrentInventoryCharacter());
         var worn = ch.slotContainer.transform.Find("CharInventoryFoot").GetComponent<CharInventoryItem>();
@@ -153,6 +158,13 @@ public class ItemTests
         Assert.DoesNotContain(Slots(), s => s.IsEmpty());
         Assert.Equal(ItemID.LightShoes2, Slots()[0].GetItem().itemID);
         Assert.Equal(2, Slots()[0].GetItem().level);
+        Inv.OnClickOpenCharacter();
+        Engine.RunFor(0.5f);
+        UIManager.Instance.SetSelectCharacterButton(Enumerable.Range(0, Global.MAX_CHARACTER_SLOT).First(i => DataManager.Instance.GetCharacterData(i) is CharacterData c && c != DataManager.Instance.GetPurchasedCharacterList()[0]));
+        Inv.OnClickOpenCharacter();
+        Engine.Step(); // the pages of the last open go
+        Assert.True(page() > 0);
+        Assert.Equal(-682f * page(), strip());
         Inv.OnClickOpenCharacter();
     }
 
@@ -194,11 +206,15 @@ public class ItemTests
         Confirm.OnClickOK();
         Inv.OnClickSort();
         var popup = PopupConfirmMagicExtract.Instance;
+        var answers = new System.Collections.Generic.List<bool>();
+        PopupConfirmMagicExtract.confirmPopupEvent += answers.Add;
         SlotOf(ItemID.LightShoes2).OnClickItem();
         Inv.OnClickMagicExtract();
         popup.OnClose();
         Inv.OnClickMagicExtract();
         popup.OnClickMagicExtract();
+        PopupConfirmMagicExtract.confirmPopupEvent -= answers.Add;
+        Assert.Equal(new[] { false, true }, answers); // a cancel, then an extract that is no cancel too
         Engine.RunFor(1f);
         Assert.Equal(2, Inv.GetItemCount(ItemID.Essence1));
         Assert.Equal(4, Items().Length);

@@ -90,9 +90,11 @@ namespace Game.Tests
             Play.StartGame();
             int no = 0;
             game.EditServer(d => no = AddRow(d, "Gifts", new JsonObject { ["AssetType"] = (int)AssetType.Gold, ["Amount"] = 4321, ["Date"] = "2026-01-01 00:00:00" }));
+            PopupGiftBox box = PopupGiftBox.Instance;
+            box.Show();
+            Play.StaysUnfocused(box.Close); // closed before its list came
             int gold = DM.GetAsset(AssetType.Gold) + 4321;
 
-            PopupGiftBox box = PopupGiftBox.Instance;
             box.Show();
             Func<GiftBoxItem> gift = () => box.grid.GetComponentsInChildren<GiftBoxItem>().FirstOrDefault(g => g.label.text.Contains("4321"));
             GiftBoxItem item = null;
@@ -103,6 +105,15 @@ namespace Game.Tests
 
             Play.Until(() => !Play.ServerFile()["Gifts"].AsArray().Any(g => (int)g["No"] == no));
             Play.Until(() => gift() == null);
+            // A delete the server does not answer takes its loading indicator down too.
+            GameObject indicator = GameObject.Find("/UI Root/LoadingIndicator");
+            Play.Until(() => !indicator.activeSelf); // the list's reload is through
+            int port = new Uri(game.server.Url).Port;
+            game.server.Stop();
+            WWWManager.Instance.DeleteGift(item, no);
+            Assert.True(indicator.activeSelf);
+            Play.Until(() => !indicator.activeSelf, 10f);
+            game.server.Start(port);
             box.Close();
             Play.Until(() => (string)User(Play.ServerFile())["Gold"] == (gold).ToString());
 
@@ -176,7 +187,7 @@ namespace Game.Tests
             user.lastPvPDate = Util.Now();
             pvp3.OnClickMatch();
             refused("You can PvP after");
-            Assert.Equal(4, user.heart);
+            Assert.Equal(5, user.heart); // a refused search keeps its heart
 
             user.lastPvPDate = "";
             PvPButton(PvPType.PVP8).OnClickMatch();
@@ -186,6 +197,7 @@ namespace Game.Tests
             pvp3.OnClickMatch();
             Team(3);
             refused("Not enough battle power.");
+            Assert.Equal(5, user.heart);
         }
 
         [Fact]
@@ -227,8 +239,7 @@ namespace Game.Tests
             info.Show();
             Assert.Equal(DM.userData.userName, info.userName.text);
             Assert.True(allHeroes());
-            info.Close();
-            Engine.RunFor(0.5f);
+            Play.StaysUnfocused(info.Close);
 
             info.Show(RivalID);
             Play.Until(() => info.userName.text == "Rival" && info.portrait.mainTexture != null);
@@ -271,6 +282,8 @@ namespace Game.Tests
                 }
             });
             PopupPvPLog log = PopupPvPLog.Instance;
+            log.Show();
+            Play.StaysUnfocused(log.Close);
             log.Show();
             Play.Until(() => log.grid.GetComponentsInChildren<PvPLogItem>().Length >= 2);
             string[] rows = log.grid.GetComponentsInChildren<PvPLogItem>().Select(r => string.Join("|", r.userName.text, r.winLose.text, r.score.text, r.date.text)).ToArray();

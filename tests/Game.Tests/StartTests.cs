@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -20,8 +21,18 @@ namespace Game.Tests
         [Fact]
         public void StartReachesTheMainSceneWithTheLoadedUser()
         {
-            Play.StartGame();
-            Assert.False(string.IsNullOrEmpty(Singleton<DataManager>.Instance.userData.userID));
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a device whose decimal mark is a comma
+                Play.StartGame();
+                Assert.False(string.IsNullOrEmpty(Singleton<DataManager>.Instance.userData.userID));
+                Assert.Equal(0.3f, DataManager.itemDropChance); // the server's "0.3"
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -159,6 +170,9 @@ namespace Game.Tests
                 UIManager ui = UIManager.Instance;
                 Assert.Equal("インベントリ", ui.menuName[2].text);
                 Assert.Same(ui.jpnFont, ui.menuName[2].bitmapFont);
+                PopupUserInfo.Instance.Show(); // each drop rate under its own rarity
+                Assert.Contains("エピック(" + DataManager.Instance.userData.GetDropRateString(ItemQuality.Epic) + "%)", PopupUserInfo.Instance.dropRate.text);
+                PopupUserInfo.Instance.Close();
 
                 DataManager.language = SystemLanguage.Korean;
                 Assert.Equal("인벤토리", Locale.Text("Inventory"));
@@ -166,7 +180,8 @@ namespace Game.Tests
                 DataManager.language = SystemLanguage.Chinese;
                 Assert.Equal("Inventory", Locale.Text("Inventory"));
 
-                // Every entry has both translations, and they keep every placeholder of the key.
+                // Every entry has both translations, and they keep every placeholder of the key and use the same ones.
+                Func<string, string> marks = text => string.Join(" ", Regex.Matches(text, @"\{\d\}").Select(m => m.Value).Distinct().OrderBy(m => m));
                 foreach (var entry in Locale.dict)
                 {
                     foreach (Match mark in Regex.Matches(entry.Key, @"\{\d\}"))
@@ -174,6 +189,7 @@ namespace Game.Tests
                         Assert.Contains(mark.Value, entry.Value[0]);
                         Assert.Contains(mark.Value, entry.Value[1]);
                     }
+                    Assert.Equal(marks(entry.Value[0]), marks(entry.Value[1]));
                 }
             }
             finally
@@ -208,6 +224,13 @@ namespace Game.Tests
             Assert.False(popup.activeInHierarchy);
             Assert.False(ui.IsExistActivePopup());
             Assert.False(gm.isPauseBattle);
+
+            // A confirm popup answered before its focus came takes none later.
+            ConfirmPopup confirm = ui.confirmPopup.GetComponent<ConfirmPopup>();
+            ui.ShowConfirmPopup(ConfirmPopupType.SendContact);
+            Play.StaysUnfocused(confirm.OnClickClose);
+            ui.ShowConfirmPopup(ConfirmPopupType.SendContact);
+            Play.StaysUnfocused(confirm.OnClickOK);
         }
 
         [Fact]

@@ -524,6 +524,11 @@ namespace UnityEngine
             s_Invokes.Add(new InvokeEntry { target = target, method = method, due = Time.s_Time + time });
         }
 
+        internal static void CancelInvoke(MonoBehaviour target, string method)
+        {
+            s_Invokes.RemoveAll(i => ReferenceEquals(i.target, target) && i.method == method);
+        }
+
         private static void RunInvokes()
         {
             foreach (InvokeEntry entry in s_Invokes.ToArray())

@@ -257,6 +257,11 @@ namespace UnityEngine
             Engine.StopCoroutines(this, c => ReferenceEquals(c.m_Root, routine));
         }
 
+        public void StopAllCoroutines()
+        {
+            Engine.StopCoroutines(this, c => true);
+        }
+
         #endregion
 
         #region Invoke
@@ -265,6 +270,12 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             Engine.AddInvoke(this, methodName, time);
+        }
+
+        /// <summary>Cancels this behaviour's pending invokes of that method.</summary>
+        public void CancelInvoke(string methodName)
+        {
+            Engine.CancelInvoke(this, methodName);
         }
 
         #endregion
