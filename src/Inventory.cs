@@ -685,7 +685,6 @@ public class Inventory : SingletonMono<Inventory> {
 		// Only the bag panel's popup has the extract-all toggle. Other callers use the plain
 		// confirm popup, and each path must unsubscribe from the same event it subscribed to.
 		if (updateMenuCaller is InventoryItemSlot) { // rune doesn't have extract all option.
-			PopupConfirmMagicExtract.confirmPopupEvent -= OnConfirmExtractEvent; // still there after a cancel
 			PopupConfirmMagicExtract.confirmPopupEvent += new ConfirmEventHandler (OnConfirmExtractEvent);
 			SingletonMono<PopupConfirmMagicExtract>.Instance.Show ();
 		} else {
@@ -695,16 +694,15 @@ public class Inventory : SingletonMono<Inventory> {
 	}
 
 	void OnConfirmExtractEvent(bool confirm) {
-		// A cancelled confirm popup must not keep the handler for the next unrelated OK. The
-		// extract popup's handler is replaced when that popup is next shown.
-		if (!confirm) ConfirmPopup.confirmPopupEvent -= OnConfirmExtractEvent;
+		// Either answer ends this ask: a cancelled popup must not keep the handler for the next
+		// unrelated OK.
+		if (updateMenuCaller is InventoryItemSlot) {
+			PopupConfirmMagicExtract.confirmPopupEvent -= OnConfirmExtractEvent;
+		} else {
+			ConfirmPopup.confirmPopupEvent -= OnConfirmExtractEvent;
+		}
 		if (confirm) {
 			SetButtonsDisable ();
-			if (updateMenuCaller is InventoryItemSlot) {
-				PopupConfirmMagicExtract.confirmPopupEvent -= OnConfirmExtractEvent;
-			} else {
-				ConfirmPopup.confirmPopupEvent -= OnConfirmExtractEvent;
-			}
 
 			// The delay lets the confirm popup close before the result tooltip and the new items
 			// appear.

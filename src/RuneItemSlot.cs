@@ -54,7 +54,8 @@ public class RuneItemSlot : MonoBehaviour {
 
 	public void SetItem(ItemInfo item, bool justView = false)
 	{	
-		// The item held before is unhooked first, so this slot follows only its own item.
+		// Removing the handler from the item held before keeps one subscription per slot, for
+		// its own item only, even when SetItem runs again.
 		if (this.itemInfo != null) {
 			this.itemInfo.removeItemEvent -= new RemoveItemEventHandler (OnRemoveItemEvent);
 		}
@@ -63,17 +64,13 @@ public class RuneItemSlot : MonoBehaviour {
 
 		// The slot box gets one UIDragScrollView, on the first SetItem. justView slots scroll
 		// inside the user-info popup rather than the rune menu.
+		if (scroll == null) scroll = this.slotBox.AddComponent<UIDragScrollView> ();
 		if (justView == false) {
-			if (scroll == null) scroll = this.slotBox.AddComponent<UIDragScrollView> ();
 			scroll.scrollView = GameObject.Find ("/UI Root/InventoryMenu/RuneMenu/RuneView").gameObject.GetComponent<UIScrollView>();	
 		} else {
-			if (scroll == null) scroll = this.slotBox.AddComponent<UIDragScrollView> ();
 			scroll.scrollView = GameObject.Find ("/UI Root/Popup/PopupUserInfo/Popup/Runes/RuneView").gameObject.GetComponent<UIScrollView>();
 		}
 
-		// Removing the handler before adding it keeps one subscription per slot even when SetItem
-		// runs again.
-		itemInfo.removeItemEvent -= new RemoveItemEventHandler (OnRemoveItemEvent);
 		item.removeItemEvent += new RemoveItemEventHandler (OnRemoveItemEvent);
 
 		if (item.itemID == ItemID.None) {

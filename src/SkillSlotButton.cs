@@ -93,8 +93,8 @@ public class SkillSlotButton : MonoBehaviour {
 	{
 		this.isReserved = isReserved;
 		if (skillData != null) {
-			// The data held before is unhooked before it is replaced; the same data set again
-			// keeps a single handler.
+			// The data held before is unhooked before it is replaced, so the same data set again
+			// keeps a single handler and other data keeps none.
 			skillData.readySkillEvent -= new ReadySkillEventHandler (OnReadySkillEvent);
 		}
 		skillData = data;
@@ -109,11 +109,6 @@ public class SkillSlotButton : MonoBehaviour {
 			Destroy (this.gameObject.GetComponent<UIButton> ());
 
 		} else {
-			if (skillData != null) {
-				// Unsubscribing before subscribing keeps a single handler when the same data is
-				// set again.
-				skillData.readySkillEvent -= new ReadySkillEventHandler (OnReadySkillEvent);
-			}
 			DeviceManager.longTouchEvent -= new LongTouchEventHandler(OnLongTouchEvent); // one handler however often set
 			DeviceManager.longTouchEvent += new LongTouchEventHandler(OnLongTouchEvent);
 			skillData.readySkillEvent += new ReadySkillEventHandler (OnReadySkillEvent);			
