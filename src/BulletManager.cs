@@ -83,8 +83,7 @@ public class BulletManager : SingletonMono<BulletManager> {
             newObj.transform.parent = bulletContainer.transform;
         }
 
-        Bullet bt = newObj.AddComponent<Bullet>();
-        bt.SetBullet(bi);
+        newObj.AddComponent<Bullet>().SetBullet(bi);
     }
 
 

@@ -173,7 +173,7 @@ public class Unit : MonoBehaviour {
 	/// </summary>
 	public virtual void SetUnitData() {
 		if(characterData != null) {
-			StatType attackStat = UnitManager.GetUnitType(this) == UnitClass.Mage ? StatType.SpellPower : StatType.Attack;
+			StatType attackStat = UnitManager.GetUnitClass(this) == UnitClass.Mage ? StatType.SpellPower : StatType.Attack;
 			attack = DataManager.GetStatValue(attackStat, characterData);
 			maxHp = DataManager.GetStatValue(StatType.Vitility, characterData);
 			defence = DataManager.GetStatValue(StatType.Defence, characterData);
@@ -240,7 +240,7 @@ public class Unit : MonoBehaviour {
 		}
 
 		int level = SingletonMono<GameManager>.Instance.GetCurrentStage() / 20;
-		List<SkillType> types = SkillManager.GetSkillList(UnitManager.GetUnitType(this), unitType, true);
+		List<SkillType> types = SkillManager.GetSkillList(UnitManager.GetUnitClass(this), unitType, true);
 
 		for(int i = 0; i < types.Count; i++) {
 			SkillDataInfo skill = new SkillDataInfo();

@@ -155,7 +155,6 @@ public class UnitManager : SingletonMono<UnitManager> {
 	public float GetBossPower()
 	{
 		int stage = SingletonMono<GameManager>.Instance.GetCurrentStage();
-		int currentAreaStage = SingletonMono<GameManager>.Instance.clearedStageCount;
 
 		if(stage<50)
 		{
@@ -632,18 +631,18 @@ public class UnitManager : SingletonMono<UnitManager> {
 		// defeat; a non-empty list of units with an empty checkUnits counts as all dead.
 		if(units.Count > 0)
 		{
-			bool gameOver = true;
+			bool allDead = true;
 
 			for(int i=0; i<checkUnits.Count; i++){
 				
 				if(checkUnits[i].IsAlive())
 				{
-					gameOver = false;
+					allDead = false;
 					break;
 				}
 			}
 
-			return gameOver;
+			return allDead;
 		}
 
 		return false;
@@ -947,7 +946,7 @@ public class UnitManager : SingletonMono<UnitManager> {
 		List<Unit> enemyList = GetEnemyList(attacker.unitAttribute);
 		List<Unit> inDistEnemyList = new List<Unit>();
 
-		for(int i=0; i<enemyList.Count; )
+		for(int i=0; i<enemyList.Count; i++)
 		{
 			float distance = Vector2.Distance(bullet.GetCurPos(), enemyList[i].GetCurPos());
 
@@ -955,14 +954,12 @@ public class UnitManager : SingletonMono<UnitManager> {
 			{
 				inDistEnemyList.Add(enemyList[i]);
 			}
-
-			i++;
 		}
 
 		Unit nearestEnemy = null;
 		float minDist = 9999999f;
 
-		for(int i=0; i<inDistEnemyList.Count; )
+		for(int i=0; i<inDistEnemyList.Count; i++)
 		{
 			float dist = Util.Distance(bullet, inDistEnemyList[i]);
 
@@ -971,8 +968,6 @@ public class UnitManager : SingletonMono<UnitManager> {
 				minDist = dist;
 				nearestEnemy = inDistEnemyList[i];
 			}
-
-			i++;
 		}
 
 		return nearestEnemy;
@@ -982,8 +977,7 @@ public class UnitManager : SingletonMono<UnitManager> {
 	{
 		if(attacker != null)
 		{
-			Unit existEnemy = GetNearestEnemy(attacker, excludeEnemyList);
-			return existEnemy;
+			return GetNearestEnemy(attacker, excludeEnemyList);
 		}
 
 		return null;
@@ -999,13 +993,13 @@ public class UnitManager : SingletonMono<UnitManager> {
 		return allyUnits;		
 	}
 
-	public List<Unit> GetAllyList(UnitAttribute unit)
+	public List<Unit> GetAllyList(UnitAttribute unitAttribute)
 	{
 		// GetEnemyAttribute returns Enemy for an ally, so an ally gets allyUnits and anything else
 		// gets enemyUnits.
-		UnitAttribute allyAttribute = GetEnemyAttribute(unit);
+		UnitAttribute enemyAttribute = GetEnemyAttribute(unitAttribute);
 
-		if(allyAttribute == UnitAttribute.Enemy)
+		if(enemyAttribute == UnitAttribute.Enemy)
 			return allyUnits;			
 
 		return enemyUnits;		
@@ -1061,7 +1055,7 @@ public class UnitManager : SingletonMono<UnitManager> {
 		}
 	}
 
-	public UnitClass GetUnitType(UnitID ui, UnitTeam ut)
+	public UnitClass GetUnitClass(UnitID ui, UnitTeam ut)
 	{
 		List<Unit> curTeam;
 
@@ -1089,7 +1083,7 @@ public class UnitManager : SingletonMono<UnitManager> {
 		return UnitClass.Melee;
 	}
 
-	public static UnitClass GetUnitType(Unit unit)
+	public static UnitClass GetUnitClass(Unit unit)
 	{
 		if(unit is Melee)
 			return UnitClass.Melee;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // The unit classes UnitManager.CreateUnit adds. Melee, Range and Mage are the generic ones (ids
-// without a class of their own are sorted into them by number, and UnitManager.GetUnitType tells
+// without a class of their own are sorted into them by number, and UnitManager.GetUnitClass tells
 // a unit's class by them); every named unit derives from one of the three and only fixes its own
 // UnitID, which CreateUnit does not set for named units. Which named unit fights in which class
 // is chosen from its name.
