@@ -111,13 +111,13 @@ public class Inventory : SingletonMono<Inventory> {
 
 		UIGrid grid = inventoryGrid.GetComponent<UIGrid> ();
 
-		GameObject itemSlotRowPrefab = Util.CreateGameObject (GamePrefabType.UI, "ItemSlotRow");
-		itemSlotRowPrefab.transform.parent = inventoryGrid.transform;
-		itemSlotRowPrefab.transform.localScale = new Vector3 (1, 1, 1);
-		itemSlotRowPrefab.transform.localPosition = Vector3.zero;
+		GameObject itemSlotRow = Util.CreateGameObject (GamePrefabType.UI, "ItemSlotRow");
+		itemSlotRow.transform.parent = inventoryGrid.transform;
+		itemSlotRow.transform.localScale = new Vector3 (1, 1, 1);
+		itemSlotRow.transform.localPosition = Vector3.zero;
 		// Row names must run ItemSlotRow0, ItemSlotRow1 and so on without gaps. Every slot loop
 		// finds rows by this name, up to GetSlotRowCount.
-		itemSlotRowPrefab.name = "ItemSlotRow" + (defaultRowCount + addSlotCount);
+		itemSlotRow.name = "ItemSlotRow" + (defaultRowCount + addSlotCount);
 		addSlotCount++;
 
 		grid.Reposition ();
@@ -206,8 +206,8 @@ public class Inventory : SingletonMono<Inventory> {
 
 				bool exclude = false;
 				if (excludeSlots != null) {
-					for (int divider = 0; divider < excludeSlots.Count; divider++) {
-						if (excludeSlots [divider] == itemSlot) {
+					for (int k = 0; k < excludeSlots.Count; k++) {
+						if (excludeSlots [k] == itemSlot) {
 							exclude = true;
 							break;
 						}
@@ -378,7 +378,7 @@ public class Inventory : SingletonMono<Inventory> {
 	/// Clearing the rune and character highlights first makes sure only one item is selected across
 	/// all three panels.
 	/// </summary>
-	public void SetSelectSlot(InventoryItemSlot item) {
+	public void SetSelectSlot(InventoryItemSlot slot) {
 		SetUnselectSlots ();
 
 		SingletonMono<RuneInventory>.Instance.SetUnselectSlot ();
@@ -389,9 +389,9 @@ public class Inventory : SingletonMono<Inventory> {
 			charPopup.SetUnsuitableItems ();
 		}
 
-		item.SetSelect (true);
+		slot.SetSelect (true);
 
-		selectedSlot = item;
+		selectedSlot = slot;
 	}
 
 	public void SetUnselectSlots() {
@@ -432,8 +432,7 @@ public class Inventory : SingletonMono<Inventory> {
 					continue;
 				}
 
-				bool sv = itemSlot.GetItem ().CanEquip (characterData);
-				itemSlot.SetSuitable (sv);
+				itemSlot.SetSuitable (itemSlot.GetItem ().CanEquip (characterData));
 			}
 		}
 	}
@@ -468,15 +467,13 @@ public class Inventory : SingletonMono<Inventory> {
 		InventoryItemSlot stackAvailSlot = GetItemSlot (singleItem);
 
 		if (stackAvailSlot == null) {
-			InventoryItemSlot emptySlot = GetEmptyItemSlot (excludeSlots);
-			return emptySlot;
+			return GetEmptyItemSlot (excludeSlots);
 		}
 		else {
 			if (stackAvailSlot.GetItem ().CanIncreaseItem (amount)) {
 				return stackAvailSlot;
 			} else {
-				InventoryItemSlot emptySlot = GetEmptyItemSlot (excludeSlots);
-				return emptySlot;
+				return GetEmptyItemSlot (excludeSlots);
 			}
 		}
 	}

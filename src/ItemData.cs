@@ -74,23 +74,23 @@ public class ItemData : Singleton<ItemData>
         // Anything else is Equipment. materialItemChance is therefore a cumulative upper bound,
         // not a separate probability. Example: consume 0.1 and material 0.4 give 10% consumables,
         // 30% material or rune, and 60% equipment.
-        float consumeItemChance = Random.Range(0.0f, 1.0f);
+        float roll = Random.Range(0.0f, 1.0f);
 
         ItemType itemType =  ItemType.Equipment;
 
         // If materialItemChance is not larger than consumeItemChance, the material/rune branch can
         // never be reached.
-        if(consumeItemChance <= DataManager.consumeItemChance)
+        if(roll <= DataManager.consumeItemChance)
         {
             itemType = ItemType.Consumeable;
         }
-        else if(consumeItemChance <= DataManager.materialItemChance)
+        else if(roll <= DataManager.materialItemChance)
         {
             // A fresh roll splits the material band. runeItemChance is the share of that band that
             // becomes runes, not an overall rune probability. Example: a 30% band with
             // runeItemChance 0.2 gives runes 6% of the time overall.
-            consumeItemChance = Random.Range(0.0f, 1.0f);
-            if(consumeItemChance <= DataManager.runeItemChance) itemType = ItemType.Rune;    
+            roll = Random.Range(0.0f, 1.0f);
+            if(roll <= DataManager.runeItemChance) itemType = ItemType.Rune;    
             else itemType = ItemType.Material;
         }
 
@@ -112,7 +112,7 @@ public class ItemData : Singleton<ItemData>
 
             // The category roll variable is reused here as a new quality roll, so category and
             // quality are independent draws.
-            consumeItemChance = Random.Range(0.0f, 1.0f);
+            roll = Random.Range(0.0f, 1.0f);
 
             ItemQuality itemQuality = ItemQuality.Normal;
 
@@ -125,15 +125,15 @@ public class ItemData : Singleton<ItemData>
 
             // Checks go from highest to lowest quality, so a roll under several thresholds takes
             // the best quality it qualifies for.
-            if (consumeItemChance <= legendChance)
+            if (roll <= legendChance)
             {
                 itemQuality = ItemQuality.Legend;
             }
-            else if (consumeItemChance <= epicChance)
+            else if (roll <= epicChance)
             {
                 itemQuality = ItemQuality.Epic;
             }
-            else if (consumeItemChance <= rareChance)
+            else if (roll <= rareChance)
             {
                 itemQuality = ItemQuality.Rare;
             }   
@@ -178,11 +178,11 @@ public class ItemData : Singleton<ItemData>
             // A 10% chance of the Metal crate, otherwise the Wooden crate. This is independent of
             // plusChance and of the player's drop rates.
             float crateRarePer = 0.1f; 
-            consumeItemChance = Random.Range(0.0f, 1.0f);
+            roll = Random.Range(0.0f, 1.0f);
                 
             // GetItem returns null for an unknown ID, so both crate IDs must stay registered in
             // AddConsumeableItem.
-            if (consumeItemChance <= crateRarePer) return GetItem(ItemID.MetalCrate1);
+            if (roll <= crateRarePer) return GetItem(ItemID.MetalCrate1);
             return GetItem(ItemID.Crate1);
         }
         else
@@ -1711,12 +1711,11 @@ public class ItemData : Singleton<ItemData>
     {
         StatAddInfo addInfo = new StatAddInfo();
 
-        // The casts below depend on these integers matching the StatType numbering. A value with
-        // no case in the switch keeps StatAddInfo's default statFactor.
-        int[] types = new int[] {0,2,3,4,5,6,7,8,10,11,12};
+        // A value with no case in the switch keeps StatAddInfo's default statFactor.
+        StatType[] types = new StatType[] {StatType.Attack, StatType.Vitility, StatType.Defence, StatType.Evade, StatType.Critical, StatType.Regen, StatType.Haste, StatType.Cooltime, StatType.Gold, StatType.Jewel, StatType.Item};
 
         // With 11 entries, slots 0 to 10 each get a distinct entry and slot 11 wraps to slot 0.
-        StatType type = (StatType)types[i%types.Length];
+        StatType type = types[i%types.Length];
 
         // Every rune stat is multiplicative, so these factors are ratios rather than flat points.
         addInfo.increaseType = IncreaseType.Mul;

@@ -47,11 +47,11 @@ public class RandomBoxItem : MonoBehaviour
 			// Legend box odds: a roll of 0.05 or lower gives an artifact, otherwise a legend item,
 			// so about 5% artifact.
 			float seed = Random.Range (0.0f, 1.0f);
-			ItemQuality purchaseItemType = ItemQuality.Legend;
+			ItemQuality purchaseQuality = ItemQuality.Legend;
 			if (seed <= 0.05f) {
-				purchaseItemType = ItemQuality.Artifact;
+				purchaseQuality = ItemQuality.Artifact;
 			}
-			List<ItemInfo> itemList = ItemData.Instance.GetItemList (ItemType.Equipment, purchaseItemType);
+			List<ItemInfo> itemList = ItemData.Instance.GetItemList (ItemType.Equipment, purchaseQuality);
 			purchaseItem = itemList [Random.Range (0, itemList.Count)].Clone ();
 		}
 

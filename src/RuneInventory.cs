@@ -220,7 +220,7 @@ public class RuneInventory : SingletonMono<RuneInventory>
 		}
 	}
 
-	public void SetSelectSlot(RuneItemSlot item)
+	public void SetSelectSlot(RuneItemSlot slot)
 	{
 		SingletonMono<Inventory>.Instance.SetUnselectSlots ();
 		SetUnselectSlots ();
@@ -230,8 +230,8 @@ public class RuneInventory : SingletonMono<RuneInventory>
 			character.SetUnsuitableItems ();
 		}
 
-		item.SetSelect (true);
-		selectedSlot = item;
+		slot.SetSelect (true);
+		selectedSlot = slot;
 	}
 
 	/// <summary>

@@ -49,9 +49,9 @@ public class StartManager : MonoBehaviour {
 
         // Every result except Error and HaveToDownload eventually reaches Loading; HaveToDownload
         // leaves the app on the popup.
-        VersionCompareResultType isOk = Global.CLIENT_VERSION.CompareVersion(version); //서버와 버전 체크
+        VersionCompareResultType compareResult = Global.CLIENT_VERSION.CompareVersion(version); //서버와 버전 체크
 
-        switch (isOk) {
+        switch (compareResult) {
             case VersionCompareResultType.Error: //통신 오류
                 Util.ShowPopup(SystemPopupType.ConnectError, string.Empty); //시스템 팝업 출력
                 break;

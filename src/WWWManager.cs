@@ -23,12 +23,12 @@ public class WWWManager : SingletonMono<WWWManager> {
 		DontDestroyOnLoad( gameObject );
 	}
 
-	private void AddField( WWWForm form, string str1, string str2 ) {
+	private void AddField( WWWForm form, string key, string value ) {
 		if( applyEncrypt ) {
-			str2 = "M" + str2;
-			str2 = Encryption.EncryptIt( str2 );
+			value = "M" + value;
+			value = Encryption.EncryptIt( value );
 		}
-		form.AddField( str1, str2 );
+		form.AddField( key, value );
 	}
 
 	private string ToData( string data ) {
@@ -134,7 +134,7 @@ public class WWWManager : SingletonMono<WWWManager> {
 		WWWForm form = new WWWForm();
 		AddField( form, "Mode", "LoadData" ); 
 		AddField( form, "LogonDeviceName", SystemInfo.operatingSystem );
-		AddField( form, "LogonDeviceModel", SystemInfo.deviceModel.ToString() );
+		AddField( form, "LogonDeviceModel", SystemInfo.deviceModel );
 		AddField( form, "LogonDeviceType", SystemInfo.deviceType.ToString() );
 		AddField( form, "LogonVersion", Global.CLIENT_VERSION.GetVersion() );
 		AddField( form, "LogonDate", Util.Now() );
