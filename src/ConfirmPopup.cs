@@ -170,7 +170,7 @@ public class ConfirmPopup : MonoBehaviour {
 			buttonTitle.text = Locale.Text("Confirm");
 		}
 		else if(cpt == ConfirmPopupType.GiftItem) {
-			content.text = string.Format(Locale.Text("You got the item."));
+			content.text = Locale.Text("You got the item.");
 			buttonTitle.text = Locale.Text("Confirm");
 		}
 		else if(cpt == ConfirmPopupType.SendContact) {

@@ -629,9 +629,8 @@ public enum SwipeDirection
 }
 
 /// <summary>
-/// Unity layers; the value is the layer index (go.layer = (int)UI, mask 1 << (int)Popup). Popup is 8,
-/// the layer the popups also set by number; UI is Unity's built-in UI layer 5 (chosen).
-/// PopupSystem uses layer 9 by number.
+/// Unity layers; the value is the layer index (go.layer = (int)UI, mask 1 << (int)Popup). Popup is 8;
+/// UI is Unity's built-in UI layer 5 (chosen). PopupSystem uses layer 9 by number.
 /// </summary>
 public enum LayerType
 {

@@ -26,9 +26,9 @@ public class GetGold : MonoBehaviour {
 		// hidden at the centre.
 		foreach (Transform t in transform) {
 			goldList.Add(t.gameObject);
-			goldStartPos.Add(t.gameObject.transform.localPosition);
+			goldStartPos.Add(t.localPosition);
 			
-			t.gameObject.transform.localPosition = Vector3.zero;
+			t.localPosition = Vector3.zero;
 			t.gameObject.SetActive(false);
 		}
 		

@@ -37,7 +37,7 @@ public class InventoryItemSlot : MonoBehaviour
     void Start()
     {
         scroll = slotBox.AddComponent<UIDragScrollView>();
-        scroll.scrollView = GameObject.Find("/UI Root/InventoryView").gameObject.GetComponent<UIScrollView>();
+        scroll.scrollView = GameObject.Find("/UI Root/InventoryView").GetComponent<UIScrollView>();
     }
 
     private bool isEmpty = true;

@@ -50,19 +50,18 @@ public class ItemTooltip : SingletonMono<ItemTooltip>
     {
         // Adds one extra line for the header; for example, 3 lines of content at height 20 give (3
         // + 1) * 20 = 80.
-        int height = (Util.GetLineCount(content.text) + 1) * content.height; //헤더 높이 추가
-        return height;
+        return (Util.GetLineCount(content.text) + 1) * content.height; //헤더 높이 추가
     }
 
     /// <summary>
     /// Calling this again restarts the 3 s timer. An item with ItemID.None hides the tooltip
     /// instead.
     /// </summary>
-    public void ShowTooltip(Vector3 pos, ItemInfo itemInfo, object caller, float offsetFactor = 1f, int layer = 7)
+    public void ShowTooltip(Vector3 pos, ItemInfo itemInfo, object caller, float offsetFactor = 1f, int depth = 7)
     {
         this.caller = caller;
         UIPanel panel = tooltip.GetComponent<UIPanel>();
-        panel.depth = layer;
+        panel.depth = depth;
 
         if (itemInfo.itemID == ItemID.None)
         {
@@ -90,7 +89,7 @@ public class ItemTooltip : SingletonMono<ItemTooltip>
                 break;
             case ItemQuality.Artifact:
                 // Artifact tint is RGB 230,190,138 scaled to the 0..1 range.
-                title.color = new Color(230f / (float)255, 190f / (float)255, 138f / (float)255);
+                title.color = new Color(230f / 255f, 190f / 255f, 138f / 255f);
                 break;
 
         }
@@ -158,8 +157,6 @@ public class ItemTooltip : SingletonMono<ItemTooltip>
     /// </summary>
     private int GetTextHeight()
     {
-        float titleLength = Util.GetTextLength(title.text) * 7;
-        
         string temp = content.text;
         int height = 0;
         while (true)
@@ -185,7 +182,6 @@ public class ItemTooltip : SingletonMono<ItemTooltip>
     /// </summary>
     private void SetTooltipPos(Vector3 pos, float offsetFactor)
     {
-        Vector3 srcPos = pos;
         TooltipDirection dir = TooltipDirection.Left;
         if (pos.x < -33.8f)
         {

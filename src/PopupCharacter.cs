@@ -89,8 +89,7 @@ public class PopupCharacter : SingletonMono<PopupCharacter>
             {
                 UIWidget widget = characterObject.AddComponent<UIWidget>();
                 widget.SetAnchor(pivot.transform);
-                // 682 / 2 * i * 2 is 682 * i in integer math; page 2 is at 1364.
-                widget.leftAnchor.SetHorizontal(pivot.transform, 682 / 2 * i * 2);
+                widget.leftAnchor.SetHorizontal(pivot.transform, 682 * i);
             }
 
             InventoryCharacter charInventory = characterObject.GetComponent<InventoryCharacter>();
@@ -174,7 +173,6 @@ public class PopupCharacter : SingletonMono<PopupCharacter>
 
         for (int i = 0; i < inventoryCharacterList.Count; i++)
         {
-            InventoryCharacter inventoryCharacter = inventoryCharacterList[i];
             if (i == selectedIndex)
             {
                 if (i > 0)

@@ -58,13 +58,13 @@ public class PopupContact : SingletonMono<PopupContact>
 
     private void SetPopupMeneLayerUI()
     {
-        GameObject popupMenu = GameObject.Find("UI Root/Popup/PopupMenu/Popup").gameObject;
+        GameObject popupMenu = GameObject.Find("UI Root/Popup/PopupMenu/Popup");
         Util.SetLayer(popupMenu.transform.parent, LayerType.UI);
     }
 
     private void SetPopupMeneLayerPopup()
     {
-        GameObject popupMenu = GameObject.Find("UI Root/Popup/PopupMenu/Popup").gameObject;
+        GameObject popupMenu = GameObject.Find("UI Root/Popup/PopupMenu/Popup");
         Util.SetLayer(popupMenu.transform.parent, LayerType.Popup);
     }
 
@@ -73,7 +73,7 @@ public class PopupContact : SingletonMono<PopupContact>
         // The PopupMenu underneath drops to the UI layer one second after opening, and Close
         // restores it to Popup after the same delay.
         Invoke("SetPopupMeneLayerUI", 1.0f);
-        popupObject = GameObject.Find("UI Root/Popup/PopupContact/Popup").gameObject;
+        popupObject = GameObject.Find("UI Root/Popup/PopupContact/Popup");
 
         if (DataManager.language == SystemLanguage.Japanese)
         {

@@ -27,8 +27,7 @@ public class PopupDoSynthesis : SingletonMono<PopupDoSynthesis>
         if (sumtime < duration)
         {
             sumtime += Time.deltaTime;
-            float value = sumtime / duration;
-            progress.value = value;
+            progress.value = sumtime / duration;
         }
         else
         {

@@ -25,8 +25,7 @@ public class PopupDoUpgrade : SingletonMono<PopupDoUpgrade>
         if (sumtime < duration)
         {
             sumtime += Time.deltaTime;
-            float value = sumtime / duration;
-            progress.value = value;
+            progress.value = sumtime / duration;
         }
         else
         {

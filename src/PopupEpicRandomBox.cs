@@ -37,8 +37,7 @@ public class PopupEpicRandomBox : SingletonMono<PopupEpicRandomBox>
             go.transform.localScale = new Vector3(1, 1, 1);
             go.transform.localPosition = Vector3.zero;
             go.name = "Item" + i;
-            // Layer 8 is assigned directly, not through LayerType.
-            go.layer = 8;
+            go.layer = (int)LayerType.Popup;
 
             RandomItemInfo item = go.GetComponent<RandomItemInfo>();
             item.SetData(list[i]);

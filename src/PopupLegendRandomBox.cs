@@ -39,7 +39,7 @@ public class PopupLegendRandomBox : SingletonMono<PopupLegendRandomBox>
             go.transform.localScale = new Vector3(1, 1, 1);
             go.transform.localPosition = Vector3.zero;
             go.name = "Item" + i;
-            go.layer = 8;
+            go.layer = (int)LayerType.Popup;
 
             RandomItemInfo item = go.GetComponent<RandomItemInfo>();
             item.SetData(list[i]);
@@ -58,7 +58,7 @@ public class PopupLegendRandomBox : SingletonMono<PopupLegendRandomBox>
             go.transform.localScale = new Vector3(1, 1, 1);
             go.transform.localPosition = Vector3.zero;
             go.name = "Item" + i;
-            go.layer = 8;
+            go.layer = (int)LayerType.Popup;
 
             RandomItemInfo item = go.GetComponent<RandomItemInfo>();
             item.SetData(list[i]);

@@ -62,7 +62,7 @@ public class PopupPvPLog : SingletonMono<PopupPvPLog>
             go.transform.localScale = new Vector3(1, 1, 1);
             go.transform.localPosition = Vector3.zero;
             go.name = "Item" + i;
-            go.layer = 8;
+            go.layer = (int)LayerType.Popup;
 
             PvPLogItem item = go.GetComponent<PvPLogItem>();
             item.SetData(list[i]);

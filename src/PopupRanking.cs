@@ -92,7 +92,7 @@ public class PopupRanking : SingletonMono<PopupRanking>
             go.transform.localScale = new Vector3(1, 1, 1);
             go.transform.localPosition = Vector3.zero;
             go.name = "Item" + i;
-            go.layer = 8;
+            go.layer = (int)LayerType.Popup;
 
             RankingItem item = go.GetComponent<RankingItem>();
             item.SetData(rankingList[i], pvpType, global);

@@ -134,16 +134,16 @@ public class PopupSynthesis : SingletonMono<PopupSynthesis> {
     
     private void UpdateBaseUpgradePercentage()
     {
-        float baseSubstancePercentage = itemInfo.GetSynthesisSuccessPercentageByLevel();
-        float substanceSubstancePercentage = 0.0f;
+        float itemLevelPercentage = itemInfo.GetSynthesisSuccessPercentageByLevel();
+        float substanceLevelPercentage = 0.0f;
         if (substanceItem != null)
         {
-            substanceSubstancePercentage = substanceItem.GetSynthesisSuccessPercentageByLevel();   
+            substanceLevelPercentage = substanceItem.GetSynthesisSuccessPercentageByLevel();   
         }
         
         // The base chance is the sum of three parts: the item's base chance, a bonus from the
         // item's level, and a bonus from the substance's level.
-        basePercentage = itemInfo.GetBaseSynthesisSuccessPercentage() + baseSubstancePercentage + substanceSubstancePercentage;
+        basePercentage = itemInfo.GetBaseSynthesisSuccessPercentage() + itemLevelPercentage + substanceLevelPercentage;
         currentPercentage = basePercentage;
         
         SetPercentage();
@@ -259,7 +259,7 @@ public class PopupSynthesis : SingletonMono<PopupSynthesis> {
 
         // The disable is checked again after recomputing, so Add greys out on the press that
         // reaches the ceiling.
-        if (currentPercentage >= 90.0f)
+        if (currentPercentage >= MAX_UPGRADE_PERCENTAGE)
         {
             addButton.isEnabled = false;
         }
@@ -350,8 +350,7 @@ public class PopupSynthesis : SingletonMono<PopupSynthesis> {
 
     public void OnClickItem1()
     {
-        ItemInfo itemInfo1 = Singleton<ItemData>.Instance.GetItem(itemInfo.itemID);
-        SingletonMono<ItemTooltip>.Instance.ShowTooltip(iconItem1.transform.position, itemInfo1, this);
+        SingletonMono<ItemTooltip>.Instance.ShowTooltip(iconItem1.transform.position, Singleton<ItemData>.Instance.GetItem(itemInfo.itemID), this);
     }
 
     public void OnClickItem2()

@@ -66,14 +66,14 @@ public class PopupUpgrade : SingletonMono<PopupUpgrade>
     public static event ConfirmEventHandler confirmPopupEvent;
 
     /// <summary>
-    /// The buttons are forced to layer 8 every frame so they stay clickable after layer resets made
-    /// elsewhere.
+    /// The buttons are forced to the popup layer every frame so they stay clickable after layer
+    /// resets made elsewhere.
     /// </summary>
     private void Update()
     {
-        addButton.gameObject.layer = 8;
-        subButton.gameObject.layer = 8;
-        closeButton.gameObject.layer = 8;
+        addButton.gameObject.layer = (int)LayerType.Popup;
+        subButton.gameObject.layer = (int)LayerType.Popup;
+        closeButton.gameObject.layer = (int)LayerType.Popup;
     }
 
     public void Open(ItemInfo itemInfo)
@@ -208,8 +208,8 @@ public class PopupUpgrade : SingletonMono<PopupUpgrade>
         SetPercentage();
         UpdateStoneAmount();
 
-        // Add is greyed out once the recomputed chance hits the 90 ceiling.
-        if (currentPercentage >= 90.0f)
+        // Add is greyed out once the recomputed chance hits the ceiling.
+        if (currentPercentage >= MAX_UPGRADE_PERCENTAGE)
         {
             addButton.isEnabled = false;
         }

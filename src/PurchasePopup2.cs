@@ -95,11 +95,7 @@ public class PurchasePopup2 : MonoBehaviour {
 	{
         // For PopupUpgrade the input mask and battle pause are left as they are, as that popup is
         // still open beneath.
-        if (caller is PopupUpgrade)
-        {
-            
-        }
-        else
+        if (!(caller is PopupUpgrade))
         {
             SingletonMono<UIManager>.Instance.SetUICameraEventMask(LayerType.UI);
             SingletonMono<GameManager>.Instance.SetPausePlayBattle(false);

@@ -12,8 +12,6 @@ public class PvPLogItem : MonoBehaviour {
 	public UILabel score;
 	public PvPLogData data;
 	private bool clicked = false;
-
-	static System.Collections.Generic.Dictionary<string, int> us;
 	
 	void Update()
 	{

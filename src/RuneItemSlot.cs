@@ -66,9 +66,9 @@ public class RuneItemSlot : MonoBehaviour {
 		// inside the user-info popup rather than the rune menu.
 		if (scroll == null) scroll = this.slotBox.AddComponent<UIDragScrollView> ();
 		if (justView == false) {
-			scroll.scrollView = GameObject.Find ("/UI Root/InventoryMenu/RuneMenu/RuneView").gameObject.GetComponent<UIScrollView>();	
+			scroll.scrollView = GameObject.Find ("/UI Root/InventoryMenu/RuneMenu/RuneView").GetComponent<UIScrollView>();	
 		} else {
-			scroll.scrollView = GameObject.Find ("/UI Root/Popup/PopupUserInfo/Popup/Runes/RuneView").gameObject.GetComponent<UIScrollView>();
+			scroll.scrollView = GameObject.Find ("/UI Root/Popup/PopupUserInfo/Popup/Runes/RuneView").GetComponent<UIScrollView>();
 		}
 
 		item.removeItemEvent += new RemoveItemEventHandler (OnRemoveItemEvent);

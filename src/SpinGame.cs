@@ -95,8 +95,6 @@ public class SpinGame : SingletonMono<SpinGame> {
 			// 360 before the rotation is set.
 			float angle = 360 * val / duration * 40;
 
-			float lastAngle = angle % 360;
-
 			if(angle > 180) {
 				angle = angle - 360;
 			}

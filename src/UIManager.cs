@@ -271,33 +271,33 @@ public class UIManager : SingletonMono<UIManager> {
 
 		// mainMenus indexes follow GameMenu order, so each panel below is resized by its menu
 		// slot.
-		go = mainMenus[2];
+		go = mainMenus[(int)GameMenu.Inventory];
 		UIPanel panel = go.GetComponent<UIPanel>();
 		panel.clipOffset = new Vector2(0f, -66.9f);
 		panel.baseClipRegion = new Vector4(0f, 0f, 401.4f, 181.4f);
 
-		go = mainMenus[0];
+		go = mainMenus[(int)GameMenu.Stat];
 		panel = go.GetComponent<UIPanel>();
 		panel.clipOffset = new Vector2(0f, -88.80002f);
 		panel.baseClipRegion = new Vector4(0f, 0f, 410f, 286.2f);
 
-		go = mainMenus[1];
+		go = mainMenus[(int)GameMenu.Skill];
 		panel = go.GetComponent<UIPanel>();
 		panel.clipOffset = new Vector2(0f, -88.80002f);
 		panel.baseClipRegion = new Vector4(0f, 0f, 410f, 286.2f);
 
-		go = mainMenus[3];
+		go = mainMenus[(int)GameMenu.PvP];
 		panel = go.GetComponent<UIPanel>();
 		panel.clipOffset = new Vector2(0f, -108.965f);
 		panel.baseClipRegion = new Vector4(0f, 0f, 410f, 224f);
 
-		go = mainMenus[4];
+		go = mainMenus[(int)GameMenu.Camp];
 		panel = go.GetComponent<UIPanel>();
 		panel.clipOffset = new Vector2(0f, -105.6f);
 		panel.baseClipRegion = new Vector4(0f, 0f, 410f, 286.2f);
 
 
-		go = mainMenus[5];
+		go = mainMenus[(int)GameMenu.Store];
 		panel = go.GetComponent<UIPanel>();
 		panel.clipOffset = new Vector2(0f, -105.6f);
 		panel.baseClipRegion = new Vector4(0f, 0f, 410f, 286.2f);
@@ -474,7 +474,7 @@ public class UIManager : SingletonMono<UIManager> {
 
 	bool IsAnyPopupOpenNow() {
 		// Any active child under the popup root counts as an open popup.
-		GameObject popup = GameObject.Find("UI Root/Popup").gameObject;
+		GameObject popup = GameObject.Find("UI Root/Popup");
 		foreach( Transform child in popup.transform ) {
 			if( child.gameObject.activeSelf ) {
 				return true;
@@ -842,7 +842,7 @@ public class UIManager : SingletonMono<UIManager> {
 			}
 		}	
 
-		UnitClass unitClass = SingletonMono<UnitManager>.Instance.GetUnitType(unitID, UnitTeam.Ally);
+		UnitClass unitClass = SingletonMono<UnitManager>.Instance.GetUnitClass(unitID, UnitTeam.Ally);
 
 		// Slot 0 shows Attack for Melee and Range units and SpellPower for any other class. Slot 2
 		// shows Defence, Haste or Cooltime by class.
@@ -904,13 +904,13 @@ public class UIManager : SingletonMono<UIManager> {
 		sender.GetComponent<UIButton>().defaultColor = new Color(154/255f, 154/255f, 154/255f);
 
 		SingletonMono<ItemTooltip>.Instance.DisapearTooltip();
-		bool isOpenPopup = false;
+		bool isInventoryOpen = false;
 
 		for( int i = 0 ; i < mainMenuButtons.Count ; i++ ) {
 			if( mainMenuButtons[i] == sender ) {
 				mainMenus[i].SetActive(true);
-				if( i == 2 ) {
-					isOpenPopup = true;
+				if( i == (int)GameMenu.Inventory ) {
+					isInventoryOpen = true;
 					inventoryMenu.SetActive(true);
 					SingletonMono<Inventory>.Instance.SetEnable();
 					// The first time the inventory is opened, the character popup opens once. The
@@ -919,14 +919,14 @@ public class UIManager : SingletonMono<UIManager> {
 						PlayerPrefs.SetInt("OpenInventory", 1);
 						SingletonMono<PopupCharacter>.Instance.Open();
 					}
-				} else if( i == 3 ) {
+				} else if( i == (int)GameMenu.PvP ) {
 					pvpInfo.SetActive(true);
 				}
 			}
 		}
 
 		// Any menu other than the inventory closes the character popup.
-		if( isOpenPopup == false ) {
+		if( isInventoryOpen == false ) {
 			SingletonMono<PopupCharacter>.Instance.Close();
 		}
 	}
@@ -943,25 +943,21 @@ public class UIManager : SingletonMono<UIManager> {
 	}
 
 	public void OnClickStoreItem(GameObject sender) {
-		StoreItemButton cb = sender.GetComponent<StoreItemButton>();
-		cb.OnClickPurchase();
+		sender.GetComponent<StoreItemButton>().OnClickPurchase();
 	}	
 
 	public void OnClickSkillItem(GameObject sender) {
-		SkillItemButton cb = sender.GetComponent<SkillItemButton>();
-		cb.OnClickUpgrade();	
+		sender.GetComponent<SkillItemButton>().OnClickUpgrade();	
 	}
 
 	public void OnClickSkillSetAuto(GameObject sender) {
-		SkillItemButton cb = sender.GetComponent<SkillItemButton>();
-		Debug.Log(cb.title.text);
+		Debug.Log(sender.GetComponent<SkillItemButton>().title.text);
 	}
 
 	public void OnClickSkillSlot(GameObject sender) {
 		// Skill slots ignore clicks while the character popup is open.
 		if( SingletonMono<PopupCharacter>.Instance.IsOpen() ) return;
-		SkillSlotButton cb = sender.GetComponent<SkillSlotButton>();
-		cb.OnClick();	
+		sender.GetComponent<SkillSlotButton>().OnClick();	
 	}
 
 	public void OnClickTeamButton() {
@@ -1064,7 +1060,7 @@ public class UIManager : SingletonMono<UIManager> {
 
 		// When the inventory menu is not shown, another open popup regains focus and the battle
 		// pause.
-		if( mainMenus[2].activeSelf == false ) {
+		if( mainMenus[(int)GameMenu.Inventory].activeSelf == false ) {
 			SetLayerActivePopup();
 		}
 	}
@@ -1075,13 +1071,11 @@ public class UIManager : SingletonMono<UIManager> {
 	public void CloseActivePopup() {
 		foreach( Transform child in popupRoot.transform ) {
 			if( child.gameObject.activeSelf == false ) continue;
-			Transform temp;
-			
-			temp = child.gameObject.transform.Find("Popup");
-			// Only a popup whose "Popup" child is on layer 8 counts. Just the first such popup is
-			// closed.
-			if( temp.gameObject.layer == 8 ) {
-				SingletonMono<UIManager>.Instance.PopupAnimation(temp.gameObject, PopupAnimationType.Close, 0f);
+			Transform popup = child.Find("Popup");
+			// Only a popup whose "Popup" child is on the popup layer counts. Just the first such
+			// popup is closed.
+			if( popup.gameObject.layer == (int)LayerType.Popup ) {
+				SingletonMono<UIManager>.Instance.PopupAnimation(popup.gameObject, PopupAnimationType.Close, 0f);
 				break;
 			}
 		}
@@ -1090,10 +1084,8 @@ public class UIManager : SingletonMono<UIManager> {
 	public bool IsExistActivePopup() {
 		foreach( Transform child in popupRoot.transform ) {
 			if( child.gameObject.activeSelf == false ) continue;
-			Transform temp;
-			
-			temp = child.gameObject.transform.Find("Popup");
-			if( temp.gameObject.layer == 8 ) {
+			Transform popup = child.Find("Popup");
+			if( popup.gameObject.layer == (int)LayerType.Popup ) {
 				return true;
 			}
 		}
@@ -1104,11 +1096,9 @@ public class UIManager : SingletonMono<UIManager> {
 	void SetLayerActivePopup() {
 		foreach( Transform child in popupRoot.transform ) {
 			if( child.gameObject.activeSelf == false ) continue;
-			Transform temp;
-			
-			temp = child.gameObject.transform.Find("Popup");
+			Transform popup = child.Find("Popup");
 			// Gives focus to the first active popup only.
-			Util.SetLayer(temp.parent, LayerType.Popup);
+			Util.SetLayer(popup.parent, LayerType.Popup);
 			SingletonMono<UIManager>.Instance.SetUICameraEventMask(LayerType.Popup);
 			SingletonMono<GameManager>.Instance.SetPausePlayBattle(true);
 			break;
@@ -1122,12 +1112,12 @@ public class UIManager : SingletonMono<UIManager> {
 
 		// PopupCharacter is excluded from the count, but while it is open the battle is not
 		// unpaused.
-		bool checkCharacterOnly = true;
+		bool characterPopupClosed = true;
 		int activeCount = 0;
 		GameObject firstActiveObject = null;
 		foreach( Transform child in popupRoot.transform ) {
 			if( child.gameObject.activeSelf == true && child.gameObject.name == "PopupCharacter" ) {
-				checkCharacterOnly = false;
+				characterPopupClosed = false;
 			} else if( child.gameObject.activeSelf == true ) {
 				activeCount++;
 				firstActiveObject = child.gameObject;
@@ -1145,7 +1135,7 @@ public class UIManager : SingletonMono<UIManager> {
 		} else {
 			SingletonMono<UIManager>.Instance.SetUICameraEventMask(LayerType.UI);
 			// The battle resumes only outside PvP and only with no popups open at all.
-			if( SingletonMono<GameManager>.Instance.isPvPMode == false && checkCharacterOnly )
+			if( SingletonMono<GameManager>.Instance.isPvPMode == false && characterPopupClosed )
 				SingletonMono<GameManager>.Instance.SetPausePlayBattle(false);
 		}
 	}
@@ -1228,8 +1218,7 @@ public class UIManager : SingletonMono<UIManager> {
 			}
 		}
 
-		PvPItemButton ib = go.GetComponent<PvPItemButton>();
-		ib.OnClickMatch();	
+		go.GetComponent<PvPItemButton>().OnClickMatch();	
 	}
 
 	public void SetPvPButtonsEnable() {
@@ -1387,9 +1376,9 @@ public class UIManager : SingletonMono<UIManager> {
 			// A set flag means an ad was watched: the button stays disabled and shows the
 			// remaining wait. Once the delay passes, the flag is cleared and the next pass
 			// re-enables the button.
-			bool show = PlayerPrefs.GetInt("AD"+i.ToString()) == 0 ? false : true;
+			bool adWatched = PlayerPrefs.GetInt("AD"+i.ToString()) == 0 ? false : true;
 			
-			if( show == false ) {
+			if( adWatched == false ) {
 				showADButtonTitle[i].text = Locale.Text("Show AD");
 				adButtons[i].isEnabled = true;
 				continue;

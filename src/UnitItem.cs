@@ -50,8 +50,7 @@ public class UnitItem : MonoBehaviour {
 		SingletonMono<UIManager>.Instance.SetUICameraEventMask(LayerType.Popup);
 		Util.SetLayer(GameObject.Find("UI Root").transform, LayerType.UI);
 		// Throws if the popup object is not found under this exact path.
-		GameObject o = GameObject.Find("/UI Root/Popup/PopupUnit");
-		Util.SetLayer(o.transform, LayerType.Popup);
+		Util.SetLayer(GameObject.Find("/UI Root/Popup/PopupUnit").transform, LayerType.Popup);
 	}
 
 	/// <summary>
@@ -71,7 +70,6 @@ public class UnitItem : MonoBehaviour {
 	/// player confirmed replacing an occupied slot.
 	/// </summary>
 	public void SetFormation(bool check) {
-		bool changed = true;
 		int index = SingletonMono<UnitPopup>.Instance.selectIndex;
 		SlotData sd = DataManager.Instance.GetCharacterSlotData(index);
 		// An empty slot, a confirmed overwrite, or a pending restart all assign at once; otherwise
@@ -81,7 +79,7 @@ public class UnitItem : MonoBehaviour {
 			this.UpdateButton();
 			// A unit is spawned right away only on the first direct assignment; once a restart is
 			// pending the rebuild happens on close instead.
-			if(check == true && SingletonMono<UnitPopup>.Instance.needToRestart != changed) {
+			if(check == true && SingletonMono<UnitPopup>.Instance.needToRestart == false) {
 				SingletonMono<UnitManager>.Instance.CreateUnit(this.characterData.unitID, UnitAttribute.Ally, this.characterData.unitType);
 				SingletonMono<UIManager>.Instance.UpdateCharacterButtons();
 			}
@@ -184,7 +182,7 @@ public class UnitItem : MonoBehaviour {
 			bool allocate = true;
 			
 			// Only open slots count; a unit left in a closed slot is treated as unassigned.
-			for(int i=0; i<(int)Global.MAX_CHARACTER_SLOT; i++) {
+			for(int i=0; i<Global.MAX_CHARACTER_SLOT; i++) {
 				SlotData sd = DataManager.Instance.GetCharacterSlotData(i);
 				if(sd.isOpen == false) continue;
 				if(sd.allocatedUnitID == UnitID.NONE) continue;

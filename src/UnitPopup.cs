@@ -65,7 +65,7 @@ public class UnitPopup : SingletonMono<UnitPopup> {
 	}
 	
 	public void SetEmpty(UnitID unitID) {
-		for(int i=0; i<(int)Global.MAX_CHARACTER_SLOT; i++) {	
+		for(int i=0; i<Global.MAX_CHARACTER_SLOT; i++) {	
 			if(DataManager.Instance.GetCharacterSlotData(i).allocatedUnitID == unitID) {
 				SetEmpty(i);
 				break;				
@@ -91,7 +91,7 @@ public class UnitPopup : SingletonMono<UnitPopup> {
 				
 			}
 		} else {
-			CharacterButton cb = SingletonMono<UIManager>.Instance.characterButtons[index] as CharacterButton;
+			CharacterButton cb = SingletonMono<UIManager>.Instance.characterButtons[index];
 			SingletonMono<UIManager>.Instance.ShowPopup(PopupType.Purchase2, cb);
 			PurchasePopup2.closePopupEvent += OnClosePopupEvent;
 		}
@@ -127,7 +127,7 @@ public class UnitPopup : SingletonMono<UnitPopup> {
 	}
 	
 	public void UpdateSlots() {
-		for(int i=0; i<(int)Global.MAX_CHARACTER_SLOT; i++) {
+		for(int i=0; i<Global.MAX_CHARACTER_SLOT; i++) {
 			SlotData sd = DataManager.Instance.GetCharacterSlotData(i);
 			if(sd.isOpen == false) {
 				slotItems[i].SetOpen(false);
@@ -179,7 +179,7 @@ public class UnitPopup : SingletonMono<UnitPopup> {
 	}
 
 	public void DoUnselectedSlotItems(UnitSlotItem item) {
-		for(int i=0; i<(int)Global.MAX_CHARACTER_SLOT; i++) {
+		for(int i=0; i<Global.MAX_CHARACTER_SLOT; i++) {
 			slotItems[i].SetSelected(false);
 			if(slotItems[i] == item) {
 				selectIndex = i;
